@@ -1,0 +1,9 @@
+using System.Security.Cryptography;
+
+
+/// <summary>
+/// Empty type with no members.
+/// </summary>
+public class KeyChain {
+
+}

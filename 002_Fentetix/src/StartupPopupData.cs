@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class StartupPopupData
+{
+    public string popupName;
+    /// <summary>
+    /// numberOfShows defaults to one show.
+    /// </summary>
+    public long showInterval; //in whole seconds
+
+    public int numberOfShows = 1;
+
+    public string recordDependency;
+    public double recordValue;
+
+    public StartupPopupData()
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using System.Text;
+
+public static class TextController
+{
+	public static string GetUTF8String(byte[] byteArray){
+		return Encoding.UTF8.GetString (byteArray);
+	}
+		
+	public static byte[] GetBytes(string givenString){	
+		// ASCII turns every character outside 0 to 127 into '?', so this does not round-trip with
+		// GetUTF8String.
+		return Encoding.ASCII.GetBytes(givenString);
+	}
+}
