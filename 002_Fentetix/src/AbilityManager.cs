@@ -115,7 +115,7 @@ public class AbilityManager : SingletonBehaviour<AbilityManager>
     /// </summary>
     public void OnEquipAbility(CardData captainData)
     {
-        if (captainData.ability == AbilityEnum.NONE) {
+        if (captainData.ability == AbilityEnum.none) {
             return;
         }
 
@@ -205,7 +205,7 @@ public class AbilityManager : SingletonBehaviour<AbilityManager>
             return;
         }
 
-        if (data.ability == AbilityEnum.NONE) {
+        if (data.ability == AbilityEnum.none) {
             return;
         }
 

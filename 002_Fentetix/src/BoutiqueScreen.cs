@@ -102,7 +102,7 @@ public class BoutiqueScreen : UIScreenManager.UIScreen
     //Click
     public void CraftingTableClick()
     {
-        CollectionPopup.CreatePopup(CollectionPopup.Context.Craft);
+        CollectionPopup.CreatePopup(0);
     }
 
     public void ToggleUnderDeliveryBlackBG(bool activate)

@@ -406,7 +406,7 @@ public class ChestAnimation : MonoBehaviour
         {
             CoroutineUtil.SimpleTimer(cardIncreaseDelay + 1f, () =>
             {
-                captainCardView.IncreaseCardCount();
+                captainCardView.IncreaseCardCount(data.saveData.count - bpDrop.dropCount, data.saveData.count, data.CountForUpgrade());
                 captainCardCountFadeGroup.DOFade(1, 0.5f).OnComplete(() =>
                 {
                     captainCardRevealCurrAmount.transform.DOPunchScale(Vector3.one * 0.5f, 0.25f, 10, 0);

@@ -460,7 +460,7 @@ public class ChestInfoPopup : UIScreenManager.UIScreen
 		{
 			// Entries marked hideInUI add nothing, so their contents never count toward displayed
 			// ranges.
-			if (data.dropStyle == ChestDropData.DropStyle.Roll)
+			if (data.dropStyle == ChestDropData.DropStyle.SingleDrop)
 			{
 				if (data.rollData != null)
 				{

@@ -139,7 +139,7 @@ public static class DeviceSync
                         {
                             // Saves progress onto the new account without waiting for the usual
                             // save delay.
-                            PFCloudSave.AttemptSaveWithoutDelay(overrideSyncedAccountSetting: false);
+                            PFCloudSave.AttemptSaveWithoutDelay();
                         }, (e) => 
                         {
                             Analytics.LogPFError("DeLinking-RelinkDeviceID", e);

@@ -67,7 +67,7 @@ public class DresserEquipView : MonoBehaviour
     {
         // Hat and leg use the left anchors, torso and foot the right; other slots keep the last
         // position.
-        if (s == Slot.hat || s == Slot.leg)
+        if (s == Slot.head || s == Slot.leg)
         {
             rootRect.anchorMin = leftMinAnchors;
             rootRect.anchorMax = leftMaxAnchors;

@@ -371,7 +371,7 @@ public class GameLogic : SingletonBehaviour<GameLogic>
                 // no limit), its interval has not passed, or its record dependency does not match.
                 if ((timesShown >= popup.numberOfShows && popup.numberOfShows >= 0) ||
                     FentetixTime.ToUnixTime(DateTime.UtcNow) - lastShownTime < popup.showInterval ||
-                    (!string.IsNullOrEmpty(popup.recordDependency)  && RecordsController.GetRecord(popup.recordDependency) != popup.recordValue))
+                    (!string.IsNullOrEmpty(popup.recordDependency)  && RecordsController.GetRecord((Record)popup.recordDependency) != popup.recordValue))
                 {
                     continue;
                 }

@@ -259,7 +259,7 @@ public class GameScreenLobby : MonoBehaviour
 
             float animDuration = 0.3f;
 
-            cashierManagerCharacter.SpineHelperInstance.PlayAnimationString("ani_next");
+            cashierManagerCharacter.SpineHelperInstance.PlayAnimationString("ani_next", false);
             cashierManagerShoutFadeGroup.alpha = 0f;
             cashierManagerShoutFadeGroup.transform.localScale = Vector3.one * 0.5f;
 

@@ -311,7 +311,7 @@ public class IronSourceObjectScript : AdSourceWrapper
         this.isOfferwallAvailable = canShowOfferwall;
         if (canShowOfferwall && !offerwallPerodicCheckInvoked)
         {
-            TimerController.SubscribeToTimer("CheckOfferwallCredits", 300, CheckOfferwallCredits, repeat: true);
+            TimerController.SubscribeToTimer("CheckOfferwallCredits", 300, CheckOfferwallCredits);
 
             offerwallPerodicCheckInvoked = true;
         }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using Fentetix;
 using UnityEngine;
-using Analytics = Fentetix.Analytics;
 
 #pragma warning disable 0219
 //main class for system saving / loading

@@ -114,7 +114,7 @@ public class ScoreboardManager : MonoBehaviour
         float fillAmount = (SingletonBehaviour<CrazeManager>.Instance.numPeopleCaught * 1f) / (GameBalance.Instance.craze_num_ppl_to_catch * 1f);
         fillBar.DOFillAmount(fillAmount, 0.5f).SetEase(Ease.OutBack).SetId("ScoreFillTween");
 
-        if (catchPayload.resourceType != ResourceType.NONE)
+        if (catchPayload.resourceType != ResourceType.none)
         {
             // Types with no mapped icon are skipped quietly. The ContainsKey check guards both
             // dictionary reads below.

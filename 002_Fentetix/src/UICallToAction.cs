@@ -4,7 +4,11 @@ public enum CallToActionType
 {
     None,
     ShowCaptainMaxLevelWidget, 
-    ShowCaptainNotificationBannerWidget
+    ShowCaptainNotificationBannerWidget,
+    MoonGemDrip,
+    PFRedemption,
+    SpecialOffer,
+    DailyReward
 }
 
 /// <summary>

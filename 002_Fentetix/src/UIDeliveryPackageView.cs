@@ -89,7 +89,7 @@ public class UIDeliveryPackageView : MonoBehaviour
             if (data.remainingSeconds > 0)
             {
                 PkgTimerLoc.SetTerm(ArrivesLocTerm);
-                PkgTimerParams.SetParameterValue(Localizer.NUM_KEY, UIUtility.SecondsToTimeCharString(data.remainingSeconds, noDays: true));
+                PkgTimerParams.SetParameterValue(Localizer.NUM_KEY, UIUtility.SecondsToTimeCharString(data.remainingSeconds));
                 // FTE deliveries are free to speed up, so no gem cost is shown for them.
                 if (data.chestSize != ChestSize.BitFTE && !IsFTEItem)
                 {

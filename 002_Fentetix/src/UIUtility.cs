@@ -204,7 +204,7 @@ public static class UIUtility
 	/// <summary>
 	/// Takes RRGGBB or RRGGBBAA with an optional "#" or "0x"; alpha defaults to opaque.
 	/// </summary>
-	public static Color HexToColor(string hex)
+	public static Color HexToColor(this string hex)
 	{
 		hex = hex.Replace("0x", string.Empty);
 		hex = hex.Replace("#", string.Empty);

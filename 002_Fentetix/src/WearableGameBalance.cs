@@ -3,6 +3,7 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using Fentetix;
 
 [CreateAssetMenu(menuName = "ScriptableObject/WearableGameBalance", fileName = "WearableGameBalance")]
 public class WearableGameBalance : ScriptableSingleton<WearableGameBalance>

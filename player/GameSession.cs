@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Player
+{
+    /// <summary>
+    /// Does what Unity does for the game and no more: boots the engine stand-in, loads the first
+    /// scene, runs frames and turns typed commands into the player's taps.
+    /// </summary>
+    public class GameSession
+    {
+        public const string FirstScene = "LoadingScene";
+
+        readonly TextWriter output;
+
+        public GameSession(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        public void Start(string dataFolder)
+        {
+            Engine.Boot(dataFolder, typeof(GameLogic).Assembly);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
+            Engine.Step();
+        }
+
+        /// <summary>Runs one command line; returns false once the game has quit.</summary>
+        public bool Execute(string line)
+        {
+            string[] parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0)
+            {
+                return true;
+            }
+            try
+            {
+                switch (parts[0])
+                {
+                    case "wait":
+                        float seconds = float.Parse(parts[1], CultureInfo.InvariantCulture);
+                        Engine.Run(seconds);
+                        output.WriteLine("> waited " + seconds.ToString(CultureInfo.InvariantCulture) + " s");
+                        break;
+                    case "call":
+                        output.WriteLine("> " + Call(parts[1], parts.Skip(2).ToArray()));
+                        Engine.Step();
+                        break;
+                    case "look":
+                        output.Write(Look());
+                        break;
+                    case "quit":
+                        Application.Quit();
+                        output.WriteLine("> quit");
+                        return false;
+                    default:
+                        output.WriteLine("> unknown command: " + parts[0] + " (wait SECONDS | call Type.Method [args] | look | quit)");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("> error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+            }
+            return !Engine.QuitRequested;
+        }
+
+        /// <summary>Calls a public method on the live component of that type, as a button wired to it would.</summary>
+        public string Call(string target, string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot);
+            string methodName = target.Substring(dot + 1);
+            Type type = Engine.FindType(typeName);
+            if (type == null)
+            {
+                return "no type " + typeName;
+            }
+            MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+            if (method == null)
+            {
+                return "no method " + target + " taking " + args.Length + " argument(s)";
+            }
+            object instance = null;
+            if (!method.IsStatic)
+            {
+                instance = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+                if (instance == null)
+                {
+                    return "no live " + typeName;
+                }
+            }
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                values[i] = i < args.Length ? Convert(args[i], parameters[i].ParameterType) : parameters[i].DefaultValue;
+            }
+            object result = method.Invoke(instance, values);
+            return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, text, true);
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                return UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault(o => o.name == text);
+            }
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Stands in for the renderer: the active screens and every active text.</summary>
+        public string Look()
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (UIScreen screen in UnityEngine.Object.FindObjectsOfType<UIScreen>())
+            {
+                sb.AppendLine("screen: " + screen.name);
+            }
+            foreach (Component text in UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Cast<Component>()
+                .Concat(UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()))
+            {
+                string value = text is TMPro.TMP_Text tmp ? tmp.text : ((UnityEngine.UI.Text)text).text;
+                if (((Behaviour)text).enabled && !string.IsNullOrEmpty(value))
+                {
+                    sb.AppendLine(PathOf(text.transform) + ": " + value);
+                }
+            }
+            return sb.ToString();
+        }
+
+        static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}
