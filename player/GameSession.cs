@@ -125,7 +125,7 @@ namespace Player
         public string Look()
         {
             StringBuilder sb = new StringBuilder();
-            foreach (UIScreen screen in UnityEngine.Object.FindObjectsOfType<UIScreen>())
+            foreach (UIScreenManager.UIScreen screen in UnityEngine.Object.FindObjectsOfType<UIScreenManager.UIScreen>())
             {
                 sb.AppendLine("screen: " + screen.name);
             }

@@ -168,3 +168,16 @@ namespace UnityEvents
 	#endregion
 
 }
+
+namespace UnityEvents
+{
+	#region int
+	[Serializable]
+	public class I : UnityEvent<int> { }
+	#endregion
+
+	#region float
+	[Serializable]
+	public class F : UnityEvent<float> { }
+	#endregion
+}

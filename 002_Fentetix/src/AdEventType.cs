@@ -1,0 +1,8 @@
+public enum AdEventType
+{
+	Show,
+	Opened,
+	Closed,
+	Completed,
+	Failure
+}

@@ -1,0 +1,5 @@
+public enum AdPlacementType
+{
+	RewardedVideo,
+	Interstitial
+}

@@ -1,0 +1,6 @@
+public enum AnalyticsPlatform
+{
+	Amplitude,
+	Facebook,
+	Firebase
+}

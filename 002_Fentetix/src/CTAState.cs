@@ -1,0 +1,7 @@
+public enum CTAState
+{
+	Disabled,
+	Enabled,
+	EnabledWithBounce,
+	EnabledWithSwivel
+}

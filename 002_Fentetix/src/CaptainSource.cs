@@ -1,0 +1,7 @@
+/// <summary>
+/// Origin of captain stat modifiers.
+/// </summary>
+public enum CaptainSource
+{
+	Captain
+}

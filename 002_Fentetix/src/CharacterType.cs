@@ -1,0 +1,10 @@
+/// <summary>
+/// Names are spine-cache keys.
+/// </summary>
+public enum CharacterType
+{
+	Employee,
+	Customer,
+	Captain,
+	Zombie
+}

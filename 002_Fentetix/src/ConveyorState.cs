@@ -1,0 +1,8 @@
+public enum ConveyorState
+{
+	Idle,
+	Moving,
+	Loading,
+	Returning,
+	Unloading
+}

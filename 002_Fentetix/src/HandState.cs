@@ -1,0 +1,7 @@
+public enum HandState
+{
+	Idle,
+	Moving,
+	Returning,
+	Unloading
+}

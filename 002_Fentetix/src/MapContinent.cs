@@ -1,0 +1,7 @@
+public enum MapContinent
+{
+	North,
+	Mid,
+	South,
+	Island
+}

@@ -1,0 +1,5 @@
+public enum SettingsButtonType
+{
+	Button,
+	Toggle
+}

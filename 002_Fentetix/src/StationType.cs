@@ -1,0 +1,7 @@
+public enum StationType
+{
+	Cashier,
+	Coffee,
+	Collector,
+	Fryer
+}

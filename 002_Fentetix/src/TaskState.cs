@@ -1,0 +1,6 @@
+public enum TaskState
+{
+	Idle,
+	InProgress,
+	Complete
+}

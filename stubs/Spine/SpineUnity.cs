@@ -1,0 +1,85 @@
+// Stand-in for spine-unity (Spine.Unity): the skeleton component and data asset, keeping state without rendering.
+using System;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+    public interface IHasSkeletonDataAsset
+    {
+        SkeletonDataAsset SkeletonDataAsset { get; }
+    }
+
+    public class SkeletonDataAsset : ScriptableObject
+    {
+        [NonSerialized] private SkeletonData skeletonData;
+
+        public SkeletonData GetSkeletonData(bool quiet)
+        {
+            if (skeletonData == null)
+                skeletonData = new SkeletonData { Name = name };
+            return skeletonData;
+        }
+    }
+
+    /// <summary>Holds a Skeleton and AnimationState; its Update advances the tracks by the frame's game time.</summary>
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        public string initialSkinName = "default";
+        public float timeScale = 1f;
+
+        [NonSerialized] public Skeleton skeleton;
+        [NonSerialized] private AnimationState state;
+        [NonSerialized] private SkeletonData blankData;
+
+        public Skeleton Skeleton
+        {
+            get { Initialize(false); return skeleton; }
+        }
+
+        public AnimationState AnimationState
+        {
+            get { Initialize(false); return state; }
+        }
+
+        public void Initialize(bool overwrite)
+        {
+            if (skeleton != null && !overwrite)
+                return;
+            SkeletonData data;
+            if (skeletonDataAsset != null)
+                data = skeletonDataAsset.GetSkeletonData(false);
+            else
+                data = blankData ?? (blankData = new SkeletonData { Name = name });
+            skeleton = new Skeleton(data);
+            if (!string.IsNullOrEmpty(initialSkinName))
+                skeleton.Skin = data.FindSkin(initialSkinName);
+            state = new AnimationState(data);
+        }
+
+        private void Awake()
+        {
+            Initialize(false);
+        }
+
+        private void Update()
+        {
+            if (state == null)
+                return;
+            state.Update(Time.deltaTime * timeScale);
+            state.Apply(skeleton);
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SpineSlot : PropertyAttribute
+    {
+        public SpineSlot(string startsWith = "", string dataField = "", bool containsBoundingBoxes = false, bool includeNone = true, bool fallbackToTextField = false) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SpineAttachment : PropertyAttribute
+    {
+        public SpineAttachment(bool currentSkinOnly = true, bool returnAttachmentPath = false, bool placeholdersOnly = false, string slotField = "", string dataField = "", string skinField = "", bool includeNone = true, bool fallbackToTextField = false) { }
+    }
+}

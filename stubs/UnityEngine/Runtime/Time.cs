@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Time: clocks advanced by the stand-in's fixed frame step.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static float scale = 1f;
+
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float timeSinceLevelLoad => time - levelLoadTime;
+        internal static float levelLoadTime;
+        public static float smoothDeltaTime => deltaTime;
+        public static float fixedTime => time;
+        public static float fixedUnscaledTime => unscaledTime;
+        public static float fixedDeltaTime { get; set; } = StandIn.Engine.FrameStep;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static int frameCount { get; internal set; }
+        public static float timeScale
+        {
+            get => scale;
+            set => scale = value < 0f ? 0f : value;
+        }
+
+        internal static void Reset()
+        {
+            scale = 1f; time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f;
+            frameCount = 0;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for the UnityEngine Android bridge (AndroidJavaObject/Class, AndroidJNI, AndroidJNIHelper, jvalue):
+// there is no Java side. Calls do nothing and return defaults; a call typed as a Java object returns a blank
+// object, so chained calls reach their default answers instead of failing.
+using System;
+
+namespace UnityEngine
+{
+    public struct jvalue
+    {
+        public bool z;
+        public sbyte b;
+        public char c;
+        public short s;
+        public int i;
+        public long j;
+        public float f;
+        public double d;
+        public IntPtr l;
+    }
+
+    public class AndroidJavaObject : IDisposable
+    {
+        public string className { get; }
+
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+
+        internal static T Answer<T>()
+        {
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
+            if (typeof(T) == typeof(AndroidJavaClass)) return (T)(object)new AndroidJavaClass("java.lang.Object");
+            return default;
+        }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => Answer<T>();
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
+        public T Get<T>(string fieldName) => Answer<T>();
+        public void Set<T>(string fieldName, T val) { }
+        public T GetStatic<T>(string fieldName) => Answer<T>();
+        public void SetStatic<T>(string fieldName, T val) { }
+        public IntPtr GetRawObject() => IntPtr.Zero;
+        public IntPtr GetRawClass() => IntPtr.Zero;
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public static class AndroidJNI
+    {
+        public static IntPtr FindClass(string name) => IntPtr.Zero;
+        public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) => IntPtr.Zero;
+        public static IntPtr GetStaticMethodID(IntPtr clazz, string name, string sig) => IntPtr.Zero;
+        public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { }
+        public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => IntPtr.Zero;
+        public static string CallStringMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => null;
+        public static int CallIntMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => 0;
+        public static bool CallBooleanMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => false;
+    }
+
+    public static class AndroidJNIHelper
+    {
+        public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature) => IntPtr.Zero;
+        public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature, bool isStatic) => IntPtr.Zero;
+        public static jvalue[] CreateJNIArgArray(object[] args) => new jvalue[args?.Length ?? 0];
+    }
+}
