@@ -26,7 +26,7 @@ public class FentetixCoreEncryptPrefs
         {
             if (_instance == null)
             {
-                _instance = new FentetixCoreEncryptPrefs();
+                _instance = SaveData.Instance;
             }
             return _instance;
         }

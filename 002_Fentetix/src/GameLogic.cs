@@ -503,9 +503,8 @@ public class GameLogic : SingletonBehaviour<GameLogic>
     private void PlayFabInit(bool forceLogin, bool doVersionCheck)
     {
 
-        // With no TitleId, cloudSaveChecked is never set, so NoLoadingScreenFullInit keeps
-        // waiting.
-        if (string.IsNullOrEmpty(PlayFabSettings.TitleId)) { return; }
+        // With no TitleId there is no server to check, so loading goes on with the local save.
+        if (string.IsNullOrEmpty(PlayFabSettings.TitleId)) { cloudSaveChecked = true; return; }
 
         PFAuthController.PlayFabAuth(forceLogin, () =>
         {

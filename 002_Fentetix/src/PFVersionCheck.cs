@@ -145,6 +145,7 @@ public static class PFVersionCheck
                         }
                     }
                 }
+                SignalVersionCheckCompleteEvent();
                 return;
             }
             else

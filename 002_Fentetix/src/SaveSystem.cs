@@ -64,9 +64,7 @@ public static class SaveSystem
 
     public static void Save(string dataToSave, bool isClosing = false)
     {
-        // Passes Application.persistentDataPath, not StoragePath, so the folder InitPath chooses
-        // is not used here.
-        _platform.Save(Application.persistentDataPath, isClosing, dataToSave);
+        _platform.Save(StoragePath, isClosing, dataToSave);
     }
 
     /// <summary>
@@ -228,12 +226,12 @@ public static class SaveSystem
             }
             else if (possilbeStoragePaths.Count == 2)
             {
-                // With two folders, if only one holds "pc*" save files, that folder wins without
+                // With two folders, if only one holds "fentetix*" save files, that folder wins without
                 // reading any file.
                 DirectoryInfo storageDirInfo = new DirectoryInfo(possilbeStoragePaths[0]);
                 DirectoryInfo storageDirInfoWithExtraFolder = new DirectoryInfo(possilbeStoragePaths[1]);
-                FileInfo[] fileInfoStorageComparison = storageDirInfo.GetFiles("pc*");
-                FileInfo[] fileInfoComparisonStorage = storageDirInfoWithExtraFolder.GetFiles("pc*");
+                FileInfo[] fileInfoStorageComparison = storageDirInfo.GetFiles("fentetix*");
+                FileInfo[] fileInfoComparisonStorage = storageDirInfoWithExtraFolder.GetFiles("fentetix*");
 
                 if (fileInfoComparisonStorage.Length == 0 && fileInfoStorageComparison.Length > 0)
                 {
@@ -252,7 +250,7 @@ public static class SaveSystem
             for (int i = 0; i < possilbeStoragePaths.Count; ++i)
             {
                 DirectoryInfo storageDirInfo = new DirectoryInfo(possilbeStoragePaths[i]);
-                FileInfo[] fileInfo = storageDirInfo.GetFiles("pc*");
+                FileInfo[] fileInfo = storageDirInfo.GetFiles("fentetix*");
                 if (fileInfo.Length == 0)
                 {
                     continue;
@@ -296,7 +294,7 @@ public static class SaveSystem
                 if (StoragePath != possilbeStoragePaths[i])
                 {
                     DirectoryInfo dInfo = new DirectoryInfo(possilbeStoragePaths[i]);
-                    FileInfo[] fileInfo = dInfo.GetFiles("pc*");
+                    FileInfo[] fileInfo = dInfo.GetFiles("fentetix*");
                     for (int k = 0; k < fileInfo.Length; ++k)
                     {
                         File.Delete(fileInfo[k].FullName);

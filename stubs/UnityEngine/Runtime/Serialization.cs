@@ -96,6 +96,7 @@ namespace UnityEngine.StandIn
                 MissingMemberHandling = MissingMemberHandling.Ignore,
             };
             s.Converters.Add(new ObjectRefConverter(ctx));
+            s.Converters.Add(new UnityEventConverter(ctx));
             return s;
         }
 
@@ -128,6 +129,56 @@ namespace UnityEngine.StandIn
             {
                 var o = value as Object;
                 if (o == null) writer.WriteNull(); else writer.WriteValue(o.name);
+            }
+        }
+
+        // a UnityEvent given as an array of persistent calls (format: top of UnityEvent.cs)
+        class UnityEventConverter : JsonConverter
+        {
+            readonly PrefabBuilder.Context ctx;
+            public UnityEventConverter(PrefabBuilder.Context ctx) { this.ctx = ctx; }
+            public override bool CanConvert(Type objectType) => typeof(Events.UnityEventBase).IsAssignableFrom(objectType);
+            public override bool CanWrite => false;
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var token = Newtonsoft.Json.Linq.JToken.Load(reader);
+                if (objectType.IsAbstract) return null;
+                var ev = (Events.UnityEventBase)New(objectType);
+                if (!(token is Newtonsoft.Json.Linq.JArray calls)) return ev;
+                foreach (var c in calls)
+                {
+                    if (!(c is Newtonsoft.Json.Linq.JObject cj)) continue;
+                    var path = (string)cj["target"];
+                    var name = (string)cj["method"];
+                    var arg = cj["arg"];
+                    var go = string.IsNullOrEmpty(path) ? ctx?.current?.gameObject : PrefabBuilder.ResolveReference(path, typeof(GameObject), ctx) as GameObject;
+                    Object target = null;
+                    MethodInfo method = null;
+                    if (go != null)
+                    {
+                        var candidates = new List<Object> { go };
+                        candidates.AddRange(go.components);
+                        foreach (var o in candidates)
+                            if ((method = FindMethod(o.GetType(), name, arg != null)) != null) { target = o; break; }
+                    }
+                    if (method == null) { Debug.LogWarning("UnityEvent call not found: " + path + " " + name); continue; }
+                    var value = arg == null ? null : arg.ToObject(method.GetParameters()[0].ParameterType, serializer);
+                    ev.AddPersistent(target, method, value, arg != null);
+                }
+                return ev;
+            }
+
+            static MethodInfo FindMethod(Type t, string name, bool hasArg)
+            {
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                {
+                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
+                    int n = m.GetParameters().Length;
+                    if (hasArg ? n == 1 : n <= 1) return m;
+                }
+                return null;
             }
         }
     }
@@ -230,6 +281,8 @@ namespace UnityEngine.StandIn
             }
         }
 
+        static Object Remap(Object o, Dictionary<Object, Object> map) => map != null && map.TryGetValue(o, out var r) ? r : o;
+
         static object CloneValue(object v, Dictionary<Object, Object> map, int depth)
         {
             if (v == null) return null;
@@ -259,6 +312,9 @@ namespace UnityEngine.StandIn
             {
                 var n = UnitySerialization.New(t);
                 CopyFields(v, n, map, depth + 1);
+                if (v is Events.UnityEventBase ue && ue.persistent != null)
+                    foreach (var p in ue.persistent)
+                        ((Events.UnityEventBase)n).AddPersistent(Remap(p.target, map), p.method, p.arg is Object ao ? Remap(ao, map) : p.arg, p.hasArg);
                 return n;
             }
             return Skip;
