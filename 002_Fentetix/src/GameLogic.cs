@@ -161,6 +161,10 @@ public class GameLogic : SingletonBehaviour<GameLogic>
         initStarted = true;
         if (!initComplete)
         {
+            // The game's records and stats register themselves when first touched; they must be
+            // known before any save, goal or stat names them.
+            CoffeeRecord.ListRecords();
+            CoffeeStat.ListStats();
             Localizer.Init();
             UnityMainThreadDispatcher.Instance();
 

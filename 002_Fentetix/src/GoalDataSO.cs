@@ -5,8 +5,8 @@ using Fentetix;
 using System.Linq;
 
 /// <summary>
-/// Holds goal definitions keyed by goal type name, plus the preset goal sets in order. Both stay
-/// empty until ProcessGoalData and ProcessPresetGoals fill them.
+/// Holds goal definitions keyed by goal type name, plus the preset goal sets in order, filled from
+/// the asset's goals and presetGoals when it loads.
 /// </summary>
 [CreateAssetMenu(menuName ="ScriptableObject/GoalDataSO")]
 public class GoalDataSO : ScriptableSingleton<GoalDataSO>
@@ -15,6 +15,16 @@ public class GoalDataSO : ScriptableSingleton<GoalDataSO>
 
 	protected Dictionary<string, GoalData> m_dataDict = new Dictionary<string, GoalData>();
 	protected List<PresetGoalEntry[]> m_presetGoals = new List<PresetGoalEntry[]>();
+
+	[SerializeField] GoalData[] goals = new GoalData[0];
+	[SerializeField] PresetGoalEntry[][] presetGoals = new PresetGoalEntry[0][];
+
+	protected override void OnInit()
+	{
+		base.OnInit();
+		ProcessGoalData(goals);
+		ProcessPresetGoals(presetGoals);
+	}
 
 	public GoalData GetDataForName(string p_name)
 	{

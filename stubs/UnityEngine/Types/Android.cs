@@ -1,6 +1,7 @@
 // Stand-in for the UnityEngine Android bridge (AndroidJavaObject/Class, AndroidJNI, AndroidJNIHelper, jvalue):
 // there is no Java side. Calls do nothing and return defaults; a call typed as a Java object returns a blank
-// object, so chained calls reach their default answers instead of failing.
+// object, so chained calls reach their default answers instead of failing. The device answers its
+// ANDROID_ID with SystemInfo.deviceUniqueIdentifier.
 using System;
 
 namespace UnityEngine
@@ -34,7 +35,13 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => Answer<T>();
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            // Settings.Secure.getString(resolver, "android_id"): the device's own id.
+            if (className == "android.provider.Settings$Secure" && args.Length == 2 && "android_id".Equals(args[1]) && typeof(T) == typeof(string))
+                return (T)(object)SystemInfo.deviceUniqueIdentifier;
+            return Answer<T>();
+        }
         public T Get<T>(string fieldName) => Answer<T>();
         public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) => Answer<T>();

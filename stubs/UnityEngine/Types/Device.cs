@@ -51,7 +51,8 @@ namespace UnityEngine
         public static string deviceModel => "Stand-in Phone";
         public static string deviceName => "stand-in";
         public static DeviceType deviceType => DeviceType.Handheld;
-        public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
+        public static string deviceUniqueIdentifier =>
+            System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(System.Environment.MachineName))).Substring(0, 16).ToLowerInvariant();
         public static string operatingSystem => "Android OS (stand-in)";
         public static string graphicsDeviceName => "Stand-in GPU";
         public static int graphicsMemorySize => 1024;
