@@ -61,7 +61,7 @@ namespace Player
                         output.WriteLine("> quit");
                         return false;
                     default:
-                        output.WriteLine("> unknown command: " + parts[0] + " (wait SECONDS | call Type.Method [args] | look | quit)");
+                        output.WriteLine("> unknown command: " + parts[0] + " (wait SECONDS | call Type[#N].Method [args] | look | quit)");
                         break;
                 }
             }
@@ -78,6 +78,14 @@ namespace Player
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot);
             string methodName = target.Substring(dot + 1);
+            // Type#N taps the Nth live component of that type (0 = the first), e.g. the second city on the map.
+            int index = 0;
+            int hash = typeName.IndexOf('#');
+            if (hash >= 0)
+            {
+                index = int.Parse(typeName.Substring(hash + 1), CultureInfo.InvariantCulture);
+                typeName = typeName.Substring(0, hash);
+            }
             Type type = Engine.FindType(typeName);
             if (type == null)
             {
@@ -92,7 +100,7 @@ namespace Player
             object instance = null;
             if (!method.IsStatic)
             {
-                instance = UnityEngine.Object.FindObjectsOfType(type).FirstOrDefault();
+                instance = UnityEngine.Object.FindObjectsOfType(type).Skip(index).FirstOrDefault();
                 if (instance == null)
                 {
                     return "no live " + typeName;

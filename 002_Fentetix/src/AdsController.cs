@@ -82,8 +82,12 @@ public static class AdsController
 		AdPlacements placement = AdPlacements.None;
 		string extra = string.Empty;
 
-		// The cast uses the string lookup, which throws for an unregistered name.
-		placement = (AdPlacements)placementName;
+		// An empty or unregistered name stays None.
+		foreach(AdPlacements known in AdPlacements.ListAdPlacements())
+		{
+			if(known.ToString() == placementName)
+				placement = known;
+		}
 		if(placement == AdPlacements.None)
 		{
 			// A completion arriving with no pending show is discarded, and the pending state is

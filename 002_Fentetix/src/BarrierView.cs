@@ -100,10 +100,19 @@ public class BarrierView : MonoBehaviour
 
     public void OnUnlockAdButton()
     {
+        if (AdsController.IsAdReady(CoffeeAdPlacement.CounterUnlockReduction))
+        {
+            AdsController.AdFailedEvent += AdFail;
+            AdsController.AdCompletedEvent += AdComplete;
+            UIScreenManager.Instance.RegisterClickBlockSource("CounterUnlockAd");
+            AdsController.ShowAdForPlacement(CoffeeAdPlacement.CounterUnlockReduction);
+            return;
+        }
+
         var option = new UISimplePopup.SimplePopupOptions()
         {
             titleTerm = "POPUPS/NO_ADS_TITLE",
-            descTerm = "POPUPs/NO_ADS_DESC",
+            descTerm = "POPUPS/NO_ADS_DESC",
             buttonOptions = new SimpleButtonOptions[]
             {
                 new SimpleButtonOptions()

@@ -120,10 +120,9 @@ public class ChestRollData
 		{
 			int amount = 0;
 			resourceDict.TryGetValue(resourceType, out amount);
-			// This branch rolls its own exclusive-max amount rather than using finalTotalAmount.
 			// With 10, a booster of 2 and a multiplier stat of 0.5, the result is round(12 × 1.5)
 			// = 18.
-			int newPickupAmount = UnityEngine.Random.Range(stackMin, stackMax);
+			int newPickupAmount = finalTotalAmount;
 			float boosterAmount = GetBoosterForResource(resourceType);
 			int itemBooster = Mathf.RoundToInt(boosterAmount);
 			float materialBoost = 1.0f + StatController.GetStat(CoffeeStat.crafting_material_multiplier);

@@ -39,6 +39,8 @@ public class CounterController : BaseController
 
         this.m_orderTask.OnComplete += OnOrderComplete;
         this.m_makeTask.OnComplete += OnMakeComplete;
+        this.data.cashierData.OnLevelUp += SetTaskTiming;
+        this.data.coffeeMachineData.OnLevelUp += SetTaskTiming;
         m_parentShop = parentShop;
 
         SetTaskTiming();
@@ -375,7 +377,7 @@ public class CounterController : BaseController
     }
 
     /// <summary>
-    /// Copies durations once; they do not follow later stat or level changes until this runs again.
+    /// Copies durations; runs again on each level up, but does not follow later stat changes.
     /// </summary>
     private void SetTaskTiming()
     {

@@ -78,7 +78,7 @@ public class DresserStatAreaView : MonoBehaviour
         // right Side
         if (overrideAbilities == null)
         {
-            SetBonus sb = WearableSetBonus.Instance.GetSetBonus(PlayerOutfitManager.GetWornSetType(WearableSource.EmployeeOutfit));
+            SetBonus sb = WearableSetBonus.Instance.GetSetBonus(PlayerOutfitManager.GetWornSetType(WearableSource.EmployeeSetBonus));
             if (sb != null)
             {
                 m_rightViewInstances[0].SetAsStat(sb.boostStat, sb.boostAmount);

@@ -58,8 +58,9 @@ public class ExceptionPopup : UIScreenManager.UIScreen
         this.MailShakeTween.DORestart(false);
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         base.CancelInvoke();
     }
 

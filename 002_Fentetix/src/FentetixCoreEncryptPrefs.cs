@@ -136,19 +136,13 @@ public class FentetixCoreEncryptPrefs
             {
                 // Parse Json to serializable data struct..
                 // Create object from Json serialization...
-                FentetixCoreEncryptPrefs loadedPrefs = null;
-
-
-                using (StreamReader file = File.OpenText(filePath))
-                {
-                    JsonSerializer serializer = new JsonSerializer();
-                    loadedPrefs = (FentetixCoreEncryptPrefs)serializer.Deserialize(file, typeof(FentetixCoreEncryptPrefs));
-                }
+                string fileText = File.ReadAllText(filePath);
+                FentetixCoreEncryptPrefs loadedPrefs = JsonConvert.DeserializeObject<FentetixCoreEncryptPrefs>(fileText, jsonConverters);
 
                 if (loadedPrefs != null)
                 {
                     //verify hash
-                    if (CheckHashMatch(loadedPrefs.PrepareSaveData()))
+                    if (CheckHashMatch(fileText))
                     {
                         //all good -- return loaded data
                         return loadedPrefs;

@@ -221,6 +221,7 @@ public class GameLogic : SingletonBehaviour<GameLogic>
             
 
             DeliveryController.Init();
+            MissionController.GenerateInstance();
 
             CoffeeNotificationController.Instance.Init();
             SpecialOfferManager.Instance.Init();
@@ -259,10 +260,12 @@ public class GameLogic : SingletonBehaviour<GameLogic>
         if (!saveLoaded)
         {
             // LoadData is attached alongside OnLoadComplete so the save is filled in when loading
-            // succeeds. The handlers are added without removing first, so a second call after a
-            // reset subscribes them again.
+            // succeeds. Removing first keeps one subscription when a reset loads again.
+            SaveSystem.OnLoadCompleted -= OnLoadComplete;
             SaveSystem.OnLoadCompleted += OnLoadComplete;
+            SaveSystem.OnLoadSuccess -= SaveData.LoadData;
             SaveSystem.OnLoadSuccess += SaveData.LoadData;
+            SaveSystem.OnLoadFailure -= OnLoadFailure;
             SaveSystem.OnLoadFailure += OnLoadFailure;
 
             yield return new WaitForEndOfFrame();

@@ -320,6 +320,7 @@ public class GameScreen : MonoBehaviour
 		CreateConveyorsBasedOnLevel();
 
 		marketerController = new MarketerController();
+		marketerController.AssignShop(SaveData.CurrentShop);
 		marketerController.task.totalTimeRequired = 2.0f;
 		lobby.marketerTaskView.AssignModel(marketerController.task);
 		marketerController.task.OnComplete += GenerateCustomerForStation;
@@ -660,8 +661,7 @@ public class GameScreen : MonoBehaviour
 
 	public void RefreshOutfitsForSource(WearableSource wSource)
 	{
-		// Only a RANDOM source triggers a refresh.
-		if (wSource == WearableSource.RANDOM)
+		if (wSource == WearableSource.EmployeeOutfit || wSource == WearableSource.RANDOM)
 		{
 			RefreshEmployeeOutfits();
 		}

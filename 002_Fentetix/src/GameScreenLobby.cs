@@ -83,6 +83,7 @@ public class GameScreenLobby : MonoBehaviour
 
         GameObject go = Instantiate(abilityButtonsPrefab, abilityButtonRoot.transform);
         abilityView = go.GetComponent<AbilityTimerView>();
+        GameScreen.Instance.SetupAbility(CardManager.GetCardForId(SaveData.CurrentShop.equippedCaptain));
 
         Instantiate(cashierManagerUpgradePrefab, cashierUpgradeRoot.transform);
         Instantiate(conveyorManagerUpgradePrefab, conveyorUpgradeRoot.transform);

@@ -529,9 +529,8 @@ public class GameScreenTutorial : TutorialBehaviour
         // Conveyor
         SetPointerTarget(m_conveyorView.transform, new Vector2(-20,0), 8);
 
-        // The finger hides once the conveyor is not moving. If it is already idle, the finger
-        // hides in the same frame.
-        while (m_conveyor.currState == ConveyorState.Moving)
+        // The finger hides once the player starts the conveyor.
+        while (m_conveyor.currState == ConveyorState.Idle)
         {
             yield return null;
         }

@@ -43,10 +43,19 @@ public class IdleRewardPopup : UIScreenManager.UIScreen
 
     public void OnWatchAd()
     {
+        if (AdsController.IsAdReady(CoffeeAdPlacement.DoubleIdleReward))
+        {
+            AdsController.AdFailedEvent += AdFail;
+            AdsController.AdCompletedEvent += AdComplete;
+            UIScreenManager.Instance.RegisterClickBlockSource("IdleRewardAd");
+            AdsController.ShowAdForPlacement(CoffeeAdPlacement.DoubleIdleReward);
+            return;
+        }
+
         UISimplePopup.Spawn(new UISimplePopup.SimplePopupOptions
         {
             titleTerm = "POPUPS/NO_ADS_TITLE",
-            descTerm = "POPUPs/NO_ADS_DESC",
+            descTerm = "POPUPS/NO_ADS_DESC",
             buttonOptions = new SimpleButtonOptions[1]
             {
                 new SimpleButtonOptions

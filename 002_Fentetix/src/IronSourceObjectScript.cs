@@ -18,11 +18,6 @@ public class IronSourceObjectScript : AdSourceWrapper
 
     private string AdPendingPlacementName = string.Empty; 
 
-    public IronSourceObjectScript()
-    {
-        _Init();
-    }
-
     protected override void _Init()
     {
         base._Init();

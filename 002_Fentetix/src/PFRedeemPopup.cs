@@ -94,6 +94,13 @@ public class PFRedeemPopup : UIScreenManager.UIScreen
             value += chest.Value;
             SaveData.Instance.FreeChests[chest.Key] = value;
         }
+
+        foreach (KeyValuePair<string, ObscuredTypes.ObscuredInt> storeItem in m_currBundle.storeItems)
+        {
+            ObscuredTypes.ObscuredInt value = 0;
+            SaveData.Instance.FreeStoreItems.TryGetValue(storeItem.Key, out value);
+            SaveData.Instance.FreeStoreItems[storeItem.Key] = value + storeItem.Value;
+        }
         if (SaveData.Instance.RedemptionBundles.Count > 0)
         {
             ShowNextGroup();

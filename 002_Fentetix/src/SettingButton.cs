@@ -56,14 +56,9 @@ public class SettingButton : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// OnToggleChange already invokes OnToggle, so a press through this method fires the event
-    /// twice.
-    /// </summary>
     public void OnButton()
     {
         OnToggleChange();
-        OnToggle.Invoke();
     }
 
     public void OnSliderChange()
@@ -114,12 +109,14 @@ public class SettingButton : MonoBehaviour
             PlayerPrefs.SetFloat(playerPrefsKey, v);
         }
 
-        // Only the keys "Music" and "SFX" reach the audio categories; other keys are just stored.
+        // Only the keys "Music" and "SFX" reach the audio categories; SoundManager then re-reads
+        // its volumes from those same keys.
         if (playerPrefsKey == "Music") {
             AudioController.SetCategoryVolume("Music", v);
         } else if (playerPrefsKey == "SFX") {
             AudioController.SetCategoryVolume("SFX", v);            
         }
+        SoundManager.Instance.initVolumes();
     }
 
     // Odin

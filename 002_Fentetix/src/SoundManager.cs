@@ -49,9 +49,9 @@ public class SoundManager : SingletonBehaviour<SoundManager>
     [ShowInInspector] float m_musicVolume = 1;
     [ShowInInspector] float m_voVolume = 1;
 
-    public const string sfxKey = "AudioSoundEffectVolume";
+    public const string sfxKey = "SFX";
     public const string voKey = "AudioVoiceOverVolume";
-    public const string musicKey = "AudioMusicVolume";
+    public const string musicKey = "Music";
 
     const float c_musicFadeTime = 1; //in seconds
     /// <summary>
@@ -188,6 +188,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
     
     void Start()
     {
+        initVolumes();
     }
 
     void OnApplicationPause(bool isPaused) {

@@ -39,7 +39,7 @@ public class SpineAssetCache : SingletonBehaviour<SpineAssetCache>
         Material materialToUse = null;
         SpinePackage spinePackage = null;
 
-        if (characterType == CharacterType.Captain)
+        if (characterType == CharacterType.Employee)
         {
             for (int i = 0; i < 5; i++)
             {

@@ -129,7 +129,7 @@ public abstract class SpriteDataMapping<T> : ScriptableObject where T : Scriptab
     }
 
     /// <summary>
-    /// Returns null for unknown names. MissingAssetIcon is not used here.
+    /// Unknown names fall back to BackupFetch (null by default). MissingAssetIcon is not used here.
     /// </summary>
     public Sprite GetIcon(string assetName)
     {
@@ -137,7 +137,7 @@ public abstract class SpriteDataMapping<T> : ScriptableObject where T : Scriptab
         {
             return IconDict[assetName];
         }
-        return null;
+        return BackupFetch(assetName);
     }
 }
 

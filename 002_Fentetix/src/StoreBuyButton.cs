@@ -33,49 +33,47 @@ public class StoreBuyButton : MonoBehaviour
         // Check if we have free items
         ObscuredInt numFree = 0;
         SaveData.Instance.FreeStoreItems.TryGetValue(buyType.ToString(), out numFree);
-        // A free grant is used up instead of gems and gives no reward in this method.
+        // A free grant is used up instead of gems and gives the same reward.
         if (numFree > 0)
         {
             SaveData.Instance.FreeStoreItems[buyType.ToString()] = numFree - 1;
         }
-        else
+
+        // Cost
+        Structs.CostRewardStruct storeItemInfo = BuyTypeToGemInfo(buyType);
+        bool gemsSpent = numFree > 0 || CurrencyManager.Spend(ResourceType.moongem, storeItemInfo.costValue, buyType.ToString(), true);
+
+        if (gemsSpent) 
         {
-            // Cost
-            Structs.CostRewardStruct storeItemInfo = BuyTypeToGemInfo(buyType);
-            bool gemsSpent = CurrencyManager.Spend(ResourceType.moongem, storeItemInfo.costValue, buyType.ToString(), true);
-
-            if (gemsSpent) 
+            // A resourceValue that names a ResourceType gives that resource; any other value
+            // gives idle cash instead.
+            if (Enum.IsDefined(typeof(ResourceType), buyType.resourceValue)) 
             {
-                // A resourceValue that names a ResourceType gives that resource; any other value
-                // gives idle cash instead.
-                if (Enum.IsDefined(typeof(ResourceType), buyType.resourceValue)) 
-                {
-                    // Give reward
-                    ResourceType resType = (ResourceType)Enum.Parse(typeof(ResourceType), buyType.resourceValue);
-                    CurrencyManager.Earn(resType, storeItemInfo.rewardValue, buyType.ToString());
+                // Give reward
+                ResourceType resType = (ResourceType)Enum.Parse(typeof(ResourceType), buyType.resourceValue);
+                CurrencyManager.Earn(resType, storeItemInfo.rewardValue, buyType.ToString());
 
-                    // Start pop
-                    ResourceGainPopup.ShowResourceGain(storeItemInfo.rewardValue, resType, Rarity.common);
-                }
-                else
-                {
-                    // Give reward
-                    double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
-                    double timeMult = buyType.timeMultiplier;
-                    SaveData.Instance.currShopCurrency += cashRate * timeMult;
+                // Start pop
+                ResourceGainPopup.ShowResourceGain(storeItemInfo.rewardValue, resType, Rarity.common);
+            }
+            else
+            {
+                // Give reward
+                double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
+                double timeMult = buyType.timeMultiplier;
+                SaveData.Instance.currShopCurrency += cashRate * timeMult;
 
-                    // Spawn particles
-                    Sprite shopIcon = UICommonSprites.Instance.GetSpriteForStringType(buyType.resourceValue);
-                    FlowParticleManager.SpawnFlowParticleExplosion(
-                        costText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, shopIcon,
-                        new FlowParticleOptions() {
-                            sequenceNumber = 10,
-                            size = 40.0f,
-                            sequenceDelay = 0.0f
-                        },
-                        null
-                    );
-                }
+                // Spawn particles
+                Sprite shopIcon = UICommonSprites.Instance.GetSpriteForStringType(buyType.resourceValue);
+                FlowParticleManager.SpawnFlowParticleExplosion(
+                    costText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, shopIcon,
+                    new FlowParticleOptions() {
+                        sequenceNumber = 10,
+                        size = 40.0f,
+                        sequenceDelay = 0.0f
+                    },
+                    null
+                );
             }
         }
     }

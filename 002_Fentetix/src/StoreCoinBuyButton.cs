@@ -32,34 +32,32 @@ public class StoreCoinBuyButton : MonoBehaviour
         // Check if we have free items
         ObscuredInt numFree = 0;
         SaveData.Instance.FreeStoreItems.TryGetValue(buyType.ToString(), out numFree);
-        // Free grants are used up before gems, and this path gives no cash.
+        // Free grants are used up before gems and give the same cash.
         if (numFree > 0) 
         {
             SaveData.Instance.FreeStoreItems[buyType.ToString()] = numFree - 1;
         }
-        else
+
+        int cost = CoinBuyTypeToGemCost(buyType);
+        bool gemsSpent = numFree > 0 || CurrencyManager.Spend(ResourceType.moongem, cost, buyType.ToString(), true);
+
+        if (gemsSpent) 
         {
-            int cost = CoinBuyTypeToGemCost(buyType);
-            bool gemsSpent = CurrencyManager.Spend(ResourceType.moongem, cost, buyType.ToString(), true);
+            // Spawn particles
+            FlowParticleManager.SpawnFlowParticleExplosion(
+                moonGemCostText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, UICommonSprites.Instance.cashSprite,
+                new FlowParticleOptions() {
+                    sequenceNumber = 10,
+                    size = 40.0f,
+                    sequenceDelay = 0.0f
+                },
+                null
+            );
 
-            if (gemsSpent) 
-            {
-                // Spawn particles
-                FlowParticleManager.SpawnFlowParticleExplosion(
-                    moonGemCostText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, UICommonSprites.Instance.cashSprite,
-                    new FlowParticleOptions() {
-                        sequenceNumber = 10,
-                        size = 40.0f,
-                        sequenceDelay = 0.0f
-                    },
-                    null
-                );
-
-                // Give reward
-                double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
-                double timeMult = buyType.timeMultiplier;
-                SaveData.Instance.currShopCurrency += cashRate * timeMult;
-            }
+            // Give reward
+            double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
+            double timeMult = buyType.timeMultiplier;
+            SaveData.Instance.currShopCurrency += cashRate * timeMult;
         }
 
         // Called after every press so the cost label and free-grant count stay up to date.

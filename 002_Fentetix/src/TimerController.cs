@@ -171,7 +171,7 @@ public class TimerController : SingletonBehaviour<TimerController>
 			{
 				TimerClass timer = timers[timerName];
 				timer.isRunning = true;
-				StartCoroutine(_timerCallbackManager(timerName));
+				timer.timerInstance = StartCoroutine(_timerCallbackManager(timerName));
 			}
 		}
 		//problem, no timer with that name exists
@@ -183,8 +183,6 @@ public class TimerController : SingletonBehaviour<TimerController>
 		if (timers.ContainsKey (timerName)) {
 			TimerClass timer = timers [timerName];
 			timer.isRunning = false;
-			// timerInstance is never assigned, so the loop ends only when it next checks
-			// isRunning.
 			if (timer.timerInstance != null) {
 				StopCoroutine (timer.timerInstance);
 			}

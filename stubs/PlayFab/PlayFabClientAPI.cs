@@ -286,6 +286,16 @@ namespace PlayFab
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
+            // The one function with something behind it here is the server's clock.
+            if (request.FunctionName == "UnixCheck")
+            {
+                Call("ExecuteCloudScript", true, me => new ExecuteCloudScriptResult
+                {
+                    Logs = new List<LogStatement>(),
+                    FunctionResult = new Newtonsoft.Json.Linq.JObject { ["unixtime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() }
+                }, resultCallback, errorCallback, customData);
+                return;
+            }
             Call("ExecuteCloudScript", true, me => new ExecuteCloudScriptResult
             {
                 Logs = new List<LogStatement>(),

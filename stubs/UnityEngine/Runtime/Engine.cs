@@ -71,10 +71,18 @@ namespace UnityEngine.StandIn
             finally { inFrame = false; }
         }
 
+        // A frame takes at least this much real time, so work the game hands to its own threads (the save
+        // load) finishes within the game time it would on a device; frames still run up to ~30x faster.
+        public const int MinFrameMilliseconds = 1;
+
         public static void Run(float seconds)
         {
             int n = (int)Math.Ceiling(seconds / FrameStep - 1e-3);
-            for (int i = 0; i < n; i++) Step();
+            for (int i = 0; i < n; i++)
+            {
+                Step();
+                System.Threading.Thread.Sleep(MinFrameMilliseconds);
+            }
         }
 
         public static bool RunUntil(Func<bool> condition, float maxSeconds)

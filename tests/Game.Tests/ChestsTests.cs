@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ChestsTests
+    {
+        static JObject Save(string data)
+        {
+            string newest = Directory.GetFiles(data, "fentetix*.json").OrderBy(File.GetLastWriteTimeUtc).Last();
+            return JObject.Parse(File.ReadAllText(newest));
+        }
+
+        static readonly string[] OpenLargeChest =
+        {
+            "wait 15", "call CurrencyManager.Earn moongem 400 test",
+            "call UIScreenManager.Show ChestInfoPopup", "wait 1", "call ChestInfoPopup.AssignData Large",
+            "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton", "wait 3",
+            "call ChestAnimation.OnButtonTap", "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2",
+        };
+
+        static string RunAfterLargeChest(string data, params string[] commands)
+        {
+            return PlayerRun.Run(data, OpenLargeChest.Concat(commands).Concat(new[] { "quit" }).ToArray());
+        }
+
+        [Fact]
+        public void OpeningASmallChestSpendsItsTokenAndGrantsItsDrops()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1",
+                "call ChestInfoPopup.AssignData Small", "look", "call ChestInfoPopup.OnBuyButton", "wait 2",
+                "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
+
+            Assert.Contains("ChestInfoPopup/costText: 1", output);
+            JObject save = Save(data);
+            Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
+            Assert.InRange((int)save["_resourceCount"]["moonbit"], 50, 100);
+            Assert.Equal(1.0, (double)save["recordList"]["SmallGiftsOpened"]);
+        }
+
+        [Fact]
+        public void UpgradingACaptainSpendsItsCardsAndRaisesItsLevel()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = RunAfterLargeChest(data, "call CaptainsCornerItemView.OnInfo", "wait 1",
+                "call CaptainInfoScreen.OnUpgrade", "wait 1", "look");
+
+            Assert.Contains("CaptainInfoScreen/BannerLevelText: Level 2", output);
+            JToken ann = Save(data)["cardSaveData"]["captain_ann"];
+            Assert.Equal(2, (int)ann["level"]);
+            Assert.InRange((int)ann["count"], 3, 7); // 5..9 copies from the chest, 2 spent on rare level 1 -> 2
+        }
+
+        [Fact]
+        public void UsingACaptainEquipsItInTheCurrentShop()
+        {
+            string data = PlayerRun.NewDataFolder();
+            RunAfterLargeChest(data, "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1");
+
+            JObject save = Save(data);
+            Assert.Equal("captain_ann", (string)save["shops"][(string)save["lastShopID"]]["equippedCaptain"]);
+        }
+
+        [Fact]
+        public void TheEquippedCaptainsAbilityRunsOnceAndSetsItsCooldown()
+        {
+            string data = PlayerRun.NewDataFolder();
+            RunAfterLargeChest(data, "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1");
+
+            // A second tap while the ability runs must not start it again (the duration would restart at 25 s).
+            string output = PlayerRun.Run(data, "wait 15", "call AbilityTimerView.OnAbilityButton", "wait 3",
+                "call AbilityTimerView.OnAbilityButton", "wait 1", "look", "quit");
+
+            Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[01]s", output);
+            Assert.Equal(300f, (float)Save(data)["abilityCooldowns"]["instant_ordering"]);
+        }
+
+        [Fact]
+        public void AStarterChestDeliveryArrivesAndOpens()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 1", "call UIShowChestInfo.ShowChestInfo",
+                "wait 1", "call ChestInfoPopup.OnBuyButton", "wait 5", "call UIDeliveryPackageView.CollectClick",
+                "wait 1", "quit");
+            Assert.Equal(0.0, (double)Save(data)["recordList"]["BitChestsOpened"]);
+
+            PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 30", "call UIDeliveryPackageView.CollectClick",
+                "wait 2", "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
+
+            JObject save = Save(data);
+            Assert.Equal(1.0, (double)save["recordList"]["BitChestsOpened"]);
+            Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
+            Assert.InRange((int)save["_resourceCount"]["bow"], 3, 5);
+        }
+
+        [Fact]
+        public void ClaimingTheDailyRewardPaysDayOneOnce()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string now = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
+            string output = PlayerRun.Run(data, "wait 15", "call PFServerTime.SetupServerTime " + now,
+                "call UIScreenManager.Show DailyRewardScreen", "wait 1", "call DailyRewardScreen.ClaimReward",
+                "wait 1", "call DailyRewardScreen.ClaimReward", "wait 1", "look", "quit");
+
+            Assert.Contains("ResourceGainPopup/countText: +50", output);
+            JObject save = Save(data);
+            Assert.Equal(50, (int)save["_resourceCount"]["moonbit"]);
+            Assert.Equal(1, (int)save["NumDailyRewardCollected"]);
+        }
+
+        [Theory]
+        [InlineData(ResourceType.bow, 3, 5)]
+        [InlineData(ResourceType.captaincard, 1, 3)]
+        public void ARollCoversItsWholeRangeMaxIncluded(ResourceType type, int min, int max)
+        {
+            var roll = new ChestRollData { resourceType = type, stackMin = min, stackMax = max, dropSpecificName = true, specificDropName = "captain_joe" };
+            var seen = new HashSet<int>();
+            UnityEngine.Random.InitState(7);
+            for (int i = 0; i < 200; i++)
+            {
+                var resources = new Dictionary<ResourceType, int>();
+                var cards = new Dictionary<string, int>();
+                roll.GetDrop(resources, new Dictionary<string, int>(), cards);
+                seen.Add(type == ResourceType.captaincard ? cards["captain_joe"] : resources[type]);
+            }
+
+            Assert.Equal(Enumerable.Range(min, max - min + 1), seen.OrderBy(x => x));
+        }
+
+        [Fact]
+        public void AWeightedDropNeverPicksAZeroWeightChild()
+        {
+            var drop = new ChestDropData
+            {
+                dropStyle = ChestDropData.DropStyle.WeightedSelect,
+                childSelectCount = 50,
+                childDrops = new List<ChestRollDataWeighted>
+                {
+                    new ChestRollDataWeighted { resourceType = ResourceType.bow, stackMin = 1, stackMax = 1, multiSelectWeight = 0f },
+                    new ChestRollDataWeighted { resourceType = ResourceType.scarf, stackMin = 1, stackMax = 1, multiSelectWeight = 1f },
+                },
+            };
+            var resources = new Dictionary<ResourceType, int>();
+            UnityEngine.Random.InitState(3);
+            drop.GetDrops(resources, new Dictionary<string, int>(), new Dictionary<string, int>());
+
+            Assert.False(resources.ContainsKey(ResourceType.bow));
+            Assert.Equal(50, resources[ResourceType.scarf]);
+        }
+
+        [Theory]
+        [InlineData(1, 1, 2, false)]   // level 1 needs 2 copies
+        [InlineData(1, 2, 2, true)]
+        [InlineData(2, 4, 4, true)]    // level 2 needs 4
+        [InlineData(6, 99, 0, false)]  // past the last common level
+        public void CardUpgradeCostsFollowTheRarityTable(int level, int count, int expectedCost, bool canUpgrade)
+        {
+            CardGameBalance.Instance.LevelRequirements["common"] = new List<int> { 0, 2, 4, 10, 20, 50 };
+            var card = new CardData { id = "t", rarity = Rarity.common, saveData = new CardSaveData { level = level, count = count } };
+
+            Assert.Equal(expectedCost, card.CountForUpgrade());
+            Assert.Equal(canUpgrade, card.CanUpgrade());
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EventsTests
+    {
+        static JObject NewestSave(string data)
+        {
+            string file = new DirectoryInfo(data).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
+            return JObject.Parse(File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void CraneCatchesAPrizeAndTheCrazeEndsPayingItOut()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowClawPopup", "wait 1",
+                "call CraneGamePopup.SpendToken", "wait 3",
+                "call CraneEventScript.OnCraneTapped", "call CraneEventScript.OnCraneTapped", "wait 4", "look",
+                "call ClaimPopup.ClaimPrize", "wait 5", "look", "call CraneEventScript.OnCraneTapped", "quit");
+
+            Assert.Contains("ClaimPopup/Quantity: x3", output);
+            Assert.Contains("UICanvas/MainGUI/moonGemText: 3", output);
+            Assert.Contains("no live CraneEventScript", output);
+            Assert.DoesNotContain("Exception", output);
+            JObject save = NewestSave(data);
+            Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
+            Assert.Equal(1.0, (double)save["recordList"]["CrazeEventsPlayed"]);
+        }
+
+        [Fact]
+        public void MissedCatchOffersATryAgainThatNeedsATokenAndClosingEndsTheCraze()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call MainGUI.ShowClawPopup", "wait 1",
+                "call CraneGamePopup.SpendToken", "wait 3",
+                "call CraneEventScript.OnCraneTapped", "wait 1", "call CraneEventScript.OnCraneTapped", "wait 3",
+                "look", "call CraneGamePopup.SpendToken", "wait 1", "look",
+                "call UISimplePopup.TransitionOut", "wait 1", "call CraneGamePopup.CheckIfEndingCraze",
+                "call CraneGamePopup.RemoveSelf", "wait 4", "call CraneEventScript.OnCraneTapped", "look", "quit");
+
+            Assert.Contains("CraneGamePopup/SilverTokenQuantity: 0/3", output);
+            Assert.Contains("screen: SimplePopup", output);
+            Assert.Contains("no live CraneEventScript", output);
+            Assert.DoesNotContain("moonGemText: 3", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void PlayingACrazeProgressesItsMissionAndTheGoalsSurviveARestart()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "call MainGUI.ShowClawPopup", "wait 1", "call CraneGamePopup.SpendToken", "wait 3", "quit");
+            string output = PlayerRun.Run(data, "wait 15", "quit");
+
+            Assert.DoesNotContain("Exception", output);
+            var goals = (JArray)NewestSave(data)["missionGoals"];
+            Assert.Equal(new[] { "TotalMoneyEarned", "CrazeEventsPlayed", "BitChestsOpened" }, goals.Select(g => (string)g["enumID"]));
+            JToken craze = goals[1];
+            Assert.Equal(1, (int)craze["progress"]);
+            Assert.False((bool)craze["rewardCollected"]);
+        }
+
+        class Missions : MissionController
+        {
+            protected override void _Init() { }
+        }
+
+        [Fact]
+        public void RandomGoalsComeFromTheRepeatableGoalsAtEveryDifficulty()
+        {
+            CoffeeRecord.ListRecords();
+            var missions = new Missions();
+            var rolled = new HashSet<string>();
+            for (int seed = 0; seed < 200; seed++)
+            {
+                UnityEngine.Random.InitState(seed);
+                MissionGoal goal = missions.GenerateRandomGoal();
+                Assert.NotEqual("CaptainAbilitiesUses", goal.enumID);
+                rolled.Add(goal.enumID + goal.difficultyIndex);
+            }
+            foreach (string name in new[] { "TotalMoneyEarned", "CrazeEventsPlayed", "MoonDripsCollected", "BitChestsOpened", "RewardedVideoAdViews" })
+                for (int level = 1; level <= 3; level++)
+                    Assert.Contains(name + level, rolled);
+        }
+
+        [Theory]
+        [InlineData(0, "TotalMoneyEarned,CrazeEventsPlayed,BitChestsOpened")]
+        [InlineData(1, "CaptainAbilitiesUses,MoonDripsCollected,TotalMoneyEarned")]
+        [InlineData(2, null)]
+        public void PresetGoalsFollowTheMissionsCompleted(int completed, string expected)
+        {
+            CoffeeRecord.ListRecords();
+            MissionGoal[] preset = GoalDataSO.Instance.GetPresetGoals(completed);
+            Assert.Equal(expected, preset == null ? null : string.Join(",", preset.Select(g => g.enumID)));
+        }
+
+        [Theory]
+        [InlineData(0, 600, 600, false)]
+        [InlineData(600, 1500, 1000, true)]
+        public void MoneyGoalAccumulatesRecordGainsUpToItsRequirement(int previous, int current, int progress, bool complete)
+        {
+            CoffeeRecord.ListRecords();
+            var goal = new MissionGoal("TotalMoneyEarned", 1) { progress = previous };
+            goal.CheckProgress(previous, current);
+            Assert.Equal(progress, goal.progress);
+            Assert.Equal(complete, goal.IsComplete());
+        }
+
+        [Theory]
+        [InlineData(0, 1000)]
+        [InlineData(3, 10000000)]
+        [InlineData(4, null)]
+        public void DifficultyBelowTheLowestIsRaisedAndAboveTheHighestHasNoData(int level, int? required)
+        {
+            CoffeeRecord.ListRecords();
+            GoalDifficultyData difficulty = GoalDataSO.Instance.GetDataForName("TotalMoneyEarned").GetDifficultyData(level);
+            Assert.Equal(required, difficulty?.amountRequired);
+        }
+
+        [Fact]
+        public void RecordsRoundTripThroughTheirSerialisedListAndUnknownNamesThrow()
+        {
+            CoffeeRecord.ListRecords();
+            RecordsController.SetRecord(CoffeeRecord.BitChestsOpened, 4, false);
+            Dictionary<string, double> saved = RecordsController.GenerateSerializedLists(0);
+            Assert.Equal(4, saved["BitChestsOpened"]);
+            Assert.Contains("AdViews", saved.Keys);
+
+            RecordsController.SetRecord(CoffeeRecord.BitChestsOpened, 9, false);
+            RecordsController.Deserialize(new Dictionary<string, double> { { "MoonDripsCollected", 2 } });
+            Assert.Equal(0, RecordsController.GetRecord(CoffeeRecord.BitChestsOpened));
+            Assert.Equal(2, RecordsController.GetRecordInt(CoffeeRecord.MoonDripsCollected));
+
+            RecordsController.Deserialize(saved);
+            Assert.Equal(4, RecordsController.GetRecordInt(CoffeeRecord.BitChestsOpened));
+            Assert.Throws<KeyNotFoundException>(() => RecordsController.Deserialize(new Dictionary<string, double> { { "NoSuchRecord", 1 } }));
+        }
+    }
+}

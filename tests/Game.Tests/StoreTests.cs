@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoreTests
+    {
+        static JObject NewestSave(string data)
+        {
+            string file = new DirectoryInfo(data).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name).Last().FullName;
+            return JObject.Parse(File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void StoreShowsTheCostAndRewardOfEveryItem()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call MainGUI.ShowStore", "wait 1", "look", "quit");
+
+            Assert.Contains("screen: StoreScreen", output);
+            Assert.Contains("StoreScreen/GoldTokensSmall/costText: 50", output);
+            Assert.Contains("StoreScreen/GoldTokensSmall/itemText: 3", output);
+            Assert.Contains("StoreScreen/GoldTokensMedium/costText: 150", output);
+            Assert.Contains("StoreScreen/GoldTokensMedium/itemText: 10", output);
+            Assert.Contains("StoreScreen/GoldTokensLarge/costText: 350", output);
+            Assert.Contains("StoreScreen/GoldTokensLarge/itemText: 25", output);
+            Assert.Contains("StoreScreen/Coin12Hour/moonGemCostText: 100", output);
+            Assert.Contains("StoreScreen/Coin5Day/moonGemCostText: 500", output);
+            Assert.Contains("StoreScreen/Coin30Day/moonGemCostText: 2000", output);
+        }
+
+        [Fact]
+        public void BuyingAStoreItemWithMoongemsGrantsItAndSpendsTheGems()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call CurrencyManager.Earn moongem 500 DailyReward",
+                "call MainGUI.ShowStore", "wait 1",
+                "call StoreBuyButton.OnBuyButton", "wait 1",
+                "look", "quit");
+
+            Assert.Contains("ResourceGainPopup/countText: +3", output);
+            Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 450", output);
+            JObject save = NewestSave(data);
+            Assert.Equal(450, (int)save["_resourceCount"]["moongem"]);
+            Assert.Equal(3, (int)save["_resourceCount"]["goldenmoontoken"]);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void CoinPackTheGemsCannotPayForSpendsNothing()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call CurrencyManager.Earn moongem 150 DailyReward",
+                "call MainGUI.ShowStore", "wait 1",
+                "call StoreCoinBuyButton.OnBuyButton", "call StoreCoinBuyButton.OnBuyButton", "wait 1",
+                "look", "quit");
+
+            // The second press cannot be paid and sends the player to the gem area instead.
+            Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 50", output);
+            Assert.Equal(50, (int)NewestSave(data)["_resourceCount"]["moongem"]);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void GemPurchaseFailsUnpaidAndGrantsNothing()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call MainGUI.ShowStore", "wait 1",
+                "call StoreScreen.BuyXXSmallGems", "wait 3",
+                "look", "quit");
+
+            Assert.Contains("[Store] InitiatePurchase com.fentetix.idle.tycoon.coffeecraze.moongems_xxsmall", output);
+            Assert.Contains("IAP Fail: PaymentDeclined", output);
+            Assert.Contains("screen: StoreScreen", output);
+            Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 0", output);
+            JObject save = NewestSave(data);
+            Assert.Null(save["_resourceCount"]["moongem"]);
+            Assert.Equal(0, (int)save["recordList"]["IAPsAwarded"]);
+        }
+
+        [Fact]
+        public void IdleRewardAdPaysDoubleOnceAndClosesThePopup()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call UIScreenManager.Show IdleRewardPopup", "call IdleRewardPopup.SetData 1000 3600", "wait 1",
+                "call IdleRewardPopup.OnWatchAd", "wait 2",
+                "call UIScreenManager.ClickBlockSourceCount",
+                "call BarrierView.OnUnlockAdButton", "wait 2",
+                "look", "quit");
+
+            Assert.Contains("[IronSource] showRewardedVideo DoubleIdleReward", output);
+            Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
+            Assert.DoesNotContain("screen: IdleRewardPopup", output.Substring(output.LastIndexOf("> waited")));
+            JObject save = NewestSave(data);
+            Assert.Equal(10 + 2 * 1000, (double)save["_moneyTypes"]["continent1"]);
+            Assert.Equal(2, (int)save["recordList"]["RewardedVideoAdViews"]);
+        }
+
+        [Fact]
+        public void BarrierAdCutsTheUnlockTimeOncePerAd()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call BarrierView.OnUnlockAdButton", "wait 2",
+                "call BarrierView.OnUnlockAdButton", "wait 2",
+                "call UIScreenManager.ClickBlockSourceCount", "quit");
+
+            Assert.Equal(1, output.Split("[IronSource] init").Length - 1);
+            Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
+            JObject save = NewestSave(data);
+            Assert.Equal(-3600, (double)save["shops"]["youngstown"]["stations"][0]["unlockSecondsRemaining"]);
+            Assert.Equal(2, (int)save["recordList"]["AdViews"]);
+        }
+
+        [Theory]
+        [InlineData("CounterUnlockReduction", 100)]
+        [InlineData("DoubleIdleReward", 101)]
+        [InlineData("None", 0)]
+        public void AdPlacementsParseByNameAndNumber(string name, int number)
+        {
+            List<AdPlacements> listed = CoffeeAdPlacement.ListAdPlacements().ToList();
+
+            AdPlacements byName = (AdPlacements)name;
+            Assert.Same(byName, (AdPlacements)number);
+            Assert.Equal(name, byName.ToString());
+            Assert.Equal(AdPlacementType.RewardedVideo, byName.AdType);
+            Assert.Contains(byName, listed);
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("DefaultRewardedVideo")]
+        public void AdCompletionWithAnUnknownPlacementAndNoPendingShowPaysNothing(string placementName)
+        {
+            int completed = 0;
+            Action<AdPlacements> listener = p => completed++;
+            AdsController.AdCompletedEvent += listener;
+            try
+            {
+                AdsController.AdCompleteSuccess(placementName);
+            }
+            finally
+            {
+                AdsController.AdCompletedEvent -= listener;
+            }
+            Assert.Equal(0, completed);
+        }
+
+        [Theory]
+        [InlineData("Coin12Hour", 12 * 60 * 60, "continent1", false)]
+        [InlineData("Coin5Day", 5 * 24 * 60 * 60, "continent1", false)]
+        [InlineData("Coin30Day", 30 * 24 * 60 * 60, "continent1", false)]
+        [InlineData("GoldTokensSmall", 0, "goldenmoontoken", true)]
+        [InlineData("GoldTokensLarge", 0, "goldenmoontoken", true)]
+        public void StoreItemsNameTheirRewardKind(string name, double seconds, string resource, bool givesResource)
+        {
+            StoreItem item = (StoreItem)name;
+
+            Assert.Equal(name, item.ToString());
+            Assert.Equal(seconds, item.timeMultiplier);
+            Assert.Equal(resource, item.resourceValue);
+            Assert.Equal(givesResource, Enum.IsDefined(typeof(ResourceType), item.resourceValue));
+            Assert.Contains(item, StoreItem.ListStoreItems());
+        }
+
+        [Fact]
+        public void UnknownStoreItemNameThrows()
+        {
+            Assert.Throws<KeyNotFoundException>(() => (StoreItem)"Coin1Year");
+        }
+
+        [Theory]
+        [InlineData(99, 0.99)]
+        [InlineData(1299, 12.99)]
+        [InlineData(9999, 99.99)]
+        [InlineData(100, 1.0)]
+        [InlineData(0, 0.0)]
+        [InlineData(-499, 0.0)]
+        public void IapCostInCentsConvertsToPrice(int cents, double price)
+        {
+            Assert.Equal(price, IAPSystem.PurchaseIntToDouble(cents), 6);
+        }
+    }
+}
