@@ -38,42 +38,43 @@ public class StoreBuyButton : MonoBehaviour
         {
             SaveData.Instance.FreeStoreItems[buyType.ToString()] = numFree - 1;
         }
-
-        // Cost
-        Structs.CostRewardStruct storeItemInfo = BuyTypeToGemInfo(buyType);
-        bool gemsSpent = numFree > 0 || CurrencyManager.Spend(ResourceType.moongem, storeItemInfo.costValue, buyType.ToString(), true);
-
-        if (gemsSpent) 
         {
-            // A resourceValue that names a ResourceType gives that resource; any other value
-            // gives idle cash instead.
-            if (Enum.IsDefined(typeof(ResourceType), buyType.resourceValue)) 
-            {
-                // Give reward
-                ResourceType resType = (ResourceType)Enum.Parse(typeof(ResourceType), buyType.resourceValue);
-                CurrencyManager.Earn(resType, storeItemInfo.rewardValue, buyType.ToString());
+            // Cost
+            Structs.CostRewardStruct storeItemInfo = BuyTypeToGemInfo(buyType);
+            bool gemsSpent = numFree > 0 || CurrencyManager.Spend(ResourceType.moongem, storeItemInfo.costValue, buyType.ToString(), true);
 
-                // Start pop
-                ResourceGainPopup.ShowResourceGain(storeItemInfo.rewardValue, resType, Rarity.common);
-            }
-            else
+            if (gemsSpent) 
             {
-                // Give reward
-                double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
-                double timeMult = buyType.timeMultiplier;
-                SaveData.Instance.currShopCurrency += cashRate * timeMult;
+                // A resourceValue that names a ResourceType gives that resource; any other value
+                // gives idle cash instead.
+                if (Enum.IsDefined(typeof(ResourceType), buyType.resourceValue)) 
+                {
+                    // Give reward
+                    ResourceType resType = (ResourceType)Enum.Parse(typeof(ResourceType), buyType.resourceValue);
+                    CurrencyManager.Earn(resType, storeItemInfo.rewardValue, buyType.ToString());
 
-                // Spawn particles
-                Sprite shopIcon = UICommonSprites.Instance.GetSpriteForStringType(buyType.resourceValue);
-                FlowParticleManager.SpawnFlowParticleExplosion(
-                    costText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, shopIcon,
-                    new FlowParticleOptions() {
-                        sequenceNumber = 10,
-                        size = 40.0f,
-                        sequenceDelay = 0.0f
-                    },
-                    null
-                );
+                    // Start pop
+                    ResourceGainPopup.ShowResourceGain(storeItemInfo.rewardValue, resType, Rarity.common);
+                }
+                else
+                {
+                    // Give reward
+                    double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
+                    double timeMult = buyType.timeMultiplier;
+                    SaveData.Instance.currShopCurrency += cashRate * timeMult;
+
+                    // Spawn particles
+                    Sprite shopIcon = UICommonSprites.Instance.GetSpriteForStringType(buyType.resourceValue);
+                    FlowParticleManager.SpawnFlowParticleExplosion(
+                        costText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, shopIcon,
+                        new FlowParticleOptions() {
+                            sequenceNumber = 10,
+                            size = 40.0f,
+                            sequenceDelay = 0.0f
+                        },
+                        null
+                    );
+                }
             }
         }
     }

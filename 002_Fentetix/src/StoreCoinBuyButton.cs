@@ -37,27 +37,28 @@ public class StoreCoinBuyButton : MonoBehaviour
         {
             SaveData.Instance.FreeStoreItems[buyType.ToString()] = numFree - 1;
         }
-
-        int cost = CoinBuyTypeToGemCost(buyType);
-        bool gemsSpent = numFree > 0 || CurrencyManager.Spend(ResourceType.moongem, cost, buyType.ToString(), true);
-
-        if (gemsSpent) 
         {
-            // Spawn particles
-            FlowParticleManager.SpawnFlowParticleExplosion(
-                moonGemCostText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, UICommonSprites.Instance.cashSprite,
-                new FlowParticleOptions() {
-                    sequenceNumber = 10,
-                    size = 40.0f,
-                    sequenceDelay = 0.0f
-                },
-                null
-            );
+            int cost = CoinBuyTypeToGemCost(buyType);
+            bool gemsSpent = numFree > 0 || CurrencyManager.Spend(ResourceType.moongem, cost, buyType.ToString(), true);
 
-            // Give reward
-            double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
-            double timeMult = buyType.timeMultiplier;
-            SaveData.Instance.currShopCurrency += cashRate * timeMult;
+            if (gemsSpent) 
+            {
+                // Spawn particles
+                FlowParticleManager.SpawnFlowParticleExplosion(
+                    moonGemCostText.transform as RectTransform, MainGUI.instance.dismissMoneyFlowTransform, UICommonSprites.Instance.cashSprite,
+                    new FlowParticleOptions() {
+                        sequenceNumber = 10,
+                        size = 40.0f,
+                        sequenceDelay = 0.0f
+                    },
+                    null
+                );
+
+                // Give reward
+                double cashRate = GameCore.GetIdleCashRate(SaveData.CurrentShop.stations, SaveData.CurrentShop.conveyor);
+                double timeMult = buyType.timeMultiplier;
+                SaveData.Instance.currShopCurrency += cashRate * timeMult;
+            }
         }
 
         // Called after every press so the cost label and free-grant count stay up to date.
