@@ -101,7 +101,7 @@ namespace Game.Tests
 
             string[] parts = output.Split("> called UIMapCity.OnUnlockButton");
             Assert.Contains("screen: MapScreen", parts[0]);
-            Assert.Contains("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot/UnlockCost: 1 T", parts[0]);
+            Assert.Contains("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot/UnlockCost: 20", parts[0]);
             Assert.Contains("Mid1/CitySpawnLocation/UIMapCity(Clone)/LockedRoot/UnlockCost: 1 aa", parts[0]);
             Assert.DoesNotContain("screen: MapScreen", parts[1]);
         }

@@ -143,6 +143,8 @@ namespace UnityEngine.StandIn
             {
                 if (b.started || !b.isActiveAndEnabled || !b.enableSent) continue;
                 b.started = true;
+                // As in Unity, an object starting also hears OnApplicationPause(false), after Awake.
+                Messages.CallMessage(b, "OnApplicationPause", false);
                 Messages.CallMessage(b, "Start", null);
             }
         }

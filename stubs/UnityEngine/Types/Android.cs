@@ -1,5 +1,6 @@
 // Stand-in for the UnityEngine Android bridge (AndroidJavaObject/Class, AndroidJNI, AndroidJNIHelper, jvalue):
-// there is no Java side. Calls do nothing and return defaults; a call typed as a Java object returns a blank
+// there is no Java side. Calls do nothing and return defaults (a static call without a result, such as the share
+// sheet's, is printed); a call typed as a Java object returns a blank
 // object, so chained calls reach their default answers instead of failing. The device answers its
 // ANDROID_ID with SystemInfo.deviceUniqueIdentifier.
 using System;
@@ -34,7 +35,10 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => Answer<T>();
-        public void CallStatic(string methodName, params object[] args) { }
+        public void CallStatic(string methodName, params object[] args)
+        {
+            Console.WriteLine("[Android] " + className + "." + methodName + "(" + string.Join(", ", Array.ConvertAll(args, a => a is AndroidJavaObject j ? j.className : a + "")) + ")");
+        }
         public T CallStatic<T>(string methodName, params object[] args)
         {
             // Settings.Secure.getString(resolver, "android_id"): the device's own id.

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class Serving2Tests
+    {
+        static readonly string[] ServeOnce =
+        {
+            "call MarketingManagerUnlockView.OnSignClick", "wait 3",
+            "call CounterView.OnStationTapFTE", "wait 8",
+            "call ConveyorView.OnConveyorClick", "wait 10",
+        };
+
+        static readonly string[] UpgradeBarista =
+        {
+            "call CounterView.UpgradeMachine", "wait 0.5",
+            "call UpgradePopup.OnUpgradeClick", "call UpgradePopup.OnCloseButton", "wait 1.5",
+        };
+
+        static string[] Play(params IEnumerable<string>[] parts)
+        {
+            return new[] { "wait 15", "call BarrierView.UnlockCash", "wait 2" }.Concat(parts.SelectMany(p => p)).ToArray();
+        }
+
+        static JObject NewestSave(string data)
+        {
+            string file = new DirectoryInfo(data).GetFiles("fentetix*.json").OrderByDescending(f => f.LastWriteTimeUtc).First().FullName;
+            return JObject.Parse(File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void PrestigeSpendsItsCostResetsTheShopRaisesTheLevelAndPaysGems()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(ServeOnce, new[]
+            {
+                "call MainGUI.ShowMap", "wait 1", "call UIMapCity.ShowPrestigePopup", "wait 1",
+                "call PrestigePopup.OnPrestigeButton", "wait 2", "look",
+                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "look", "quit",
+            }));
+
+            string[] parts = output.Split("> called PrestigeAnimation.OnBackgroundClick");
+            Assert.Contains("screen: PrestigeAnimation", parts[0]);
+            Assert.DoesNotContain("screen: PrestigeAnimation", parts[1]);
+            Assert.DoesNotContain("Station(Clone)/laneNumberText", parts[1]);
+            JObject save = NewestSave(data);
+            JObject shop = (JObject)save["shops"]["youngstown"];
+            Assert.Equal(1, (int)shop["prestigeLevel"]);
+            Assert.False((bool)shop["stations"][0]["isUnlocked"]);
+            Assert.Equal(25, (int)save["_resourceCount"]["moongem"]);
+        }
+
+        [Fact]
+        public void BuyingAShopOnTheMapAndTappingItMovesThePlayerThere()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(ServeOnce, new[]
+            {
+                "call MainGUI.ShowMap", "wait 1", "look", "call UIMapCity#1.OnUnlockButton", "wait 1", "look",
+                "call UIMapCity#1.OnUnlockButton", "wait 15", "look", "quit",
+            }));
+
+            string[] parts = output.Split("> called UIMapCity#1.OnUnlockButton");
+            Assert.Contains("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot/UnlockCost: 20", parts[0]);
+            Assert.DoesNotContain("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot", parts[1]);
+            Assert.DoesNotContain("screen: MapScreen", parts[2]);
+            JObject save = NewestSave(data);
+            Assert.Equal("paris", (string)save["lastShopID"]);
+            Assert.Equal(0, (double)save["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
+        public void TheMoonAdvancesWithPlayAndItsGemDripUnlocksAStationWithGems()
+        {
+            // A new save has never been saved, so its first load counts a long absence: the moon has
+            // gone round (a silver token for the craze) and the gem drip is full.
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1", "look", "wait 60", "look",
+                "call MapScreen.RemoveSelf", "call MainGUI.ShowBoutique", "wait 1", "call UIMoonGemDripTimer.CollectMoonDrip",
+                "wait 2", "look", "call BoutiqueScreen.RemoveSelf", "wait 1", "call BarrierView.UnlockGems", "wait 2", "look", "quit");
+
+            string[] parts = output.Split("> waited 60 s");
+            string before = parts[0].Split('\n').First(l => l.Contains("MoonTracker/NextBeaconTimerText"));
+            string after = parts[1].Split('\n').First(l => l.Contains("MoonTracker/NextBeaconTimerText"));
+            Assert.NotEqual(before, after);
+            Assert.Contains("BoutiqueScreen/MoongemDrip/timerText: 3<size=70%>H </size>59<size=70%>M </size>", output);
+            Assert.Contains("Station(Clone)/laneNumberText: 1", output.Split("> called BarrierView.UnlockGems")[1]);
+            JObject save = NewestSave(data);
+            Assert.Equal(5, (int)save["_resourceCount"]["moongem"]);
+            Assert.Equal(1, (int)save["_resourceCount"]["silvermoontoken"]);
+            Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
+        public void HiringEveryManagerRunsTheShopWithoutTaps()
+        {
+            var loops = Enumerable.Range(0, 8).SelectMany(i => i < 5 ? ServeOnce.Concat(UpgradeBarista) : ServeOnce);
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(loops, new[]
+            {
+                "call AutomateStationWidget.OnCashierAutomateButton", "wait 1", "call UnlockManagerPopup.UnlockClick", "wait 2",
+                "call CounterView.UnlockManagerClicked", "wait 1", "call UnlockManagerPopup.UnlockClick", "wait 2",
+                // The tutorial shows the conveyor manager once the player starts the conveyor again holding half its cost.
+                "wait 10", "call ConveyorView.OnConveyorClick", "wait 20", "call ConveyorView.OnConveyorClick", "wait 10",
+                "call AutomateStationWidget.OnConveyorAutomateButton", "wait 1", "call UnlockManagerPopup.UnlockClick", "wait 2",
+                "look", "wait 60", "look", "quit",
+            }));
+
+            string[] parts = output.Split("> waited 60 s");
+            Assert.Contains("UICanvas/MainGUI/idleCashText: 250/s", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 479", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 1.50 K", parts[1]);
+            JObject shop = (JObject)NewestSave(data)["shops"]["youngstown"];
+            Assert.True((bool)shop["stations"][0]["isAutomated"]);
+            Assert.True((bool)shop["conveyor"]["isAutomated"]);
+        }
+    }
+}
