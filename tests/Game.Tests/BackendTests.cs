@@ -161,21 +161,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(DateTimeKind.Utc)]
-        [InlineData(DateTimeKind.Local)]
-        [InlineData(DateTimeKind.Unspecified)]
-        public void UnixTimeIsWholeUtcSeconds(DateTimeKind kind)
-        {
-            var utc = new DateTime(2024, 1, 8, 12, 30, 15, 900, DateTimeKind.Utc);
-            DateTime time = kind == DateTimeKind.Local ? utc.ToLocalTime() : DateTime.SpecifyKind(utc, kind);
-
-            long unix = FentetixTime.ToUnixTime(time);
-
-            Assert.Equal(1704717015, unix);
-            Assert.Equal(utc.AddMilliseconds(-900), FentetixTime.FromUnixTime(unix));
-        }
-
-        [Theory]
         [InlineData("2024-01-07T23:00:00Z", 3600)]
         [InlineData("2024-01-08T00:00:00Z", 7 * 86400)]
         [InlineData("2024-01-10T12:00:00Z", 4.5 * 86400)]

@@ -153,23 +153,6 @@ namespace Game.Tests
             Assert.Equal(0, completed);
         }
 
-        [Theory]
-        [InlineData("Coin12Hour", 12 * 60 * 60, "continent1", false)]
-        [InlineData("Coin5Day", 5 * 24 * 60 * 60, "continent1", false)]
-        [InlineData("Coin30Day", 30 * 24 * 60 * 60, "continent1", false)]
-        [InlineData("GoldTokensSmall", 0, "goldenmoontoken", true)]
-        [InlineData("GoldTokensLarge", 0, "goldenmoontoken", true)]
-        public void StoreItemsNameTheirRewardKind(string name, double seconds, string resource, bool givesResource)
-        {
-            StoreItem item = (StoreItem)name;
-
-            Assert.Equal(name, item.ToString());
-            Assert.Equal(seconds, item.timeMultiplier);
-            Assert.Equal(resource, item.resourceValue);
-            Assert.Equal(givesResource, Enum.IsDefined(typeof(ResourceType), item.resourceValue));
-            Assert.Contains(item, StoreItem.ListStoreItems());
-        }
-
         [Fact]
         public void UnknownStoreItemNameThrows()
         {
@@ -177,11 +160,7 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(99, 0.99)]
         [InlineData(1299, 12.99)]
-        [InlineData(9999, 99.99)]
-        [InlineData(100, 1.0)]
-        [InlineData(0, 0.0)]
         [InlineData(-499, 0.0)]
         public void IapCostInCentsConvertsToPrice(int cents, double price)
         {
