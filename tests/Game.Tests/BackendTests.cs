@@ -17,11 +17,6 @@ namespace Game.Tests
             return Directory.GetFiles(data, "fentetix*.json").OrderBy(File.GetLastWriteTimeUtc).ToArray();
         }
 
-        static JObject NewestSave(string data)
-        {
-            return JObject.Parse(File.ReadAllText(SaveFiles(data).Last()));
-        }
-
         [Fact]
         public void VolumeAndToggleSettingsPersistAcrossARestart()
         {
@@ -80,7 +75,7 @@ namespace Game.Tests
             // The cloud copy was taken before the unlock spent the 10 cash.
             string afterLoad = output.Substring(output.IndexOf("called PFCloudSave.DangerousForceLoad"));
             Assert.Contains("UICanvas/MainGUI/cashText: 10", afterLoad);
-            Assert.Equal(10.0, (double)NewestSave(data)["_moneyTypes"]["continent1"]);
+            Assert.Equal(10.0, (double)PlayerRun.NewestSave(data)["_moneyTypes"]["continent1"]);
         }
 
         [Fact]
@@ -94,7 +89,7 @@ namespace Game.Tests
             Assert.DoesNotContain("GetInventory", output);
             Assert.DoesNotContain("screen: PFRedeemPopup", output);
             Assert.Contains("> quit", output);
-            Assert.Empty(NewestSave(data)["RedemptionBundles"]);
+            Assert.Empty(PlayerRun.NewestSave(data)["RedemptionBundles"]);
         }
 
         [Fact]

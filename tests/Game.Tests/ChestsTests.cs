@@ -9,12 +9,6 @@ namespace Game.Tests
 {
     public class ChestsTests
     {
-        static JObject Save(string data)
-        {
-            string newest = Directory.GetFiles(data, "fentetix*.json").OrderBy(File.GetLastWriteTimeUtc).Last();
-            return JObject.Parse(File.ReadAllText(newest));
-        }
-
         static readonly string[] OpenLargeChest =
         {
             "wait 15", "call CurrencyManager.Earn moongem 400 test",
@@ -37,7 +31,7 @@ namespace Game.Tests
                 "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
 
             Assert.Contains("ChestInfoPopup/costText: 1", output);
-            JObject save = Save(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
             Assert.InRange((int)save["_resourceCount"]["moonbit"], 50, 100);
             Assert.Equal(1.0, (double)save["recordList"]["SmallGiftsOpened"]);
@@ -51,7 +45,7 @@ namespace Game.Tests
                 "call CaptainInfoScreen.OnUpgrade", "wait 1", "look");
 
             Assert.Contains("CaptainInfoScreen/BannerLevelText: Level 2", output);
-            JToken ann = Save(data)["cardSaveData"]["captain_ann"];
+            JToken ann = PlayerRun.NewestSave(data)["cardSaveData"]["captain_ann"];
             Assert.Equal(2, (int)ann["level"]);
             Assert.InRange((int)ann["count"], 3, 7); // 5..9 copies from the chest, 2 spent on rare level 1 -> 2
         }
@@ -62,7 +56,7 @@ namespace Game.Tests
             string data = PlayerRun.NewDataFolder();
             RunAfterLargeChest(data, "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1");
 
-            JObject save = Save(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal("captain_ann", (string)save["shops"][(string)save["lastShopID"]]["equippedCaptain"]);
         }
 
@@ -77,7 +71,7 @@ namespace Game.Tests
                 "call AbilityTimerView.OnAbilityButton", "wait 1", "look", "quit");
 
             Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[01]s", output);
-            Assert.Equal(300f, (float)Save(data)["abilityCooldowns"]["instant_ordering"]);
+            Assert.Equal(300f, (float)PlayerRun.NewestSave(data)["abilityCooldowns"]["instant_ordering"]);
         }
 
         [Fact]
@@ -87,12 +81,12 @@ namespace Game.Tests
             PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 1", "call UIShowChestInfo.ShowChestInfo",
                 "wait 1", "call ChestInfoPopup.OnBuyButton", "wait 5", "call UIDeliveryPackageView.CollectClick",
                 "wait 1", "quit");
-            Assert.Equal(0.0, (double)Save(data)["recordList"]["BitChestsOpened"]);
+            Assert.Equal(0.0, (double)PlayerRun.NewestSave(data)["recordList"]["BitChestsOpened"]);
 
             PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 30", "call UIDeliveryPackageView.CollectClick",
                 "wait 2", "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
 
-            JObject save = Save(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(1.0, (double)save["recordList"]["BitChestsOpened"]);
             Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
             Assert.InRange((int)save["_resourceCount"]["bow"], 3, 5);
@@ -108,7 +102,7 @@ namespace Game.Tests
                 "wait 1", "call DailyRewardScreen.ClaimReward", "wait 1", "look", "quit");
 
             Assert.Contains("ResourceGainPopup/countText: +50", output);
-            JObject save = Save(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(50, (int)save["_resourceCount"]["moonbit"]);
             Assert.Equal(1, (int)save["NumDailyRewardCollected"]);
         }

@@ -8,12 +8,6 @@ namespace Game.Tests
 {
     public class EventsTests
     {
-        static JObject NewestSave(string data)
-        {
-            string file = new DirectoryInfo(data).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
-            return JObject.Parse(File.ReadAllText(file));
-        }
-
         [Fact]
         public void CraneCatchesAPrizeAndTheCrazeEndsPayingItOut()
         {
@@ -27,7 +21,7 @@ namespace Game.Tests
             Assert.Contains("UICanvas/MainGUI/moonGemText: 3", output);
             Assert.Contains("no live CraneEventScript", output);
             Assert.DoesNotContain("Exception", output);
-            JObject save = NewestSave(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
             Assert.Equal(1.0, (double)save["recordList"]["CrazeEventsPlayed"]);
         }
@@ -57,7 +51,7 @@ namespace Game.Tests
             string output = PlayerRun.Run(data, "wait 15", "quit");
 
             Assert.DoesNotContain("Exception", output);
-            var goals = (JArray)NewestSave(data)["missionGoals"];
+            var goals = (JArray)PlayerRun.NewestSave(data)["missionGoals"];
             Assert.Equal(new[] { "TotalMoneyEarned", "CrazeEventsPlayed", "BitChestsOpened" }, goals.Select(g => (string)g["enumID"]));
             JToken craze = goals[1];
             Assert.Equal(1, (int)craze["progress"]);

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace Game.Tests
 {
@@ -12,6 +14,13 @@ namespace Game.Tests
             string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
+        }
+
+        /// <summary>The save the game wrote last in that data folder.</summary>
+        public static JObject NewestSave(string dataFolder)
+        {
+            string file = new DirectoryInfo(dataFolder).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name).Last().FullName;
+            return JObject.Parse(File.ReadAllText(file));
         }
 
         public static string Run(string dataFolder, params string[] commands)

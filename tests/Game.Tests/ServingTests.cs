@@ -27,12 +27,6 @@ namespace Game.Tests
             return new[] { "wait 15", "call BarrierView.UnlockCash", "wait 2" }.Concat(parts.SelectMany(p => p)).ToArray();
         }
 
-        static JObject NewestSave(string data)
-        {
-            string file = new DirectoryInfo(data).GetFiles("fentetix*.json").OrderByDescending(f => f.LastWriteTimeUtc).First().FullName;
-            return JObject.Parse(File.ReadAllText(file));
-        }
-
         [Fact]
         public void UnlockingTheFirstStationSpendsItsCostAndShowsTheStation()
         {
@@ -59,7 +53,7 @@ namespace Game.Tests
 
             Assert.Contains("Station(Clone)/coffeeView/levelText: 2", output);
             Assert.Contains("UICanvas/MainGUI/cashText: 10", output);
-            Assert.Equal(2, (int)NewestSave(data)["shops"]["youngstown"]["stations"][0]["coffeeMachineData"]["level"]);
+            Assert.Equal(2, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["stations"][0]["coffeeMachineData"]["level"]);
         }
 
         [Fact]
@@ -77,7 +71,7 @@ namespace Game.Tests
 
             Assert.Contains("UICanvas/MainGUI/cashText: 87", output);
             Assert.DoesNotContain("screen: UnlockManagerPopup", output);
-            Assert.True((bool)NewestSave(data)["shops"]["youngstown"]["cashierAutomated"]);
+            Assert.True((bool)PlayerRun.NewestSave(data)["shops"]["youngstown"]["cashierAutomated"]);
         }
 
         [Fact]
@@ -90,7 +84,7 @@ namespace Game.Tests
             Assert.Contains("screen: PrestigePopup", output);
             Assert.DoesNotContain("screen: PrestigeAnimation", output);
             Assert.Contains("PrestigePopup/prestigeCityText: Restart CITY/youngstown Coffee Shop!", output);
-            Assert.Equal(0, (int)NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
+            Assert.Equal(0, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
         }
 
         [Fact]
@@ -141,6 +135,94 @@ namespace Game.Tests
             Assert.Equal(expected == TaskState.Complete ? 1 : 0, completions);
             task.Update(0.01f);
             Assert.NotEqual(TaskState.Complete, task.taskState);
+        }
+
+        [Fact]
+        public void PrestigeSpendsItsCostResetsTheShopRaisesTheLevelAndPaysGems()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(ServeOnce, new[]
+            {
+                "call MainGUI.ShowMap", "wait 1", "call UIMapCity.ShowPrestigePopup", "wait 1",
+                "call PrestigePopup.OnPrestigeButton", "wait 2", "look",
+                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "look", "quit",
+            }));
+
+            string[] parts = output.Split("> called PrestigeAnimation.OnBackgroundClick");
+            Assert.Contains("screen: PrestigeAnimation", parts[0]);
+            Assert.DoesNotContain("screen: PrestigeAnimation", parts[1]);
+            Assert.DoesNotContain("Station(Clone)/laneNumberText", parts[1]);
+            JObject save = PlayerRun.NewestSave(data);
+            JObject shop = (JObject)save["shops"]["youngstown"];
+            Assert.Equal(1, (int)shop["prestigeLevel"]);
+            Assert.False((bool)shop["stations"][0]["isUnlocked"]);
+            Assert.Equal(25, (int)save["_resourceCount"]["moongem"]);
+        }
+
+        [Fact]
+        public void BuyingAShopOnTheMapAndTappingItMovesThePlayerThere()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(ServeOnce, new[]
+            {
+                "call MainGUI.ShowMap", "wait 1", "look", "call UIMapCity#1.OnUnlockButton", "wait 1", "look",
+                "call UIMapCity#1.OnUnlockButton", "wait 15", "look", "quit",
+            }));
+
+            string[] parts = output.Split("> called UIMapCity#1.OnUnlockButton");
+            Assert.Contains("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot/UnlockCost: 20", parts[0]);
+            Assert.DoesNotContain("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot", parts[1]);
+            Assert.DoesNotContain("screen: MapScreen", parts[2]);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Equal("paris", (string)save["lastShopID"]);
+            Assert.Equal(0, (double)save["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
+        public void TheMoonAdvancesWithPlayAndItsGemDripUnlocksAStationWithGems()
+        {
+            // A new save has never been saved, so its first load counts a long absence: the moon has
+            // gone round (a silver token for the craze) and the gem drip is full.
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1", "look", "wait 60", "look",
+                "call MapScreen.RemoveSelf", "call MainGUI.ShowBoutique", "wait 1", "call UIMoonGemDripTimer.CollectMoonDrip",
+                "wait 2", "look", "call BoutiqueScreen.RemoveSelf", "wait 1", "call BarrierView.UnlockGems", "wait 2", "look", "quit");
+
+            string[] parts = output.Split("> waited 60 s");
+            string before = parts[0].Split('\n').First(l => l.Contains("MoonTracker/NextBeaconTimerText"));
+            string after = parts[1].Split('\n').First(l => l.Contains("MoonTracker/NextBeaconTimerText"));
+            Assert.NotEqual(before, after);
+            Assert.Contains("BoutiqueScreen/MoongemDrip/timerText: 3<size=70%>H </size>59<size=70%>M </size>", output);
+            Assert.Contains("Station(Clone)/laneNumberText: 1", output.Split("> called BarrierView.UnlockGems")[1]);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Equal(5, (int)save["_resourceCount"]["moongem"]);
+            // How far round the moon is depends on the clock at the first load; one more tick may fall in the minute played.
+            Assert.InRange((int)save["_resourceCount"]["silvermoontoken"], 1, 2);
+            Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
+        public void HiringEveryManagerRunsTheShopWithoutTaps()
+        {
+            var loops = Enumerable.Range(0, 8).SelectMany(i => i < 5 ? ServeOnce.Concat(UpgradeBarista) : ServeOnce);
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(loops, new[]
+            {
+                "call AutomateStationWidget.OnCashierAutomateButton", "wait 1", "call UnlockManagerPopup.UnlockClick", "wait 2",
+                "call CounterView.UnlockManagerClicked", "wait 1", "call UnlockManagerPopup.UnlockClick", "wait 2",
+                // The tutorial shows the conveyor manager once the player starts the conveyor again holding half its cost.
+                "wait 10", "call ConveyorView.OnConveyorClick", "wait 20", "call ConveyorView.OnConveyorClick", "wait 10",
+                "call AutomateStationWidget.OnConveyorAutomateButton", "wait 1", "call UnlockManagerPopup.UnlockClick", "wait 2",
+                "look", "wait 60", "look", "quit",
+            }));
+
+            string[] parts = output.Split("> waited 60 s");
+            Assert.Contains("UICanvas/MainGUI/idleCashText: 250/s", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 479", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 1.50 K", parts[1]);
+            JObject shop = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"];
+            Assert.True((bool)shop["stations"][0]["isAutomated"]);
+            Assert.True((bool)shop["conveyor"]["isAutomated"]);
         }
     }
 }

@@ -9,12 +9,6 @@ namespace Game.Tests
 {
     public class StoreTests
     {
-        static JObject NewestSave(string data)
-        {
-            string file = new DirectoryInfo(data).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name).Last().FullName;
-            return JObject.Parse(File.ReadAllText(file));
-        }
-
         [Fact]
         public void StoreShowsTheCostAndRewardOfEveryItem()
         {
@@ -44,7 +38,7 @@ namespace Game.Tests
 
             Assert.Contains("ResourceGainPopup/countText: +3", output);
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 450", output);
-            JObject save = NewestSave(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(450, (int)save["_resourceCount"]["moongem"]);
             Assert.Equal(3, (int)save["_resourceCount"]["goldenmoontoken"]);
             Assert.DoesNotContain("Exception", output);
@@ -62,7 +56,7 @@ namespace Game.Tests
 
             // The second press cannot be paid and sends the player to the gem area instead.
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 50", output);
-            Assert.Equal(50, (int)NewestSave(data)["_resourceCount"]["moongem"]);
+            Assert.Equal(50, (int)PlayerRun.NewestSave(data)["_resourceCount"]["moongem"]);
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -79,7 +73,7 @@ namespace Game.Tests
             Assert.Contains("IAP Fail: PaymentDeclined", output);
             Assert.Contains("screen: StoreScreen", output);
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 0", output);
-            JObject save = NewestSave(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Null(save["_resourceCount"]["moongem"]);
             Assert.Equal(0, (int)save["recordList"]["IAPsAwarded"]);
         }
@@ -98,7 +92,7 @@ namespace Game.Tests
             Assert.Contains("[IronSource] showRewardedVideo DoubleIdleReward", output);
             Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
             Assert.DoesNotContain("screen: IdleRewardPopup", output.Substring(output.LastIndexOf("> waited")));
-            JObject save = NewestSave(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(10 + 2 * 1000, (double)save["_moneyTypes"]["continent1"]);
             Assert.Equal(2, (int)save["recordList"]["RewardedVideoAdViews"]);
         }
@@ -114,7 +108,7 @@ namespace Game.Tests
 
             Assert.Equal(1, output.Split("[IronSource] init").Length - 1);
             Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
-            JObject save = NewestSave(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(-3600, (double)save["shops"]["youngstown"]["stations"][0]["unlockSecondsRemaining"]);
             Assert.Equal(2, (int)save["recordList"]["AdViews"]);
         }

@@ -24,22 +24,16 @@ namespace Game.Tests
             "call UIDeliveryPackageView.UnlockNowClick", "wait 1", "call UIDeliveryPackageView.CollectClick", "wait 10",
         };
 
-        static JObject LatestSave(string data)
-        {
-            string file = Directory.GetFiles(data, "fentetix*.json").OrderBy(File.GetLastWriteTimeUtc).Last();
-            return JObject.Parse(File.ReadAllText(file));
-        }
-
         [Fact]
         public void CraftingSpendsTheMaterialsAndTheDeliveryYieldsTheWearable()
         {
             string data = PlayerRun.NewDataFolder();
             PlayerRun.Run(data, OpenFteChest.Concat(new[] { "quit" }).ToArray());
-            int bowsBefore = (int)LatestSave(data)["_resourceCount"]["bow"];
+            int bowsBefore = (int)PlayerRun.NewestSave(data)["_resourceCount"]["bow"];
 
             PlayerRun.Run(data, new[] { "wait 15", "call MainGUI.ShowBoutique", "wait 2" }.Concat(CraftVneck).Concat(new[] { "quit" }).ToArray());
 
-            JObject save = LatestSave(data);
+            JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(1, (int)save["wearableLevels"]["vneck"]["level"]);
             Assert.Equal(2, (int)save["wearableLevels"]["vneck"]["blueprints"]);
             Assert.Equal(bowsBefore - 1, (int)save["_resourceCount"]["bow"]);
@@ -67,7 +61,7 @@ namespace Game.Tests
             string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowStaffEquip", "wait 2", "call DresserScreen.BtnTorso", "wait 2",
                 "call EquipCellView.OnSelect", "wait 1", "call DresserScreen.OnEquipButton", "wait 2", "look", "quit");
 
-            Assert.Equal("vneck", (string)LatestSave(data)["shops"]["youngstown"]["employeeOutfit"]["equippedWearables"]["torso"]);
+            Assert.Equal("vneck", (string)PlayerRun.NewestSave(data)["shops"]["youngstown"]["employeeOutfit"]["equippedWearables"]["torso"]);
             Assert.Contains("StatArea/statLineTemplate/statText: +5%", output);
             Assert.Contains("StatArea/statLineTemplate/boostNameText: STAT/barista_value_boost", output);
         }
