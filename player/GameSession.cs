@@ -17,6 +17,7 @@ namespace Player
     public class GameSession
     {
         public const string FirstScene = "LoadingScene";
+        public const string MainScene = "MainScene";
 
         readonly TextWriter output;
 
@@ -30,6 +31,9 @@ namespace Player
             Engine.Boot(dataFolder, typeof(GameLogic).Assembly);
             UnityEngine.SceneManagement.SceneManager.LoadScene(FirstScene);
             Engine.Step();
+            // The start is done when the loading scene has handed over to the main scene, as a
+            // phone shows the loading screen until then.
+            Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == MainScene, 120f);
         }
 
         /// <summary>Runs one command line; returns false once the game has quit.</summary>

@@ -93,6 +93,7 @@ namespace UnityEngine.StandIn
             {
                 Step();
                 if (condition()) return true;
+                System.Threading.Thread.Sleep(MinFrameMilliseconds);
             }
             return false;
         }
