@@ -136,13 +136,19 @@ public class FentetixCoreEncryptPrefs
             {
                 // Parse Json to serializable data struct..
                 // Create object from Json serialization...
-                string fileText = File.ReadAllText(filePath);
-                FentetixCoreEncryptPrefs loadedPrefs = JsonConvert.DeserializeObject<FentetixCoreEncryptPrefs>(fileText, jsonConverters);
+                FentetixCoreEncryptPrefs loadedPrefs = null;
+
+
+                using (StreamReader file = File.OpenText(filePath))
+                {
+                    JsonSerializer serializer = new JsonSerializer();
+                    loadedPrefs = (FentetixCoreEncryptPrefs)serializer.Deserialize(file, typeof(FentetixCoreEncryptPrefs));
+                }
 
                 if (loadedPrefs != null)
                 {
                     //verify hash
-                    if (CheckHashMatch(fileText))
+                    if (CheckHashMatch(File.ReadAllText(filePath)))
                     {
                         //all good -- return loaded data
                         return loadedPrefs;

@@ -18,6 +18,10 @@ public class IronSourceObjectScript : AdSourceWrapper
 
     private string AdPendingPlacementName = string.Empty; 
 
+    public IronSourceObjectScript()
+    {
+    }
+
     protected override void _Init()
     {
         base._Init();

@@ -103,7 +103,6 @@ public class PrestigePopup : UIScreenManager.UIScreen
         bool canPrestige = data.PrestigeShop();
         if (canPrestige)
         {
-            CurrencyManager.Earn(ResourceType.moongem, PrestigeManager.GetPrestigeGemReward(data), "prestige");
             // We need to disable the active game screen if it was being used
             if (null != GameScreen.Instance)
             {

@@ -173,9 +173,9 @@ public static class StatController
         StatModifiers = new Dictionary<Stat, Dictionary<System.Enum, float>>();
         CalculatedStats = new Dictionary<Stat, float>();
 
-        // Only the stats listed here get entries. Any other Stat makes the StatModifiers indexer
-        // throw in the update and remove methods, so the game's full list is asked for.
-        var dict = CoffeeStat.ListStats();
+        // Only the stats listed at this point get entries. Any other Stat makes the StatModifiers
+        // indexer throw in the update and remove methods.
+        var dict = Stat.ListStats();
         foreach(var stat in dict)
         {
             StatModifiers.Add(stat, new Dictionary<System.Enum, float>());

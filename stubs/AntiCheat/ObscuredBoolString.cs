@@ -63,12 +63,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
         public static implicit operator string(ObscuredString value) { return value is null ? null : value.Value; }
 
-        public static bool operator ==(ObscuredString a, ObscuredString b) { return (string)a == (string)b; }
-        public static bool operator !=(ObscuredString a, ObscuredString b) { return (string)a != (string)b; }
         public static bool operator ==(ObscuredString a, string b) { return (string)a == b; }
         public static bool operator !=(ObscuredString a, string b) { return (string)a != b; }
-        public static bool operator ==(string a, ObscuredString b) { return a == (string)b; }
-        public static bool operator !=(string a, ObscuredString b) { return a != (string)b; }
 
         public bool Equals(ObscuredString other) { return other is not null && Value == other.Value; }
         public override bool Equals(object obj)

@@ -25,8 +25,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.Value; }
-        public static ObscuredInt operator ++(ObscuredInt value) { return value.Value + 1; }
-        public static ObscuredInt operator --(ObscuredInt value) { return value.Value - 1; }
 
         public bool Equals(ObscuredInt other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)
@@ -64,8 +62,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
         public static implicit operator long(ObscuredLong value) { return value.Value; }
-        public static ObscuredLong operator ++(ObscuredLong value) { return value.Value + 1; }
-        public static ObscuredLong operator --(ObscuredLong value) { return value.Value - 1; }
 
         public bool Equals(ObscuredLong other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)
@@ -103,8 +99,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.Value; }
-        public static ObscuredFloat operator ++(ObscuredFloat value) { return value.Value + 1; }
-        public static ObscuredFloat operator --(ObscuredFloat value) { return value.Value - 1; }
 
         public bool Equals(ObscuredFloat other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)
@@ -142,8 +136,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
         public static implicit operator double(ObscuredDouble value) { return value.Value; }
-        public static ObscuredDouble operator ++(ObscuredDouble value) { return value.Value + 1; }
-        public static ObscuredDouble operator --(ObscuredDouble value) { return value.Value - 1; }
 
         public bool Equals(ObscuredDouble other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)

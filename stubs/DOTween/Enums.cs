@@ -24,7 +24,7 @@ namespace DG.Tweening.Core
 
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum DOTweenAnimationType { None, Move, LocalMove, Rotate, LocalRotate, Scale, Color, Fade }
+    public enum DOTweenAnimationType { Scale }
 }
 
 // The game imports these namespaces without naming anything in them.

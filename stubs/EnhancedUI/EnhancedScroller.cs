@@ -14,7 +14,6 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public string cellIdentifier;
         [System.NonSerialized] public int cellIndex;
         [System.NonSerialized] public int dataIndex;
         [System.NonSerialized] public bool active;

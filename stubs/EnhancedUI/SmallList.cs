@@ -41,11 +41,6 @@ public class SmallList<T>
         return Count == 0 ? default(T) : data[0];
     }
 
-    public T Last()
-    {
-        return Count == 0 ? default(T) : data[Count - 1];
-    }
-
     public void Add(T item)
     {
         Grow();
@@ -63,16 +58,6 @@ public class SmallList<T>
         Array.Copy(data, index, data, index + 1, Count - index);
         data[index] = item;
         Count++;
-    }
-
-    public T RemoveStart()
-    {
-        return RemoveAt(0);
-    }
-
-    public T RemoveEnd()
-    {
-        return RemoveAt(Count - 1);
     }
 
     public T RemoveAt(int index)
@@ -93,10 +78,5 @@ public class SmallList<T>
     public int IndexOf(T item)
     {
         return Array.IndexOf(data, item, 0, Count);
-    }
-
-    public bool Contains(T item)
-    {
-        return IndexOf(item) >= 0;
     }
 }

@@ -10,21 +10,11 @@ namespace Facebook.Unity
 
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public interface IResult
-    {
-        string Error { get; }
-        bool Cancelled { get; }
-        string RawResult { get; }
-    }
+    public interface IResult { }
 
     public interface ILoginResult : IResult { }
 
-    internal class LoginResult : ILoginResult
-    {
-        public string Error { get { return null; } }
-        public bool Cancelled { get { return true; } }
-        public string RawResult { get { return "{\"cancelled\":true}"; } }
-    }
+    internal class LoginResult : ILoginResult { }
 
     public static class FB
     {

@@ -1,8 +1,7 @@
 // Stand-in for I2 Localization (I2.Loc): terms looked up in the shipped language data, parameters filled in.
 //
 // Language data: Resources/I2Languages (a TextAsset, e.g. Resources/I2Languages.json), a JSON object whose
-// keys are language names, each holding an object of term -> translation:
-//   { "English": { "COMMON/UPGRADE": "Upgrade", "STATS/COFFEE_POPUP_TITLE": "Coffee Tier {[NUM]}" } }
+// keys are language names, each holding an object of term -> translation.
 // The first language is the current one. A term the data lacks (or no data at all) comes back as the term.
 // Parameters are written {[NAME]} in a translation and filled from LocalizationParamsManager.
 using System.Collections.Generic;
@@ -65,12 +64,6 @@ namespace I2.Loc
     public class Localize : MonoBehaviour
     {
         public string mTerm = "";
-
-        public string Term
-        {
-            get { return mTerm; }
-            set { SetTerm(value); }
-        }
 
         private void OnEnable()
         {

@@ -169,7 +169,7 @@ public class IronSource
         Console.WriteLine("[IronSource] showInterstitial " + placementName);
         if (!interstitialLoaded)
         {
-            Sequence(() => IronSourceEvents.InterstitialShowFailed(new IronSourceError(509, "No interstitial loaded")));
+            Sequence(() => IronSourceEvents.InterstitialShowFailed(new IronSourceError(1, "No interstitial loaded")));
             return;
         }
         interstitialLoaded = false;

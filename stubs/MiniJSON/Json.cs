@@ -1,4 +1,4 @@
-// Stand-in for MiniJSON: Json.Deserialize/Serialize handed on to Newtonsoft.Json, with MiniJSON's result shapes.
+// Stand-in for MiniJSON: Json.Deserialize handed on to Newtonsoft.Json, with MiniJSON's result shapes.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -20,11 +20,6 @@ namespace MiniJSON
             {
                 return null;
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            return JsonConvert.SerializeObject(obj);
         }
 
         private static object Convert(JToken token)

@@ -1,154 +1,92 @@
-// Stand-in for Odin Inspector (Sirenix.OdinInspector): editor attributes that only hold their arguments.
+// Stand-in for Odin Inspector (Sirenix.OdinInspector): editor-only attributes; nothing reads them, so they keep no arguments.
 using System;
 
 namespace Sirenix.OdinInspector
 {
-    public enum InfoMessageType { None, Info, Warning, Error }
+    public enum InfoMessageType { Info }
 
-    public enum TitleAlignments { Left, Centered, Right, Split }
+    public enum TitleAlignments { Centered }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class BoxGroupAttribute : Attribute
     {
-        public string GroupID;
-        public bool ShowLabel;
-        public bool CenterLabel;
-        public float Order;
-
-        public BoxGroupAttribute(string group, bool showLabel = true, bool centerLabel = false, float order = 0)
-        {
-            GroupID = group;
-            ShowLabel = showLabel;
-            CenterLabel = centerLabel;
-            Order = order;
-        }
+        public BoxGroupAttribute(string group, bool showLabel = true, bool centerLabel = false, float order = 0) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HorizontalGroupAttribute : Attribute
     {
-        public string GroupID;
-        public float Width;
-
-        public HorizontalGroupAttribute(string group, float width = 0)
-        {
-            GroupID = group;
-            Width = width;
-        }
+        public HorizontalGroupAttribute(string group) { }
     }
 
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ButtonAttribute : Attribute
     {
-        public string Name;
-
-        public ButtonAttribute() { }
-        public ButtonAttribute(string name) { Name = name; }
+        public ButtonAttribute(string name = null) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class ShowIfAttribute : Attribute
     {
-        public string MemberName;
-        public object Value;
-        public bool Animate;
-
-        public ShowIfAttribute(string memberName, bool animate = true) { MemberName = memberName; Animate = animate; }
-        public ShowIfAttribute(string memberName, object optionalValue, bool animate = true) { MemberName = memberName; Value = optionalValue; Animate = animate; }
+        public ShowIfAttribute(string memberName) { }
+        public ShowIfAttribute(string memberName, object optionalValue) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HideIfAttribute : Attribute
     {
-        public string MemberName;
-        public object Value;
-        public bool Animate;
-
-        public HideIfAttribute(string memberName, bool animate = true) { MemberName = memberName; Animate = animate; }
-        public HideIfAttribute(string memberName, object optionalValue, bool animate = true) { MemberName = memberName; Value = optionalValue; Animate = animate; }
+        public HideIfAttribute(string memberName, object optionalValue, bool animate) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class EnableIfAttribute : Attribute
     {
-        public string MemberName;
-        public object Value;
-
-        public EnableIfAttribute(string memberName) { MemberName = memberName; }
-        public EnableIfAttribute(string memberName, object optionalValue) { MemberName = memberName; Value = optionalValue; }
+        public EnableIfAttribute(string memberName, object optionalValue) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class DisableIfAttribute : Attribute
     {
-        public string MemberName;
-        public object Value;
-
-        public DisableIfAttribute(string memberName) { MemberName = memberName; }
-        public DisableIfAttribute(string memberName, object optionalValue) { MemberName = memberName; Value = optionalValue; }
+        public DisableIfAttribute(string memberName) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class InfoBoxAttribute : Attribute
     {
-        public string Message;
-        public InfoMessageType InfoMessageType;
-
-        public InfoBoxAttribute(string message, InfoMessageType infoMessageType = InfoMessageType.Info)
-        {
-            Message = message;
-            InfoMessageType = infoMessageType;
-        }
+        public InfoBoxAttribute(string message, InfoMessageType infoMessageType = InfoMessageType.Info) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class TitleAttribute : Attribute
     {
-        public string Title;
-        public string Subtitle;
-        public TitleAlignments TitleAlignment;
-        public bool HorizontalLine;
-        public bool Bold;
-
-        public TitleAttribute(string title, string subtitle = null, TitleAlignments titleAlignment = TitleAlignments.Left, bool horizontalLine = true, bool bold = true)
-        {
-            Title = title;
-            Subtitle = subtitle;
-            TitleAlignment = titleAlignment;
-            HorizontalLine = horizontalLine;
-            Bold = bold;
-        }
+        public TitleAttribute(string title, string subtitle, TitleAlignments titleAlignment, bool horizontalLine, bool bold) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class IndentAttribute : Attribute
     {
-        public int IndentLevel;
-
-        public IndentAttribute(int indentLevel = 1) { IndentLevel = indentLevel; }
+        public IndentAttribute(int indentLevel) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class ListDrawerSettingsAttribute : Attribute
     {
         public bool ShowIndexLabels;
         public string ListElementLabelName;
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class EnumToggleButtonsAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class ValueDropdownAttribute : Attribute
     {
-        public string MemberName;
-
-        public ValueDropdownAttribute(string memberName) { MemberName = memberName; }
+        public ValueDropdownAttribute(string memberName) { }
     }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class ShowInInspectorAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.All)]
     public class FolderPathAttribute : Attribute { }
 }

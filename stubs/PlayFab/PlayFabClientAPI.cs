@@ -80,7 +80,6 @@ namespace PlayFab
                 HttpStatus = auth ? "Unauthorized" : "BadRequest",
                 Error = e.Code,
                 ErrorMessage = e.Message,
-                ErrorDetails = null,
                 CustomData = customData
             };
         }

@@ -7,34 +7,25 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
-        Consumable,
-        NonConsumable,
-        Subscription
+        Consumable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
         Pending
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
         ExistingPurchasePending,
         ProductUnavailable,
         SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public class ProductDefinition
@@ -83,11 +74,6 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public Product[] all
-        {
-            get { return products.ToArray(); }
-        }
-
         public Product WithID(string id)
         {
             return products.Find(p => p.definition.id == id);
@@ -106,7 +92,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreController
     {
-        ProductCollection products { get; }
         void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
     }
@@ -186,7 +171,7 @@ namespace UnityEngine.Purchasing
         private readonly IStoreListener listener;
         private readonly List<Product> pending = new List<Product>();
 
-        public ProductCollection products { get; private set; }
+        private readonly ProductCollection products;
 
         public StandInStore(IStoreListener listener, List<Product> products)
         {
@@ -222,10 +207,9 @@ namespace UnityEngine.Purchasing
                         { "TransactionID", id },
                         { "Payload", "" }
                     });
-                    if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-                    {
-                        pending.Add(product);
-                    }
+                    // The game answers Pending and confirms once its receipt check is done.
+                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    pending.Add(product);
                 }
             });
         }

@@ -169,12 +169,6 @@ namespace Spine
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
 
-        public bool Loop
-        {
-            get { return loop; }
-            set { loop = value; }
-        }
-
         public bool IsComplete
         {
             get { return TrackTime >= Animation.Duration; }

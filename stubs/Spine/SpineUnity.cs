@@ -71,15 +71,17 @@ namespace Spine.Unity
         }
     }
 
+    // Editor pickers: nothing reads their settings, so the constructors take what the game passes and keep nothing.
     [AttributeUsage(AttributeTargets.Field)]
     public class SpineSlot : PropertyAttribute
     {
-        public SpineSlot(string startsWith = "", string dataField = "", bool containsBoundingBoxes = false, bool includeNone = true, bool fallbackToTextField = false) { }
+        public SpineSlot(params object[] pickerSettings) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SpineAttachment : PropertyAttribute
     {
-        public SpineAttachment(bool currentSkinOnly = true, bool returnAttachmentPath = false, bool placeholdersOnly = false, string slotField = "", string dataField = "", string skinField = "", bool includeNone = true, bool fallbackToTextField = false) { }
+        public SpineAttachment(bool currentSkinOnly, string slotField) { }
+        public SpineAttachment(params object[] pickerSettings) { }
     }
 }

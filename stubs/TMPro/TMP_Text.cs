@@ -5,12 +5,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions
-    {
-        TopLeft, Top, TopRight, TopJustified,
-        Left, Center, Right, Justified,
-        BottomLeft, Bottom, BottomRight, BottomJustified,
-    }
+    public enum TextAlignmentOptions { TopLeft }
 
     public class TMP_Text : MaskableGraphic
     {

@@ -1,15 +1,7 @@
 // Stand-in for UnityEngine.EventSystems event data: BaseEventData and PointerEventData.
 namespace UnityEngine.EventSystems
 {
-    public abstract class AbstractEventData
-    {
-        protected bool m_Used;
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Use() { m_Used = true; }
-        public virtual void Reset() { m_Used = false; }
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         readonly EventSystem m_EventSystem;
 
@@ -25,15 +17,9 @@ namespace UnityEngine.EventSystems
         }
     }
 
+    // Only named by the game's pointer handlers; no pointer input reaches them here.
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public Vector2 position;
-        public int clickCount;
-        public InputButton button;
-        public GameObject pointerPress;
+        PointerEventData() : base(null) { }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnDidApplyAnimationProperties() { }
 
         public virtual bool IsActive()
         {

@@ -32,12 +32,8 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-
-        [SerializeField, JsonProperty("aspectMode")] AspectMode m_AspectMode = AspectMode.None;
         [SerializeField, JsonProperty("aspectRatio")] float m_AspectRatio = 1f;
 
-        public AspectMode aspectMode { get { return m_AspectMode; } set { m_AspectMode = value; } }
         public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; } }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public class LayoutGroup : UIBehaviour, ILayoutElement, ILayoutGroup
     {
         [SerializeField, JsonProperty("padding")] protected RectOffset m_Padding = new RectOffset();
-        [SerializeField, JsonProperty("childAlignment")] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
 
         [System.NonSerialized] RectTransform m_Rect;
         protected DrivenRectTransformTracker m_Tracker;
@@ -23,7 +22,6 @@ namespace UnityEngine.UI
         protected LayoutGroup() { }
 
         public RectOffset padding { get { return m_Padding; } set { SetProperty(ref m_Padding, value); } }
-        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { SetProperty(ref m_ChildAlignment, value); } }
 
         protected RectTransform rectTransform
         {
@@ -95,19 +93,15 @@ namespace UnityEngine.UI
             }
         }
 
-        // 0 = start, 0.5 = middle, 1 = end of the axis, from the child alignment.
+        // Children are aligned to the start (top-left) of each axis: no data sets another alignment.
         protected float GetAlignmentOnAxis(int axis)
         {
-            int a = (int)childAlignment;
-            return axis == 0 ? (a % 3) * 0.5f : (a / 3) * 0.5f;
+            return 0f;
         }
 
         protected float GetStartOffset(int axis, float requiredSpaceWithoutPadding)
         {
-            float required = requiredSpaceWithoutPadding + (axis == 0 ? padding.horizontal : padding.vertical);
-            float available = axis == 0 ? rectTransform.rect.width : rectTransform.rect.height;
-            float surplus = available - required;
-            return (axis == 0 ? padding.left : padding.top) + surplus * GetAlignmentOnAxis(axis);
+            return axis == 0 ? padding.left : padding.top;
         }
 
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
@@ -149,15 +143,6 @@ namespace UnityEngine.UI
             rect.anchoredPosition = anchored;
         }
 
-        protected bool isRootLayoutGroup
-        {
-            get
-            {
-                Transform parent = transform.parent;
-                return parent == null || parent.GetComponent<ILayoutGroup>() == null;
-            }
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -168,23 +153,6 @@ namespace UnityEngine.UI
         {
             m_Tracker.Clear();
             base.OnDisable();
-        }
-
-        protected override void OnRectTransformDimensionsChange()
-        {
-            base.OnRectTransformDimensionsChange();
-            if (isRootLayoutGroup)
-                SetDirty();
-        }
-
-        protected virtual void OnTransformChildrenChanged()
-        {
-            SetDirty();
-        }
-
-        protected override void OnDidApplyAnimationProperties()
-        {
-            SetDirty();
         }
 
         protected void SetProperty<T>(ref T currentValue, T newValue)

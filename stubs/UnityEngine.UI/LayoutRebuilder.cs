@@ -5,9 +5,10 @@ namespace UnityEngine.UI
 {
     public static class LayoutRebuilder
     {
-        // There is no canvas pass to defer to: the layout is rebuilt at once.
+        // There is no canvas pass to defer to: the rect's layout is rebuilt at once.
         public static void MarkLayoutForRebuild(RectTransform rect)
         {
+            ForceRebuildLayoutImmediate(rect);
         }
 
         // Sizes are gathered children first, then set parents first, horizontal before vertical.

@@ -1,7 +1,5 @@
-// Stand-in for UnityEngine.UI.ScrollRect: keeps its content and scroll position (0..1 per axis) and raises onValueChanged when it moves.
+// Stand-in for UnityEngine.UI.ScrollRect: keeps its content and scroll position (0..1 per axis).
 using Newtonsoft.Json;
-using System;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -9,31 +7,19 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField, JsonProperty("content")] RectTransform m_Content;
         [SerializeField, JsonProperty("horizontal")] bool m_Horizontal = true;
         [SerializeField, JsonProperty("vertical")] bool m_Vertical = true;
-        [SerializeField, JsonProperty("onValueChanged")] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public Vector2 velocity { get; set; }
 
         public Vector2 normalizedPosition
         {
             get { return m_NormalizedPosition; }
-            set
-            {
-                if (m_NormalizedPosition.x == value.x && m_NormalizedPosition.y == value.y)
-                    return;
-                m_NormalizedPosition = value;
-                m_OnValueChanged.Invoke(value);
-            }
+            set { m_NormalizedPosition = value; }
         }
 
         public float horizontalNormalizedPosition
@@ -46,11 +32,6 @@ namespace UnityEngine.UI
         {
             get { return m_NormalizedPosition.y; }
             set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-        }
-
-        public virtual void StopMovement()
-        {
-            velocity = Vector2.zero;
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI Selectable, Button and Slider: hold their state and raise their events; a pointer click presses a Button.
+// Stand-in for UnityEngine.UI Selectable, Button and Slider: hold their state and events; the game and the player invoke them directly.
 using Newtonsoft.Json;
 using System;
 using UnityEngine.Events;
@@ -11,23 +11,9 @@ namespace UnityEngine.UI
         [SerializeField, JsonProperty("interactable")] bool m_Interactable = true;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
-        // Interactable, and no CanvasGroup above blocks interaction.
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable)
-                return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && !group.interactable)
-                    return false;
-            }
-            return true;
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -35,43 +21,31 @@ namespace UnityEngine.UI
         [SerializeField, JsonProperty("onClick")] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-                return;
-            m_OnClick.Invoke();
-        }
     }
 
+    // A 0..1 value; setting a new one raises onValueChanged.
     public class Slider : Selectable
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField, JsonProperty("minValue")] float m_MinValue;
-        [SerializeField, JsonProperty("maxValue")] float m_MaxValue = 1f;
-        [SerializeField, JsonProperty("value")] protected float m_Value;
+        [SerializeField, JsonProperty("value")] float m_Value;
         [SerializeField, JsonProperty("onValueChanged")] SliderEvent m_OnValueChanged = new SliderEvent();
 
+        // Filled from the scene data's persistent calls.
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public virtual float value { get { return m_Value; } set { Set(value, true); } }
 
-        public virtual void SetValueWithoutNotify(float input)
+        public float value
         {
-            Set(input, false);
-        }
-
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-            if (m_Value == v)
-                return;
-            m_Value = v;
-            if (sendCallback)
+            get { return m_Value; }
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (m_Value == v)
+                    return;
+                m_Value = v;
                 m_OnValueChanged.Invoke(v);
+            }
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityMainThreadDispatcher (global): queues work from any thread and runs it in its Update on the frame loop.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,11 +21,6 @@ public class UnityMainThreadDispatcher : MonoBehaviour
             }
             return instance;
         }
-    }
-
-    public void Enqueue(IEnumerator action)
-    {
-        Enqueue(() => StartCoroutine(action));
     }
 
     public void Enqueue(Action action)

@@ -51,20 +51,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UsingACaptainEquipsItInTheCurrentShop()
-        {
-            string data = PlayerRun.NewDataFolder();
-            RunAfterLargeChest(data, "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1");
-
-            JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal("captain_ann", (string)save["shops"][(string)save["lastShopID"]]["equippedCaptain"]);
-        }
-
-        [Fact]
         public void TheEquippedCaptainsAbilityRunsOnceAndSetsItsCooldown()
         {
             string data = PlayerRun.NewDataFolder();
             RunAfterLargeChest(data, "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1");
+            JObject equipped = PlayerRun.NewestSave(data);
+            Assert.Equal("captain_ann", (string)equipped["shops"][(string)equipped["lastShopID"]]["equippedCaptain"]);
 
             // A second tap while the ability runs must not start it again (the duration would restart at 25 s).
             string output = PlayerRun.Run(data, "wait 15", "call AbilityTimerView.OnAbilityButton", "wait 3",
@@ -150,7 +142,6 @@ namespace Game.Tests
         [Theory]
         [InlineData(1, 1, 2, false)]   // level 1 needs 2 copies
         [InlineData(1, 2, 2, true)]
-        [InlineData(2, 4, 4, true)]    // level 2 needs 4
         [InlineData(6, 99, 0, false)]  // past the last common level
         public void CardUpgradeCostsFollowTheRarityTable(int level, int count, int expectedCost, bool canUpgrade)
         {

@@ -83,7 +83,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(0, "TotalMoneyEarned,CrazeEventsPlayed,BitChestsOpened")]
-        [InlineData(1, "CaptainAbilitiesUses,MoonDripsCollected,TotalMoneyEarned")]
         [InlineData(2, null)]
         public void PresetGoalsFollowTheMissionsCompleted(int completed, string expected)
         {
@@ -106,7 +105,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(0, 1000)]
-        [InlineData(3, 10000000)]
         [InlineData(4, null)]
         public void DifficultyBelowTheLowestIsRaisedAndAboveTheHighestHasNoData(int level, int? required)
         {

@@ -3,6 +3,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Xunit;
+
+// In-process tests share the game's static state (Random seed, records, current shop, balance assets).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests
 {

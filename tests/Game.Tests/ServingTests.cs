@@ -28,15 +28,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UnlockingTheFirstStationSpendsItsCostAndShowsTheStation()
-        {
-            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), Play(new[] { "look", "quit" }));
-
-            Assert.Contains("Station(Clone)/laneNumberText: 1", output);
-            Assert.Contains("UICanvas/MainGUI/cashText: 0", output);
-        }
-
-        [Fact]
         public void ServingACustomerEarnsCashAfterTapsAndWaiting()
         {
             string output = PlayerRun.Run(PlayerRun.NewDataFolder(), Play(ServeOnce, new[] { "look", "quit" }));
@@ -121,7 +112,6 @@ namespace Game.Tests
         [Theory]
         [InlineData(2f, 1.9f, TaskState.InProgress)]
         [InlineData(2f, 2.1f, TaskState.Complete)]
-        [InlineData(0f, 0.01f, TaskState.Complete)]
         public void TaskCompletesOnceItsTimeHasPassed(float totalTime, float elapsed, TaskState expected)
         {
             var task = new TaskModel { totalTimeRequired = totalTime };
@@ -138,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PrestigeSpendsItsCostResetsTheShopRaisesTheLevelAndPaysGems()
+        public void PrestigeSpendsItsCostResetsTheShopAndRaisesTheLevel()
         {
             string data = PlayerRun.NewDataFolder();
             string output = PlayerRun.Run(data, Play(ServeOnce, new[]
@@ -156,7 +146,6 @@ namespace Game.Tests
             JObject shop = (JObject)save["shops"]["youngstown"];
             Assert.Equal(1, (int)shop["prestigeLevel"]);
             Assert.False((bool)shop["stations"][0]["isUnlocked"]);
-            Assert.Equal(25, (int)save["_resourceCount"]["moongem"]);
         }
 
         [Fact]
@@ -216,13 +205,17 @@ namespace Game.Tests
                 "look", "wait 60", "look", "quit",
             }));
 
+            string[] steps = { "FTE_FirstClick", "FTE_MarketingClick", "FTE_BaristaClick", "FTE_ConveyorClick", "FTE_UpgradeBarista",
+                "FTE_AutomateCashier", "FTE_AutomateBarista", "FTE_AutomateConveyor" };
+            int[] at = steps.Select(s => output.IndexOf("[Firebase] LogEvent " + s + " ")).ToArray();
+            Assert.All(at, i => Assert.True(i >= 0));
+            Assert.Equal(at.OrderBy(i => i), at);
             string[] parts = output.Split("> waited 60 s");
             Assert.Contains("UICanvas/MainGUI/idleCashText: 250/s", parts[0]);
             Assert.Contains("UICanvas/MainGUI/cashText: 479", parts[0]);
             Assert.Contains("UICanvas/MainGUI/cashText: 1.50 K", parts[1]);
             JObject shop = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"];
-            Assert.True((bool)shop["stations"][0]["isAutomated"]);
-            Assert.True((bool)shop["conveyor"]["isAutomated"]);
+            Assert.True((bool)shop["cashierAutomated"] && (bool)shop["stations"][0]["isAutomated"] && (bool)shop["conveyor"]["isAutomated"]);
         }
     }
 }

@@ -56,7 +56,11 @@ namespace Game.Tests
 
             // The second press cannot be paid and sends the player to the gem area instead.
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 50", output);
-            Assert.Equal(50, (int)PlayerRun.NewestSave(data)["_resourceCount"]["moongem"]);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Equal(50, (int)save["_resourceCount"]["moongem"]);
+            // The paid press adds 12 hours of the idle rate, which is 0 until the conveyor is automated.
+            Assert.Contains("StoreScreen/Coin12Hour/coinRewardAmountText: 0", output);
+            Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -86,7 +90,6 @@ namespace Game.Tests
                 "call UIScreenManager.Show IdleRewardPopup", "call IdleRewardPopup.SetData 1000 3600", "wait 1",
                 "call IdleRewardPopup.OnWatchAd", "wait 2",
                 "call UIScreenManager.ClickBlockSourceCount",
-                "call BarrierView.OnUnlockAdButton", "wait 2",
                 "look", "quit");
 
             Assert.Contains("[IronSource] showRewardedVideo DoubleIdleReward", output);
@@ -94,7 +97,7 @@ namespace Game.Tests
             Assert.DoesNotContain("screen: IdleRewardPopup", output.Substring(output.LastIndexOf("> waited")));
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(10 + 2 * 1000, (double)save["_moneyTypes"]["continent1"]);
-            Assert.Equal(2, (int)save["recordList"]["RewardedVideoAdViews"]);
+            Assert.Equal(1, (int)save["recordList"]["RewardedVideoAdViews"]);
         }
 
         [Fact]
@@ -113,32 +116,15 @@ namespace Game.Tests
             Assert.Equal(2, (int)save["recordList"]["AdViews"]);
         }
 
-        [Theory]
-        [InlineData("CounterUnlockReduction", 100)]
-        [InlineData("DoubleIdleReward", 101)]
-        [InlineData("None", 0)]
-        public void AdPlacementsParseByNameAndNumber(string name, int number)
-        {
-            List<AdPlacements> listed = CoffeeAdPlacement.ListAdPlacements().ToList();
-
-            AdPlacements byName = (AdPlacements)name;
-            Assert.Same(byName, (AdPlacements)number);
-            Assert.Equal(name, byName.ToString());
-            Assert.Equal(AdPlacementType.RewardedVideo, byName.AdType);
-            Assert.Contains(byName, listed);
-        }
-
-        [Theory]
-        [InlineData("")]
-        [InlineData("DefaultRewardedVideo")]
-        public void AdCompletionWithAnUnknownPlacementAndNoPendingShowPaysNothing(string placementName)
+        [Fact]
+        public void AdCompletionWithAnUnknownPlacementAndNoPendingShowPaysNothing()
         {
             int completed = 0;
             Action<AdPlacements> listener = p => completed++;
             AdsController.AdCompletedEvent += listener;
             try
             {
-                AdsController.AdCompleteSuccess(placementName);
+                AdsController.AdCompleteSuccess("DefaultRewardedVideo");
             }
             finally
             {

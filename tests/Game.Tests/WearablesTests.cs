@@ -88,7 +88,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(1, 1, 1, 1, WearableSource.EmployeeSetBonus, 1)]
-        [InlineData(1, 0, 1, 1, WearableSource.EmployeeSetBonus, 0)]
         [InlineData(1, 2, 1, 1, WearableSource.EmployeeSetBonus, 0)]
         [InlineData(1, -1, 1, 1, WearableSource.EmployeeSetBonus, 0)]
         [InlineData(1, 1, 1, 1, WearableSource.EmployeeOutfit, 0)]

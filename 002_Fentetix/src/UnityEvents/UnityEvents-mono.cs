@@ -167,10 +167,6 @@ namespace UnityEvents
 	public class OOOO : UnityEvent<object, object, object, object> { }
 	#endregion
 
-}
-
-namespace UnityEvents
-{
 	#region int
 	[Serializable]
 	public class I : UnityEvent<int> { }
@@ -180,4 +176,5 @@ namespace UnityEvents
 	[Serializable]
 	public class F : UnityEvent<float> { }
 	#endregion
+
 }

@@ -6,8 +6,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -16,7 +14,7 @@ namespace UnityEngine
         internal Scene sceneValue;
         Transform transformValue;
 
-        public GameObject() : this("New Game Object") { }
+        public GameObject() : this("GameObject") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -62,8 +60,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public bool activeSelf => activeSelfValue;
 
@@ -117,13 +113,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
 
         public Component[] GetComponents(Type type)
         {
@@ -132,9 +121,7 @@ namespace UnityEngine
             return l.ToArray();
         }
         public T[] GetComponents<T>() => Hierarchy.Cast<T>(GetComponents(typeof(T)));
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var l = Hierarchy.InChildren(this, type, includeInactive, true);
@@ -145,58 +132,5 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Hierarchy.InChildren(this, type, includeInactive, false).ToArray();
         public T[] GetComponentsInChildren<T>() => Hierarchy.Cast<T>(GetComponentsInChildren(typeof(T), false));
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Hierarchy.Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            var l = Hierarchy.InParent(this, type, includeInactive, true);
-            return l.Count > 0 ? l[0] : null;
-        }
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T), false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Hierarchy.Cast<T>(Hierarchy.InParent(this, typeof(T), includeInactive, false).ToArray());
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = Messages.SendToObject(this, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var t in Hierarchy.Subtree(this))
-                if (t.activeInHierarchy) any |= Messages.SendToObject(t, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = transform; t != null; t = t.parent) Messages.SendToObject(t.gameObject, methodName, value);
-        }
-
-        public static GameObject Find(string name) => Hierarchy.FindByPath(name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var g in Lifecycle.LiveObjects()) if (g.tag == tag) return g;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (var g in Lifecycle.LiveObjects()) if (g.tag == tag) l.Add(g);
-            return l.ToArray();
-        }
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -170,7 +170,7 @@ namespace UnityEngine.StandIn
         {
             if (obj is GameObject g && g.IsAsset || obj is Component c && c.gameObject != null && c.gameObject.IsAsset)
             {
-                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                Debug.LogError("Destroy: " + obj.name + " is an asset, not destroyed.");
                 return;
             }
             pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
@@ -300,7 +300,7 @@ namespace UnityEngine.StandIn
             var m = Find(b.GetType(), name);
             if (m == null) return false;
             var r = Invoke(b, m, arg);
-            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.destroyed) Coroutines.Start(mb, e, null);
+            if (r is IEnumerator e && b is MonoBehaviour mb && !mb.destroyed) Coroutines.Start(mb, e);
             return true;
         }
 
@@ -320,15 +320,15 @@ namespace UnityEngine.StandIn
 
         internal static void Clear() => running.Clear();
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (owner.destroyed || owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + owner.name + " is inactive");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, routine = routine };
             co.stack.Add(routine);
             running.Add(co);
             Advance(co);
@@ -394,19 +394,9 @@ namespace UnityEngine.StandIn
             finally { inEndOfFrame = false; }
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in running.ToArray()) if (co.owner == (object)owner && co.routine == routine) Finish(co);
-        }
-
         internal static void Stop(MonoBehaviour owner, Coroutine c)
         {
             if (c != null && c.owner == (object)owner) Finish(c);
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName)
-        {
-            foreach (var co in running.ToArray()) if (co.owner == (object)owner && co.methodName == methodName) Finish(co);
         }
 
         internal static void StopAll(MonoBehaviour owner)
@@ -426,7 +416,7 @@ namespace UnityEngine.StandIn
         {
             if (Messages.Find(owner.GetType(), name) == null)
             {
-                Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + name + " couldn't be called.");
+                Debug.LogError("Invoke: no method " + owner.GetType().Name + "." + name);
                 return;
             }
             entries.Add(new Entry { owner = owner, name = name, due = Time.time + Math.Max(0f, time), repeat = repeat });
@@ -436,12 +426,6 @@ namespace UnityEngine.StandIn
         {
             foreach (var e in entries.ToArray())
                 if (e.owner == (object)owner && (name == null || e.name == name)) { e.cancelled = true; entries.Remove(e); }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            foreach (var e in entries) if (e.owner == (object)owner && (name == null || e.name == name)) return true;
-            return false;
         }
 
         internal static void Run()
@@ -498,37 +482,6 @@ namespace UnityEngine.StandIn
                 if (Collect(t.gameObject, type, includeInactive, firstOnly, result)) return true;
             }
             return false;
-        }
-
-        internal static List<Component> InParent(GameObject go, Type type, bool includeInactive, bool firstOnly)
-        {
-            var result = new List<Component>();
-            for (var t = go.transform; t != null; t = t.parentValue)
-            {
-                if (!includeInactive && !ActiveChain(t.gameObject)) continue;
-                foreach (var c in t.gameObject.components)
-                    if (!c.destroyed && type.IsInstanceOfType(c)) { result.Add(c); if (firstOnly) return result; }
-            }
-            return result;
-        }
-
-        internal static GameObject FindByPath(string name)
-        {
-            if (string.IsNullOrEmpty(name)) return null;
-            if (name.IndexOf('/') < 0)
-            {
-                foreach (var g in Lifecycle.LiveObjects()) if (g.name == name) return g;
-                return null;
-            }
-            var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-            foreach (var g in Lifecycle.LiveObjects())
-            {
-                if (g.transform.parentValue != null || g.name != parts[0]) continue;
-                if (parts.Length == 1) return g;
-                var t = g.transform.Find(parts[1]);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            return null;
         }
 
         internal static int RootIndex(Transform t)

@@ -40,13 +40,9 @@ namespace UnityEngine
         public static void SetString(string key, string value) { lock (gate) { Remove(key); store.strings[key] = value ?? ""; } }
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) { lock (gate) return store.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) { lock (gate) return store.floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) { lock (gate) return store.strings.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static bool HasKey(string key) { lock (gate) return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) Remove(key); }
-        public static void DeleteAll() { lock (gate) store = new Store(); }
 
         public static void Save()
         {

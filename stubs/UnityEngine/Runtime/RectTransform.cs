@@ -6,8 +6,7 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
+        public enum Axis { Horizontal, Vertical }
 
         Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
@@ -122,20 +121,6 @@ namespace UnityEngine
             sizeDelta = s;
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool h = edge == Edge.Left || edge == Edge.Right;
-            bool end = edge == Edge.Right || edge == Edge.Top;
-            float anchor = end ? 1f : 0f;
-            if (h) { anchorMin = new Vector2(anchor, anchorMinValue.y); anchorMax = new Vector2(anchor, anchorMaxValue.y); }
-            else { anchorMin = new Vector2(anchorMinValue.x, anchor); anchorMax = new Vector2(anchorMaxValue.x, anchor); }
-            SetSizeWithCurrentAnchors(h ? Axis.Horizontal : Axis.Vertical, size);
-            var a = anchoredPosition;
-            float p = h ? pivotValue.x : pivotValue.y;
-            float v = end ? -inset - size * (1f - p) : inset + size * p;
-            anchoredPosition = h ? new Vector2(v, a.y) : new Vector2(a.x, v);
-        }
-
         public void GetWorldCorners(Vector3[] corners)
         {
             GetLocalCorners(corners);
@@ -150,19 +135,12 @@ namespace UnityEngine
             corners[2] = new Vector3(r.x + r.width, r.y + r.height, 0f);
             corners[3] = new Vector3(r.x + r.width, r.y, 0f);
         }
-
-        public void ForceUpdateRectTransforms() { }
     }
 
     [Flags]
     public enum DrivenTransformProperties
     {
-        None = 0, All = -1, AnchoredPositionX = 2, AnchoredPositionY = 4, AnchoredPositionZ = 8,
-        Rotation = 16, ScaleX = 32, ScaleY = 64, ScaleZ = 128, AnchorMinX = 256, AnchorMinY = 512,
-        AnchorMaxX = 1024, AnchorMaxY = 2048, SizeDeltaX = 4096, SizeDeltaY = 8192, PivotX = 16384, PivotY = 32768,
-        AnchoredPosition = AnchoredPositionX | AnchoredPositionY, AnchoredPosition3D = AnchoredPosition | AnchoredPositionZ,
-        Scale = ScaleX | ScaleY | ScaleZ, AnchorMin = AnchorMinX | AnchorMinY, AnchorMax = AnchorMaxX | AnchorMaxY,
-        Anchors = AnchorMin | AnchorMax, SizeDelta = SizeDeltaX | SizeDeltaY, Pivot = PivotX | PivotY
+        None = 0, AnchoredPosition = 1, Anchors = 2, SizeDeltaX = 4, SizeDeltaY = 8, SizeDelta = SizeDeltaX | SizeDeltaY
     }
 
     public struct DrivenRectTransformTracker

@@ -8,7 +8,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path) => Assets.Load(path, typeof(Object));
-        public static Object Load(string path, Type systemTypeInstance) => Assets.Load(path, systemTypeInstance);
         public static T Load<T>(string path) where T : Object => Assets.Load(path, typeof(T)) as T;
 
         public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
@@ -20,17 +19,7 @@ namespace UnityEngine
             return r;
         }
 
-        public static Object[] LoadAll(string path) => Assets.LoadAll(path, typeof(Object)).ToArray();
         public static Object[] LoadAll(string path, Type systemTypeInstance) => Assets.LoadAll(path, systemTypeInstance).ToArray();
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var l = Assets.LoadAll(path, typeof(T));
-            var a = new T[l.Count];
-            for (int i = 0; i < a.Length; i++) a[i] = (T)l[i];
-            return a;
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         public static AsyncOperation UnloadUnusedAssets()
         {

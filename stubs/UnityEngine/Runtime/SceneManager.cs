@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -15,20 +15,6 @@ namespace UnityEngine.SceneManagement
         internal static readonly Scene DontDestroy = new Scene { handleValue = -1, nameValue = "DontDestroyOnLoad" };
 
         public string name => nameValue;
-        public int handle => handleValue;
-        public int buildIndex => -1;
-        public bool isLoaded => handleValue != 0;
-        public string path => "Scenes/" + nameValue + ".json";
-        public bool IsValid() => handleValue != 0;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            foreach (var g in Lifecycle.LiveObjects(true))
-                if (g.transform.parent == null && g.sceneValue.handleValue == handleValue) l.Add(g);
-            return l.ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
         public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
@@ -45,32 +31,15 @@ namespace UnityEngine.SceneManagement
         internal static Scene active = new Scene { handleValue = 1, nameValue = "" };
         internal static int nextHandle = 2;
 
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 2;
-
         public static Scene GetActiveScene() => active;
-        public static bool SetActiveScene(Scene scene) { active = scene; return true; }
-        public static Scene GetSceneByName(string name) => active.nameValue == name ? active : default;
-        public static Scene GetSceneAt(int index) => active;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => SceneLoader.Request(sceneName, mode, null);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(SceneLoader.NameOf(sceneBuildIndex), mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
             SceneLoader.Request(sceneName, mode, op);
-            return op;
-        }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(SceneLoader.NameOf(sceneBuildIndex), mode);
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            op.Complete();
             return op;
         }
 

@@ -100,18 +100,6 @@ namespace UnityEngine.StandIn
             return s;
         }
 
-        internal static string ObjectToJson(Object obj, bool pretty)
-        {
-            var ser = JsonSerializer.Create(Settings(null));
-            var jo = new Newtonsoft.Json.Linq.JObject();
-            foreach (var f in SerializedFields(obj.GetType()))
-            {
-                var v = f.GetValue(obj);
-                jo[f.Name] = v == null ? Newtonsoft.Json.Linq.JValue.CreateNull() : Newtonsoft.Json.Linq.JToken.FromObject(v, ser);
-            }
-            return jo.ToString(pretty ? Formatting.Indented : Formatting.None);
-        }
-
         class ObjectRefConverter : JsonConverter
         {
             readonly PrefabBuilder.Context ctx;
@@ -189,7 +177,7 @@ namespace UnityEngine.StandIn
 
         internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {
-            if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is null || original.destroyed) throw new ArgumentException("Instantiate: the original is null or destroyed.");
             if (original is GameObject || original is Component)
             {
                 var src = original as GameObject ?? ((Component)original).gameObject;

@@ -10,13 +10,7 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         internal static float levelLoadTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedTime => time;
-        public static float fixedUnscaledTime => unscaledTime;
-        public static float fixedDeltaTime { get; set; } = StandIn.Engine.FrameStep;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; internal set; }
         public static float timeScale
         {

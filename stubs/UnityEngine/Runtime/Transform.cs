@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -105,12 +105,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => ToEuler(rotation); set => rotation = FromEuler(value); }
         public Vector3 localEulerAngles { get => ToEuler(localRot); set => localRotation = FromEuler(value); }
 
-        public Vector3 right => Rotate(rotation, new Vector3(1f, 0f, 0f));
-        public Vector3 up => Rotate(rotation, new Vector3(0f, 1f, 0f));
-        public Vector3 forward => Rotate(rotation, new Vector3(0f, 0f, 1f));
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             var s = new Vector3(p.x * localScl.x, p.y * localScl.y, p.z * localScl.z);
@@ -127,18 +121,6 @@ namespace UnityEngine
             return new Vector3(Div(r.x, localScl.x), Div(r.y, localScl.y), Div(r.z, localScl.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) => Rotate(rotation, d);
-        public Vector3 InverseTransformDirection(Vector3 d) => Rotate(Inv(rotation), d);
-
-        public void Translate(Vector3 t) => Translate(t, Space.Self);
-        public void Translate(Vector3 t, Space space)
-        {
-            var d = space == Space.World ? t : TransformDirection(t);
-            var p = position;
-            position = new Vector3(p.x + d.x, p.y + d.y, p.z + d.z);
-        }
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space space)
         {
@@ -147,16 +129,6 @@ namespace UnityEngine
             else rotation = Mul(q, rotation);
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
-        public void Rotate(Vector3 axis, float angle, Space space = Space.Self)
-        {
-            float len = (float)Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
-            if (len == 0f) return;
-            double h = angle * Math.PI / 360.0; float s = (float)Math.Sin(h) / len;
-            var q = new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
-            if (space == Space.Self) localRotation = Mul(localRot, q);
-            else rotation = Mul(q, rotation);
-        }
 
         public Transform Find(string n)
         {
@@ -171,13 +143,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentValue) if (t == p) return true;
-            return false;
-        }
 
         public int GetSiblingIndex() => parentValue == null ? Hierarchy.RootIndex(this) : parentValue.children.IndexOf(this);
         public void SetSiblingIndex(int index)
@@ -189,11 +154,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in new List<Transform>(children)) c.SetParent(null, true);
-        }
 
         // quaternion helpers (x, y, z, w), kept here so the hierarchy works on fields alone
         internal static Quaternion Mul(Quaternion a, Quaternion b) => new Quaternion(

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal readonly System.Collections.Generic.List<IEnumerator> stack = new System.Collections.Generic.List<IEnumerator>();
         internal object waitingOn;
         internal float waitUntil;
@@ -27,7 +26,6 @@ namespace UnityEngine
     }
 
     public class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -78,8 +76,6 @@ namespace UnityEngine
         Action<AsyncOperation> completedHandlers;
 
         public bool isDone => done;
-        public float progress => done ? 1f : progressValue;
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {

@@ -9,15 +9,6 @@ namespace UnityEngine
 {
     public struct jvalue
     {
-        public bool z;
-        public sbyte b;
-        public char c;
-        public short s;
-        public int i;
-        public long j;
-        public float f;
-        public double d;
-        public IntPtr l;
     }
 
     public class AndroidJavaObject : IDisposable
@@ -47,9 +38,7 @@ namespace UnityEngine
             return Answer<T>();
         }
         public T Get<T>(string fieldName) => Answer<T>();
-        public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) => Answer<T>();
-        public void SetStatic<T>(string fieldName, T val) { }
         public IntPtr GetRawObject() => IntPtr.Zero;
         public IntPtr GetRawClass() => IntPtr.Zero;
         public void Dispose() { }
@@ -64,18 +53,14 @@ namespace UnityEngine
     {
         public static IntPtr FindClass(string name) => IntPtr.Zero;
         public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) => IntPtr.Zero;
-        public static IntPtr GetStaticMethodID(IntPtr clazz, string name, string sig) => IntPtr.Zero;
         public static void CallVoidMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { }
         public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => IntPtr.Zero;
         public static string CallStringMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => null;
-        public static int CallIntMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => 0;
-        public static bool CallBooleanMethod(IntPtr obj, IntPtr methodID, jvalue[] args) => false;
     }
 
     public static class AndroidJNIHelper
     {
         public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature) => IntPtr.Zero;
-        public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature, bool isStatic) => IntPtr.Zero;
         public static jvalue[] CreateJNIArgArray(object[] args) => new jvalue[args?.Length ?? 0];
     }
 }

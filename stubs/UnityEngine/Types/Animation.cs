@@ -5,24 +5,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum PlayMode { StopSameLayer, StopAll }
 
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
-        public bool legacy { get; set; }
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     public class Animator : Behaviour
     {
         Dictionary<int, object> parameters = new Dictionary<int, object>();
         int parametersOwner;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
         public string currentStateName { get; private set; } = "";
 
         // A copy made by Instantiate starts with fresh parameters, as in Unity.
@@ -46,22 +40,10 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime) { currentStateName = stateName ?? ""; }
-        public void Play(int stateNameHash) { }
-        public void Play(int stateNameHash, int layer, float normalizedTime) { }
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Params[id] = true;
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => Params[id] = false;
-
-        public void SetBool(string name, bool value) => Params[StringToHash(name)] = value;
-        public bool GetBool(string name) => Params.TryGetValue(StringToHash(name), out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => Params[StringToHash(name)] = value;
-        public int GetInteger(string name) => Params.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
-        public void SetFloat(string name, float value) => Params[StringToHash(name)] = value;
-        public float GetFloat(string name) => Params.TryGetValue(StringToHash(name), out var v) && v is float f ? f : 0f;
     }
 
     public sealed class AnimationState
@@ -117,7 +99,6 @@ namespace UnityEngine
         int owner;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
 
         // A copy made by Instantiate keeps the clips and starts with nothing playing.
         void Own()
@@ -147,15 +128,6 @@ namespace UnityEngine
             }
         }
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            Own();
-            states.Remove(newName);
-            clips[newName] = clip;
-        }
-
-        public AnimationClip GetClip(string name) => clips.TryGetValue(name, out var c) ? c : clip != null && clip.name == name ? clip : null;
-
         void Advance()
         {
             Own();
@@ -178,15 +150,7 @@ namespace UnityEngine
             }
         }
 
-        public bool IsPlaying(string name)
-        {
-            Advance();
-            return States.TryGetValue(name, out var s) && s.Running;
-        }
-
         public bool Play() => clip != null && Play(clip.name, PlayMode.StopSameLayer);
-        public bool Play(PlayMode mode) => clip != null && Play(clip.name, mode);
-        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
 
         public bool Play(string animation, PlayMode mode)
         {
@@ -205,7 +169,6 @@ namespace UnityEngine
         }
 
         public void Blend(string animation) => Blend(animation, 1f, 0.3f);
-        public void Blend(string animation, float targetWeight) => Blend(animation, targetWeight, 0.3f);
         public void Blend(string animation, float targetWeight, float fadeLength)
         {
             var s = this[animation];
@@ -214,18 +177,11 @@ namespace UnityEngine
             if (!s.Running) s.Start();
         }
 
-        public void CrossFade(string animation) => Play(animation, PlayMode.StopSameLayer);
-
         public void Stop()
         {
             Own();
             queued.Clear();
             foreach (var s in States.Values) s.Stop();
-        }
-
-        public void Stop(string name)
-        {
-            if (States.TryGetValue(name, out var s)) s.Stop();
         }
     }
 }

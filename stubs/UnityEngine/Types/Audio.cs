@@ -19,10 +19,8 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float dopplerLevel { get; set; } = 1f;
-        public int priority { get; set; } = 128;
 
         public float time
         {
@@ -47,12 +45,6 @@ namespace UnityEngine
             startAt = Now;
         }
 
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip != null) oneShotUntil = System.Math.Max(oneShotUntil, Now + clip.length);
-        }
-
         public void Pause()
         {
             if (playing && !paused) { paused = true; pausedAt = Now; }
@@ -74,6 +66,5 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

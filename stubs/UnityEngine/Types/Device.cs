@@ -5,16 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        Landscape = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
-    }
+    public enum ScreenOrientation { Portrait }
 
     public static class SleepTimeout
     {
@@ -38,19 +29,13 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static bool fullScreen { get; set; } = true;
     }
 
-    public enum BatteryStatus { Unknown = 0, Charging = 1, Discharging = 2, NotCharging = 3, Full = 4 }
-
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+    public enum BatteryStatus { Unknown }
 
     public static class SystemInfo
     {
         public static string deviceModel => "Stand-in Phone";
-        public static string deviceName => "stand-in";
-        public static DeviceType deviceType => DeviceType.Handheld;
         public static string deviceUniqueIdentifier =>
             System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(System.Environment.MachineName))).Substring(0, 16).ToLowerInvariant();
         public static string operatingSystem => "Android OS (stand-in)";
@@ -64,36 +49,13 @@ namespace UnityEngine
         public static BatteryStatus batteryStatus => BatteryStatus.Unknown;
     }
 
-    public enum KeyCode
-    {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { Escape }
 
     // No keyboard, mouse or touches: nothing is ever pressed.
     public static class Input
     {
         public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
     }
 
     // The project's quality levels, named like the game's QualityLevel enum.
@@ -113,22 +75,16 @@ namespace UnityEngine
         public static void StopActivityIndicator() { }
     }
 
-    public enum TouchScreenKeyboardType
-    {
-        Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4,
-        PhonePad = 5, NamePhonePad = 6, EmailAddress = 7, Social = 9, Search = 10
-    }
+    public enum TouchScreenKeyboardType { Default }
 
     // The on-screen keyboard: keeps its text and active flag; nothing is typed and it is never shown.
     public class TouchScreenKeyboard
     {
         public static bool hideInput { get; set; }
         public static bool visible => false;
-        public static bool isSupported => true;
 
         public string text { get; set; }
         public bool active { get; set; }
-        public bool done => !active;
 
         public TouchScreenKeyboard(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline,
             bool secure, bool alert, string textPlaceholder)
@@ -136,24 +92,15 @@ namespace UnityEngine
             this.text = text;
             active = true;
         }
-
-        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default,
-            bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
-            => new TouchScreenKeyboard(text, keyboardType, autocorrection, multiline, secure, alert, textPlaceholder);
     }
 
-    // Built-in layers, then each other layer name the game asks for gets the next free user layer.
+    // Layer 0 is "Default"; each other layer name the game asks for gets the next free number.
     public struct LayerMask
     {
         static readonly List<string> layers = new List<string>
         {
-            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", ""
+            "Default"
         };
-
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 
         public static int NameToLayer(string layerName)
         {
@@ -163,19 +110,6 @@ namespace UnityEngine
             if (layers.Count >= 32) return -1;
             layers.Add(layerName);
             return layers.Count - 1;
-        }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < layers.Count ? layers[layer] : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) m |= 1 << l;
-            }
-            return m;
         }
     }
 

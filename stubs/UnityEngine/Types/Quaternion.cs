@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Quaternion: rotations, Euler angles in Unity's Z-X-Y order.
+// Stand-in for UnityEngine.Quaternion: rotations built from Euler angles (z, then x, then y).
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -16,12 +16,6 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-        public Vector3 eulerAngles
-        {
-            get => ToEuler(this);
-            set => this = Euler(value);
-        }
 
         public Quaternion normalized
         {
@@ -48,53 +42,13 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
         }
 
-        static Vector3 ToEuler(Quaternion q)
-        {
-            float m12 = 2f * (q.y * q.z - q.w * q.x);
-            float ex, ey, ez;
-            if (Math.Abs(m12) < 0.999999f)
-            {
-                float m02 = 2f * (q.x * q.z + q.w * q.y);
-                float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-                float m10 = 2f * (q.x * q.y + q.w * q.z);
-                float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-                ex = (float)Math.Asin(-m12);
-                ey = (float)Math.Atan2(m02, m22);
-                ez = (float)Math.Atan2(m10, m11);
-            }
-            else
-            {
-                float m20 = 2f * (q.x * q.z - q.w * q.y);
-                float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-                ex = m12 < 0f ? Mathf.PI / 2f : -Mathf.PI / 2f;
-                ey = (float)Math.Atan2(-m20, m00);
-                ez = 0f;
-            }
-            return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-        }
-
-        static float Wrap(float a)
-        {
-            a %= 360f;
-            if (a < 0f) a += 360f;
-            return a >= 360f ? 0f : a + 0f;
-        }
-
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         public static float Angle(Quaternion a, Quaternion b)
         {
             float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
+            return (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
         }
-
-        public static Quaternion Inverse(Quaternion q)
-        {
-            float n = Dot(q, q);
-            return n < Mathf.Epsilon ? q : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
@@ -111,13 +65,6 @@ namespace UnityEngine
             return new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb).normalized;
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-        }
-
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {
             float angle = Angle(from, to);
@@ -131,15 +78,8 @@ namespace UnityEngine
             a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
             a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
-            // v + 2w(u x v) + 2u x (u x v), u = (x, y, z)
-            var u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = 2f * Vector3.Cross(u, v);
-            return v + q.w * t + Vector3.Cross(u, t);
-        }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
+        // Equal when they turn by less than a hundredth of a degree.
+        public static bool operator ==(Quaternion a, Quaternion b) => Angle(a, b) < 0.01f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
         public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);

@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => true;
-        public float progress => 1f;
         public string error { get; }
         public byte[] bytes { get; } = new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
@@ -38,7 +37,6 @@ namespace UnityEngine
         public void LoadImageIntoTexture(Texture2D texture) { }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 
         public void Dispose() { }
     }
