@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -27,8 +28,31 @@ namespace Game.Tests
             return JObject.Parse(File.ReadAllText(file));
         }
 
+        // Game seconds already played in each data folder; the moon there runs that far ahead of the clock.
+        static readonly Dictionary<string, int> playedSeconds = new Dictionary<string, int>();
+
+        /// <summary>
+        /// A new save starts the moon at the clock's time, and a moon tick every two hours of it grants a
+        /// token and refreshes the crazes. A run that would meet a tick waits until the tick has passed.
+        /// </summary>
+        static void KeepClearOfMoonTick(string dataFolder, string[] commands)
+        {
+            playedSeconds.TryGetValue(dataFolder, out int ahead);
+            int length = 60 + commands.Where(c => c.StartsWith("wait ")).Sum(c => (int)Math.Ceiling(double.Parse(c.Substring(5), System.Globalization.CultureInfo.InvariantCulture)));
+            playedSeconds[dataFolder] = ahead + length;
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            long untilTick = MoonTickSeconds - now % MoonTickSeconds;
+            if (untilTick <= ahead + length)
+            {
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(untilTick + 1));
+            }
+        }
+
+        const int MoonTickSeconds = 7200;
+
         public static string Run(string dataFolder, params string[] commands)
         {
+            KeepClearOfMoonTick(dataFolder, commands);
             ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
             {
                 RedirectStandardInput = true,

@@ -185,8 +185,7 @@ namespace Game.Tests
             Assert.Contains("Station(Clone)/laneNumberText: 1", output.Split("> called BarrierView.UnlockGems")[1]);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(5, (int)save["_resourceCount"]["moongem"]);
-            // How far round the moon is depends on the clock at the first load; one more tick may fall in the minute played.
-            Assert.InRange((int)save["_resourceCount"]["silvermoontoken"], 1, 2);
+            Assert.Equal(1, (int)save["_resourceCount"]["silvermoontoken"]);
             Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
         }
 
