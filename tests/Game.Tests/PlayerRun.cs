@@ -32,7 +32,7 @@ namespace Game.Tests
         static readonly Dictionary<string, int> playedSeconds = new Dictionary<string, int>();
 
         /// <summary>
-        /// A new save starts the moon at the clock's time, and a moon tick every two hours of it grants a
+        /// A new save starts the moon at the clock's time, and a moon tick every interval of it grants a
         /// token and refreshes the crazes. A run that would meet a tick waits until the tick has passed.
         /// </summary>
         static void KeepClearOfMoonTick(string dataFolder, string[] commands)
@@ -41,14 +41,12 @@ namespace Game.Tests
             int length = 60 + commands.Where(c => c.StartsWith("wait ")).Sum(c => (int)Math.Ceiling(double.Parse(c.Substring(5), System.Globalization.CultureInfo.InvariantCulture)));
             playedSeconds[dataFolder] = ahead + length;
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            long untilTick = MoonTickSeconds - now % MoonTickSeconds;
+            long untilTick = MoonManager.MoonIntervalSize - now % MoonManager.MoonIntervalSize;
             if (untilTick <= ahead + length)
             {
                 System.Threading.Thread.Sleep(TimeSpan.FromSeconds(untilTick + 1));
             }
         }
-
-        const int MoonTickSeconds = 7200;
 
         public static string Run(string dataFolder, params string[] commands)
         {
