@@ -59,10 +59,12 @@ namespace Game.Tests
             Assert.Equal("captain_ann", (string)equipped["shops"][(string)equipped["lastShopID"]]["equippedCaptain"]);
 
             // A second tap while the ability runs must not start it again (the duration would restart at 25 s).
+            // The game's one-second timer waits whole frames, so a round is a frame or two over a second
+            // and 4 s hold 3 or 4 ticks.
             string output = PlayerRun.Run(data, "wait 15", "call AbilityTimerView.OnAbilityButton", "wait 3",
                 "call AbilityTimerView.OnAbilityButton", "wait 1", "look", "quit");
 
-            Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[01]s", output);
+            Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[0-2]s", output);
             Assert.Equal(300f, (float)PlayerRun.NewestSave(data)["abilityCooldowns"]["instant_ordering"]);
         }
 
