@@ -57,6 +57,10 @@ namespace Player
                         output.WriteLine("> " + Call(parts[1], parts.Skip(2).ToArray()));
                         Engine.Step();
                         break;
+                    case "tap":
+                        output.WriteLine("> " + Tap(parts[1]));
+                        Engine.Step();
+                        break;
                     case "look":
                         output.Write(Look());
                         break;
@@ -65,7 +69,7 @@ namespace Player
                         output.WriteLine("> quit");
                         return false;
                     default:
-                        output.WriteLine("> unknown command: " + parts[0] + " (wait SECONDS | call Type[#N].Method [args] | look | quit)");
+                        output.WriteLine("> unknown command: " + parts[0] + " (wait SECONDS | call Type[#N].Method [args] | tap PATH[#N] | look | quit)");
                         break;
                 }
             }
@@ -76,7 +80,7 @@ namespace Player
             return !Engine.QuitRequested;
         }
 
-        /// <summary>Calls a public method on the live component of that type, as a button wired to it would.</summary>
+        /// <summary>Calls a public instance method on the live component of that type, as a button wired to it would.</summary>
         public string Call(string target, string[] args)
         {
             int dot = target.LastIndexOf('.');
@@ -95,20 +99,17 @@ namespace Player
             {
                 return "no type " + typeName;
             }
-            MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+            // A tap reaches an instance member of a live component, never a static.
+            MethodInfo method = typeof(Component).IsAssignableFrom(type) ? type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length) : null;
             if (method == null)
             {
-                return "no method " + target + " taking " + args.Length + " argument(s)";
+                return "no tappable method " + target + " taking " + args.Length + " argument(s)";
             }
-            object instance = null;
-            if (!method.IsStatic)
+            object instance = UnityEngine.Object.FindObjectsOfType(type).Skip(index).FirstOrDefault();
+            if (instance == null)
             {
-                instance = UnityEngine.Object.FindObjectsOfType(type).Skip(index).FirstOrDefault();
-                if (instance == null)
-                {
-                    return "no live " + typeName;
-                }
+                return "no live " + typeName;
             }
             ParameterInfo[] parameters = method.GetParameters();
             object[] values = new object[parameters.Length];
@@ -118,6 +119,30 @@ namespace Player
             }
             object result = method.Invoke(instance, values);
             return "called " + target + (method.ReturnType == typeof(void) ? "" : " = " + result);
+        }
+
+        /// <summary>A pointer click on the active button at that path, as Unity's event system gives it; PATH#N picks the Nth.</summary>
+        public string Tap(string target)
+        {
+            int index = 0;
+            int hash = target.LastIndexOf('#');
+            if (hash >= 0)
+            {
+                index = int.Parse(target.Substring(hash + 1), CultureInfo.InvariantCulture);
+                target = target.Substring(0, hash);
+            }
+            UnityEngine.UI.Button button = ActiveButtons().Where(b => PathOf(b.transform) == target).Skip(index).FirstOrDefault();
+            if (button == null)
+            {
+                return "no active button " + target;
+            }
+            button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+            return "tapped " + target;
+        }
+
+        static IEnumerable<UnityEngine.UI.Button> ActiveButtons()
+        {
+            return UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.enabled);
         }
 
         static object Convert(string text, Type type)
@@ -133,7 +158,7 @@ namespace Player
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Stands in for the renderer: the active screens and every active text.</summary>
+        /// <summary>Stands in for the renderer: the active screens, every active text and the active buttons.</summary>
         public string Look()
         {
             StringBuilder sb = new StringBuilder();
@@ -149,6 +174,10 @@ namespace Player
                 {
                     sb.AppendLine(PathOf(text.transform) + ": " + value);
                 }
+            }
+            foreach (UnityEngine.UI.Button button in ActiveButtons())
+            {
+                sb.AppendLine("button: " + PathOf(button.transform));
             }
             return sb.ToString();
         }

@@ -4,7 +4,7 @@ namespace Player
 {
     /// <summary>
     /// Starts the game as Unity would, then reads one command per line from standard input:
-    /// wait SECONDS | call Type.Method [args] | look | quit.
+    /// wait SECONDS | call Type.Method [args] | tap PATH | look | quit.
     /// </summary>
     public static class Program
     {

@@ -17,9 +17,9 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    // Only named by the game's pointer handlers; no pointer input reaches them here.
+    // A pointer event; the player's tap makes one for the button it clicks.
     public class PointerEventData : BaseEventData
     {
-        PointerEventData() : base(null) { }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 }

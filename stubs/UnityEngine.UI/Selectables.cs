@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.UI Selectable, Button and Slider: hold their state and events; the game and the player invoke them directly.
+// Stand-in for UnityEngine.UI Selectable, Button and Slider: hold their state and events; a pointer click raises a
+// Button's onClick when it is active and interactable.
 using Newtonsoft.Json;
 using System;
 using UnityEngine.Events;
@@ -13,7 +14,7 @@ namespace UnityEngine.UI
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -21,6 +22,12 @@ namespace UnityEngine.UI
         [SerializeField, JsonProperty("onClick")] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && interactable)
+                m_OnClick.Invoke();
+        }
     }
 
     // A 0..1 value; setting a new one raises onValueChanged.
