@@ -24,8 +24,25 @@ namespace Game.Tests
         /// <summary>The save the game wrote last in that data folder.</summary>
         public static JObject NewestSave(string dataFolder)
         {
-            string file = new DirectoryInfo(dataFolder).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name).Last().FullName;
-            return JObject.Parse(File.ReadAllText(file));
+            return JObject.Parse(File.ReadAllText(NewestSaveFile(dataFolder)));
+        }
+
+        static string NewestSaveFile(string dataFolder)
+        {
+            return new DirectoryInfo(dataFolder).GetFiles("fentetix*.json").OrderBy(f => f.LastWriteTimeUtc).ThenBy(f => f.Name).Last().FullName;
+        }
+
+        /// <summary>
+        /// A later point of play: the newest save in that data folder, changed through the game's own
+        /// classes and hashed again with its own code, for the next start to load.
+        /// </summary>
+        public static void ChangeSave(string dataFolder, Action<SaveData> change)
+        {
+            string file = NewestSaveFile(dataFolder);
+            CoffeeRecord.ListRecords();
+            SaveData.LoadData(File.ReadAllText(file));
+            change(SaveData.Instance);
+            File.WriteAllText(file, SaveData.Instance.PrepareSaveData());
         }
 
         // Game seconds already played in each data folder; the moon there runs that far ahead of the clock.

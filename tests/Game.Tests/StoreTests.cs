@@ -30,8 +30,9 @@ namespace Game.Tests
         public void BuyingAStoreItemWithMoongemsGrantsItAndSpendsTheGems()
         {
             string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 500);
             string output = PlayerRun.Run(data, "wait 15",
-                "call CurrencyManager.Earn moongem 500 DailyReward",
                 "call MainGUI.ShowStore", "wait 1",
                 "call StoreBuyButton.OnBuyButton", "wait 1",
                 "look", "quit");
