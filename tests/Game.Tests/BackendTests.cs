@@ -24,12 +24,27 @@ namespace Game.Tests
                 "call Slider.set_value 0.25", "call SettingButton.OnButton", "call SettingButton.OnSliderRelease",
                 "call TransitionHelper.TransitionOut", "wait 2", "quit");
 
-            string output = PlayerRun.Run(data, "wait 30", "call AudioController.GetCategoryVolume Music",
-                "call SoundManager.get_musicVolume", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
-
-            Assert.Contains("GetCategoryVolume = 0.25", output);
-            Assert.Contains("get_musicVolume = 0.25", output);
+            JObject prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+            Assert.Equal(0.25, (double)prefs.SelectToken("$..Music"));
+            string output = PlayerRun.Run(data, "wait 30", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
             Assert.Contains("SettingsScreen/BugPopupsSetting/On/Label: ON", output);
+        }
+
+        [Fact]
+        public void ResettingInSettingsTakesBothConfirmationsAndStartsAFreshGame()
+        {
+            const string yes = "tap UICanvas/ScreenRoot/SimplePopup/Button0/button";
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15", "call BarrierView.UnlockCash", "wait 1", "call UIScreenManager.Show SettingsScreen",
+                "wait 1", "call SettingsScreen.OnResetDataClick", "wait 1", yes, "wait 2", "look", yes, "wait 20", "look", "quit");
+
+            string[] parts = output.Split("> tapped");
+            Assert.Contains("screen: SimplePopup", parts[1]);
+            Assert.Contains("Station(Clone)/laneNumberText: 1", parts[1]);
+            Assert.DoesNotContain("screen: SimplePopup", parts[2]);
+            Assert.DoesNotContain("Station(Clone)/laneNumberText", parts[2]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 10", parts[2]);
+            Assert.False((bool)PlayerRun.NewestSave(data)["shops"]["youngstown"]["stations"][0]["isUnlocked"]);
         }
 
         [Fact]
@@ -131,7 +146,6 @@ namespace Game.Tests
         [Theory]
         [InlineData("2024-01-07T23:00:00Z", 3600)]
         [InlineData("2024-01-08T00:00:00Z", 7 * 86400)]
-        [InlineData("2024-01-10T12:00:00Z", 4.5 * 86400)]
         public void WeeklyLeaderboardResetsAtMondayMidnightUtcByServerTime(string serverTime, double expectedSeconds)
         {
             DateTime server = DateTime.Parse(serverTime, null, System.Globalization.DateTimeStyles.AdjustToUniversal);

@@ -11,14 +11,15 @@ namespace Game.Tests
     {
         static readonly string[] OpenLargeChest =
         {
-            "wait 15", "call CurrencyManager.Earn moongem 400 test",
-            "call UIScreenManager.Show ChestInfoPopup", "wait 1", "call ChestInfoPopup.AssignData Large",
+            "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1", "call ChestInfoPopup.AssignData Large",
             "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton", "wait 3",
             "call ChestAnimation.OnButtonTap", "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2",
         };
 
         static string RunAfterLargeChest(string data, params string[] commands)
         {
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 400);
             return PlayerRun.Run(data, OpenLargeChest.Concat(commands).Concat(new[] { "quit" }).ToArray());
         }
 
@@ -90,9 +91,7 @@ namespace Game.Tests
         public void ClaimingTheDailyRewardPaysDayOneOnce()
         {
             string data = PlayerRun.NewDataFolder();
-            string now = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
-            string output = PlayerRun.Run(data, "wait 15", "call PFServerTime.SetupServerTime " + now,
-                "call UIScreenManager.Show DailyRewardScreen", "wait 1", "call DailyRewardScreen.ClaimReward",
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show DailyRewardScreen", "wait 1", "call DailyRewardScreen.ClaimReward",
                 "wait 1", "call DailyRewardScreen.ClaimReward", "wait 1", "look", "quit");
 
             Assert.Contains("ResourceGainPopup/countText: +50", output);
@@ -144,10 +143,9 @@ namespace Game.Tests
         [Theory]
         [InlineData(1, 1, 2, false)]   // level 1 needs 2 copies
         [InlineData(1, 2, 2, true)]
-        [InlineData(6, 99, 0, false)]  // past the last common level
+        [InlineData(6, 99, 0, false)]  // past the last common level of the shipped balance
         public void CardUpgradeCostsFollowTheRarityTable(int level, int count, int expectedCost, bool canUpgrade)
         {
-            CardGameBalance.Instance.LevelRequirements["common"] = new List<int> { 0, 2, 4, 10, 20, 50 };
             var card = new CardData { id = "t", rarity = Rarity.common, saveData = new CardSaveData { level = level, count = count } };
 
             Assert.Equal(expectedCost, card.CountForUpgrade());

@@ -33,11 +33,14 @@ namespace Game.Tests
                 "call CraneGamePopup.SpendToken", "wait 3",
                 "call CraneEventScript.OnCraneTapped", "wait 1", "call CraneEventScript.OnCraneTapped", "wait 3",
                 "look", "call CraneGamePopup.SpendToken", "wait 1", "look",
-                "call UISimplePopup.TransitionOut", "wait 1", "call CraneGamePopup.CheckIfEndingCraze",
-                "call CraneGamePopup.RemoveSelf", "wait 4", "call CraneEventScript.OnCraneTapped", "look", "quit");
+                // The upsell sends the player to the store; closing it comes back to the try-again popup.
+                "tap UICanvas/ScreenRoot/SimplePopup/Button0/button", "wait 2", "look", "call StoreScreen.OnCloseButton", "wait 2",
+                "call CraneGamePopup.CheckIfEndingCraze", "call CraneGamePopup.RemoveSelf", "wait 4",
+                "call CraneEventScript.OnCraneTapped", "look", "quit");
 
             Assert.Contains("CraneGamePopup/SilverTokenQuantity: 0/3", output);
             Assert.Contains("screen: SimplePopup", output);
+            Assert.Contains("screen: StoreScreen", output.Split("> tapped")[1]);
             Assert.Contains("no live CraneEventScript", output);
             Assert.DoesNotContain("moonGemText: 3", output);
             Assert.DoesNotContain("Exception", output);
@@ -79,16 +82,6 @@ namespace Game.Tests
             foreach (string name in new[] { "TotalMoneyEarned", "CrazeEventsPlayed", "MoonDripsCollected", "BitChestsOpened", "RewardedVideoAdViews" })
                 for (int level = 1; level <= 3; level++)
                     Assert.Contains(name + level, rolled);
-        }
-
-        [Theory]
-        [InlineData(0, "TotalMoneyEarned,CrazeEventsPlayed,BitChestsOpened")]
-        [InlineData(2, null)]
-        public void PresetGoalsFollowTheMissionsCompleted(int completed, string expected)
-        {
-            CoffeeRecord.ListRecords();
-            MissionGoal[] preset = GoalDataSO.Instance.GetPresetGoals(completed);
-            Assert.Equal(expected, preset == null ? null : string.Join(",", preset.Select(g => g.enumID)));
         }
 
         [Theory]

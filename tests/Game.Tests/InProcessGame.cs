@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Player;
 using UnityEngine.StandIn;
@@ -11,6 +12,7 @@ namespace Game.Tests
     public static class InProcessGame
     {
         static GameSession session;
+        static readonly StringWriter echoes = new StringWriter();
 
         public static GameSession Session
         {
@@ -18,7 +20,7 @@ namespace Game.Tests
             {
                 if (session == null)
                 {
-                    session = new GameSession(TextWriter.Null);
+                    session = new GameSession(echoes);
                     session.Start(PlayerRun.NewDataFolder());
                 }
                 return session;
@@ -30,6 +32,37 @@ namespace Game.Tests
         {
             _ = Session;
             Engine.Run(seconds);
+        }
+
+        /// <summary>Types the commands into the started game as the player does; returns their echoes and the game's prints.</summary>
+        public static string Run(params string[] commands)
+        {
+            return Capture(() =>
+            {
+                foreach (string command in commands)
+                {
+                    Session.Execute(command);
+                }
+            });
+        }
+
+        /// <summary>Runs the action on the started game; returns the command echoes and what the game printed meanwhile.</summary>
+        public static string Capture(Action action)
+        {
+            _ = Session;
+            TextWriter console = Console.Out;
+            StringWriter prints = new StringWriter();
+            echoes.GetStringBuilder().Clear();
+            Console.SetOut(prints);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return echoes + prints.ToString();
         }
     }
 }

@@ -84,33 +84,43 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SharingAnImageHandsItToTheShareSheetAndAMissingFileSharesNothing()
+        public void AScreenshotIsSharedAsAnImageFileAndAMissingFileSharesNothing()
         {
-            string data = PlayerRun.NewDataFolder();
-            string image = Path.Combine(data, "shot.png");
-            File.WriteAllBytes(image, new byte[] { 1 });
-            string output = PlayerRun.Run(data, "wait 15", "call ScreenshotController.GetAppCapture_Sync",
-                "call SharingController.AndroidNativeShare " + image + " Subject Message true com.standin.game",
-                "call SharingController.AndroidNativeShare " + Path.Combine(data, "none.png") + " Subject Message true com.standin.game",
-                "quit");
+            string missing = Path.Combine(PlayerRun.NewDataFolder(), "none.png");
+            string prints = InProcessGame.Capture(() =>
+            {
+                SharingController.AndroidNativeShare(ScreenshotController.GetAppCapture_Sync(), "Subject", "Message", "com.standin.game");
+                SharingController.AndroidNativeShare(missing, "Subject", "Message", true, "com.standin.game");
+            });
 
-            Assert.Single(output.Split('\n'), l => l.StartsWith("[Android] com.yasirkula.unity.NativeShare.Share("));
-            Assert.Contains("NativeShare.Share(java.lang.Object, " + image + ", Subject, Message, com.standin.game, True)", output);
-            Assert.DoesNotContain("> error", output);
+            string share = Assert.Single(prints.Split('\n'), l => l.StartsWith("[Android] com.yasirkula.unity.NativeShare.Share("));
+            string image = share.Split(", ")[1];
+            Assert.Equal(UnityEngine.Application.persistentDataPath, Path.GetDirectoryName(image));
+            Assert.True(File.Exists(image));
+            Assert.EndsWith(", Subject, Message, com.standin.game, True)", share.TrimEnd());
         }
 
         [Fact]
-        public void ExceptionPopupShowsTheLoggedExceptionOnlyOnceBugPopupsIsOnAtStart()
+        public void ExceptionPopupShowsALoggedExceptionOnlyOnceBugPopupsIsTurnedOnInSettings()
         {
-            string data = PlayerRun.NewDataFolder();
-            string off = PlayerRun.Run(data, "wait 20", "call Debug.LogError FirstException", "wait 2", "look",
-                "call UIScreenManager.Show SettingsScreen", "wait 1", "call SettingButton.OnButton",
-                "call TransitionHelper.TransitionOut", "wait 2", "quit");
-            string on = PlayerRun.Run(data, "wait 20", "call Debug.LogError SecondException", "wait 2", "look", "quit");
+            string off = InProcessGame.Capture(() =>
+            {
+                UnityEngine.Debug.LogException(new InvalidOperationException("FirstException"));
+                InProcessGame.Wait(2);
+            }) + InProcessGame.Run("look");
+            string on = InProcessGame.Run("call UIScreenManager.Show SettingsScreen", "wait 1", "call SettingButton.OnButton",
+                "call TransitionHelper.TransitionOut", "wait 2") + InProcessGame.Capture(() =>
+            {
+                UnityEngine.Debug.LogException(new InvalidOperationException("SecondException"));
+                InProcessGame.Wait(2);
+            }) + InProcessGame.Run("look");
+            // Back to bug popups off for the other tests on this game.
+            InProcessGame.Run("call ExceptionPopup.RemoveSelf", "call UIScreenManager.Show SettingsScreen", "wait 1",
+                "call SettingButton.OnButton", "call TransitionHelper.TransitionOut", "wait 2");
 
             Assert.DoesNotContain("screen: ExceptionPopup", off);
             Assert.Contains("screen: ExceptionPopup", on);
-            Assert.Contains("ExceptionPopup/ExceptionTextArea: SecondException", on);
+            Assert.Contains("ExceptionPopup/ExceptionTextArea: InvalidOperationException: SecondException", on);
         }
     }
 }

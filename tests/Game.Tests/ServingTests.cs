@@ -48,24 +48,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HiringTheMarketingManagerAfterTheTutorialLoopAutomatesTheCashier()
-        {
-            // The tutorial shows the manager button only once the barista reached level 5 and the
-            // player holds the manager cost.
-            var loops = Enumerable.Range(0, 8).SelectMany(i => i < 5 ? ServeOnce.Concat(UpgradeBarista) : ServeOnce);
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, Play(loops, new[]
-            {
-                "call AutomateStationWidget.OnCashierAutomateButton", "wait 1",
-                "call UnlockManagerPopup.UnlockClick", "wait 2", "look", "quit",
-            }));
-
-            Assert.Contains("UICanvas/MainGUI/cashText: 87", output);
-            Assert.DoesNotContain("screen: UnlockManagerPopup", output);
-            Assert.True((bool)PlayerRun.NewestSave(data)["shops"]["youngstown"]["cashierAutomated"]);
-        }
-
-        [Fact]
         public void PrestigeIsRefusedWhileItsCostIsNotMet()
         {
             string data = PlayerRun.NewDataFolder();

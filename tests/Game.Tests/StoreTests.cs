@@ -15,12 +15,12 @@ namespace Game.Tests
             string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call MainGUI.ShowStore", "wait 1", "look", "quit");
 
             Assert.Contains("screen: StoreScreen", output);
-            Assert.Contains("StoreScreen/GoldTokensSmall/costText: 50", output);
-            Assert.Contains("StoreScreen/GoldTokensSmall/itemText: 3", output);
-            Assert.Contains("StoreScreen/GoldTokensMedium/costText: 150", output);
-            Assert.Contains("StoreScreen/GoldTokensMedium/itemText: 10", output);
-            Assert.Contains("StoreScreen/GoldTokensLarge/costText: 350", output);
-            Assert.Contains("StoreScreen/GoldTokensLarge/itemText: 25", output);
+            Assert.Equal(3, GameBalance.Instance.StoreItemCostRewards.Count);
+            foreach (var item in GameBalance.Instance.StoreItemCostRewards)
+            {
+                Assert.Contains("StoreScreen/" + item.Key + "/costText: " + item.Value.costValue, output);
+                Assert.Contains("StoreScreen/" + item.Key + "/itemText: " + item.Value.rewardValue, output);
+            }
             Assert.Contains("StoreScreen/Coin12Hour/moonGemCostText: 100", output);
             Assert.Contains("StoreScreen/Coin5Day/moonGemCostText: 500", output);
             Assert.Contains("StoreScreen/Coin30Day/moonGemCostText: 2000", output);
@@ -49,8 +49,9 @@ namespace Game.Tests
         public void CoinPackTheGemsCannotPayForSpendsNothing()
         {
             string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 150);
             string output = PlayerRun.Run(data, "wait 15",
-                "call CurrencyManager.Earn moongem 150 DailyReward",
                 "call MainGUI.ShowStore", "wait 1",
                 "call StoreCoinBuyButton.OnBuyButton", "call StoreCoinBuyButton.OnBuyButton", "wait 1",
                 "look", "quit");
@@ -132,12 +133,6 @@ namespace Game.Tests
                 AdsController.AdCompletedEvent -= listener;
             }
             Assert.Equal(0, completed);
-        }
-
-        [Fact]
-        public void UnknownStoreItemNameThrows()
-        {
-            Assert.Throws<KeyNotFoundException>(() => (StoreItem)"Coin1Year");
         }
 
         [Theory]

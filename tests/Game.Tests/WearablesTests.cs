@@ -31,25 +31,19 @@ namespace Game.Tests
             PlayerRun.Run(data, OpenFteChest.Concat(new[] { "quit" }).ToArray());
             int bowsBefore = (int)PlayerRun.NewestSave(data)["_resourceCount"]["bow"];
 
-            PlayerRun.Run(data, new[] { "wait 15", "call MainGUI.ShowBoutique", "wait 2" }.Concat(CraftVneck).Concat(new[] { "quit" }).ToArray());
+            string output = PlayerRun.Run(data, new[] { "wait 15", "call MainGUI.ShowBoutique", "wait 2" }.Concat(CraftVneck)
+                .Concat(new[] { "call CollectionPopup.OnTabSelected 0", "wait 1", "look", "quit" }).ToArray());
 
+            // The collection lists the crafted wearable for upgrade, beside the ones still to craft.
+            Assert.Contains("screen: CollectionPopup", output);
+            Assert.Contains("Item0/Container/Name: WEARABLE/vneck", output);
+            Assert.Contains("Item0/Container/OrderBtn: BOUTIQUE/UPGRADE", output);
+            Assert.Contains("Name: WEARABLE/cap_red", output);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(1, (int)save["wearableLevels"]["vneck"]["level"]);
             Assert.Equal(2, (int)save["wearableLevels"]["vneck"]["blueprints"]);
             Assert.Equal(bowsBefore - 1, (int)save["_resourceCount"]["bow"]);
             Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
-        }
-
-        [Fact]
-        public void CollectionListsTheOwnedWearableForUpgrade()
-        {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, OpenFteChest.Concat(CraftVneck).Concat(new[] { "call CollectionPopup.OnTabSelected 0", "wait 1", "look", "quit" }).ToArray());
-
-            Assert.Contains("screen: CollectionPopup", output);
-            Assert.Contains("Item0/Container/Name: WEARABLE/vneck", output);
-            Assert.Contains("Item0/Container/OrderBtn: BOUTIQUE/UPGRADE", output);
-            Assert.Contains("Name: WEARABLE/cap_red", output);
         }
 
         [Fact]
