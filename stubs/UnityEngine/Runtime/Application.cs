@@ -15,7 +15,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
-        public static event Action<bool> focusChanged;
 
         internal static string dataFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "player-data");
 
@@ -43,12 +42,6 @@ namespace UnityEngine
         {
             try { logMessageReceived?.Invoke(condition, stackTrace, type); } catch (Exception) { }
             try { logMessageReceivedThreaded?.Invoke(condition, stackTrace, type); } catch (Exception) { }
-        }
-
-        internal static void Reset()
-        {
-            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; focusChanged = null;
-            targetFrameRate = -1;
         }
     }
 }

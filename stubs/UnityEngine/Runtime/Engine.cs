@@ -172,23 +172,5 @@ namespace UnityEngine.StandIn
                 return found;
             }
         }
-
-        public static void Reset()
-        {
-            Lifecycle.DestroyAll();
-            Lifecycle.Clear();
-            Coroutines.Clear();
-            Invokes.Clear();
-            SceneLoader.Clear();
-            Assets.Clear();
-            lock (posted) posted.Clear();
-            lock (completing) completing.Clear();
-            Time.Reset();
-            Application.Reset();
-            SceneManager.Reset();
-            PlayerPrefs.Load(null);
-            quitRequested = false;
-            inFrame = false;
-        }
     }
 }

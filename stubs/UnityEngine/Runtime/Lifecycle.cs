@@ -14,11 +14,6 @@ namespace UnityEngine.StandIn
 
         internal static void Register(GameObject g) => objects.Add(g);
 
-        internal static void Clear()
-        {
-            objects.Clear(); behaviours.Clear(); pendingDestroy.Clear();
-        }
-
         internal static IEnumerable<GameObject> LiveObjects(bool includeInactive = false)
         {
             foreach (var g in objects.ToArray())
@@ -240,15 +235,6 @@ namespace UnityEngine.StandIn
             go.destroyed = true;
             objects.Remove(go);
         }
-
-        internal static void DestroyAll()
-        {
-            foreach (var g in objects.ToArray())
-                if (!g.destroyed && g.transform.parentValue == null)
-                {
-                    try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
-                }
-        }
     }
 
     internal static class Messages
@@ -317,8 +303,6 @@ namespace UnityEngine.StandIn
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
         static bool inEndOfFrame;
-
-        internal static void Clear() => running.Clear();
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
@@ -409,8 +393,6 @@ namespace UnityEngine.StandIn
     {
         class Entry { public MonoBehaviour owner; public string name; public float due; public float repeat; public bool cancelled; }
         static readonly List<Entry> entries = new List<Entry>();
-
-        internal static void Clear() => entries.Clear();
 
         internal static void Add(MonoBehaviour owner, string name, float time, float repeat)
         {

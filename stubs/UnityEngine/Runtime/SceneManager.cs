@@ -49,12 +49,5 @@ namespace UnityEngine.SceneManagement
             try { activeSceneChanged?.Invoke(previous, s); } catch (Exception e) { Debug.LogException(e); }
             try { sceneLoaded?.Invoke(s, mode); } catch (Exception e) { Debug.LogException(e); }
         }
-
-        internal static void Reset()
-        {
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
-            active = new Scene { handleValue = 1, nameValue = "" };
-            nextHandle = 2;
-        }
     }
 }

@@ -10,18 +10,11 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        internal static float levelLoadTime;
         public static int frameCount { get; internal set; }
         public static float timeScale
         {
             get => scale;
             set => scale = value < 0f ? 0f : value;
-        }
-
-        internal static void Reset()
-        {
-            scale = 1f; time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0f;
-            frameCount = 0;
         }
     }
 }

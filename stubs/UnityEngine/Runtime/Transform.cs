@@ -102,7 +102,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 eulerAngles { get => ToEuler(rotation); set => rotation = FromEuler(value); }
         public Vector3 localEulerAngles { get => ToEuler(localRot); set => localRotation = FromEuler(value); }
 
         public Vector3 TransformPoint(Vector3 p)
