@@ -117,6 +117,7 @@ public class CounterController : BaseController
                 TimerFinishUnlock();
             }
         }
+        m_secondsOverflow += p_time;
 
         // The unlock timer keeps running during coffee craze and while locked; only the order and
         // make work stop.
@@ -159,8 +160,6 @@ public class CounterController : BaseController
                 OnCustomerChargeChange(m_data.customerChargeAmount + checkCustomerQueueValue, m_data.customerChargeAmount);
             }
         }
-
-        m_secondsOverflow += p_time;
 
         // Automated counters only begin an order once the last customer has been collected,
         // because customerServed stays true until the hand resets amountOrderedThisCustomer.

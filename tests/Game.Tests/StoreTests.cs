@@ -101,19 +101,45 @@ namespace Game.Tests
             Assert.Equal(1, (int)save["recordList"]["RewardedVideoAdViews"]);
         }
 
+        // A later point of play: counters 1 to 5 open and cash for counter 6's timed barrier (240 M, 1 h).
+        static string AtTheTimedBarrier()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save =>
+            {
+                save.shops["youngstown"].stations.Take(5).ToList().ForEach(counter => counter.isUnlocked = true);
+                save._moneyTypes["continent1"] = 250e6;
+            });
+            return data;
+        }
+
+        [Fact]
+        public void TheTimedBarrierCountsDownWhilePlaying()
+        {
+            string data = AtTheTimedBarrier();
+            string output = PlayerRun.Run(data, "wait 15", "call BarrierView.OnStartBarrier", "wait 130", "look", "quit");
+
+            Assert.Contains("Barrier(Clone)/timerText: 57m", output);
+            JObject counter = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"]["stations"][5];
+            Assert.True((bool)counter["isUnlocking"]);
+            Assert.InRange((double)counter["unlockSecondsRemaining"], 3600 - 132, 3600 - 128);
+        }
+
         [Fact]
         public void BarrierAdCutsTheUnlockTimeOncePerAd()
         {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15",
-                "call BarrierView.OnUnlockAdButton", "wait 2",
+            string data = AtTheTimedBarrier();
+            string output = PlayerRun.Run(data, "wait 15", "call BarrierView.OnStartBarrier", "wait 10",
+                "call BarrierView.OnUnlockAdButton", "wait 2", "look",
                 "call BarrierView.OnUnlockAdButton", "wait 2",
                 "call UIScreenManager.ClickBlockSourceCount", "quit");
 
-            Assert.Equal(1, output.Split("[IronSource] init").Length - 1);
+            // 3600 s less 12 s played and one ad's 1800 s; the second ad ends the countdown.
+            Assert.Contains("Barrier(Clone)/timerText: 29m", output);
             Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(-3600, (double)save["shops"]["youngstown"]["stations"][0]["unlockSecondsRemaining"]);
+            Assert.Equal(0, (double)save["shops"]["youngstown"]["stations"][5]["unlockSecondsRemaining"]);
             Assert.Equal(2, (int)save["recordList"]["AdViews"]);
         }
 
