@@ -150,7 +150,8 @@ public class GameScreen : MonoBehaviour
 				item.m_cashierCharacter.ChargeUp(true);
 			}
 		}
-		lobby.captainCharacter.ChargeUp(true);
+		if (null != lobby.captainCharacter)
+			lobby.captainCharacter.ChargeUp(true);
 	}
 
 	public void onAbilityCooldown(AbilityEnum abilityActivated)
@@ -162,7 +163,8 @@ public class GameScreen : MonoBehaviour
 				item.m_cashierCharacter.ChargeUp(false);
 			}
 		}
-		lobby.captainCharacter.ChargeUp(false);
+		if (null != lobby.captainCharacter)
+			lobby.captainCharacter.ChargeUp(false);
 	}
 
 	public void SetupAbility(CardData cardData)

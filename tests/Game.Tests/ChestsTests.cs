@@ -69,6 +69,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheAbilityRunsAndCoolsDownWithNoCaptainInTheLobby()
+        {
+            // The conveyor manager is not hired, so no captain stands in the lobby.
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 400);
+            PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1", "call ChestInfoPopup.AssignData Large",
+                "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap",
+                "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2", "call CaptainsCornerItemView.OnSelect",
+                "call CaptainsCornerItemView.OnUse", "wait 1", "quit");
+            string output = PlayerRun.Run(data, "wait 15", "call AbilityTimerView.OnAbilityButton", "wait 60", "look", "quit");
+
+            // 25 s of ability, then the cooldown of 5 minutes runs.
+            Assert.Contains("AbilityTimerView(Clone)/timerText: 4m", output);
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(1.0, (double)PlayerRun.NewestSave(data)["recordList"]["CaptainAbilitiesUses"]);
+        }
+
+        [Fact]
         public void AStarterChestDeliveryArrivesAndOpens()
         {
             string data = PlayerRun.NewDataFolder();
