@@ -42,6 +42,7 @@ public class GameCore : MonoBehaviour
         // The leaving shop's visit time is stamped before switching, so offline gains for it can
         // be measured on its next visit.
         SaveData.CurrentShop.lastVisitTime = FentetixTime.ToUnixTime(FentetixTime.UnbiasedUtcNow());
+        GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>().CleanupAndKill();
         SaveData.Instance.lastShopID = shopID;
 
         // ReloadScene unsubscribes itself after firing, so each ChangeShop call produces one

@@ -306,17 +306,17 @@ public class GameScreenTutorial : TutorialBehaviour
                 // the player learns the order before money checks begin.
                 yield return waitForOneSec;
 
-                yield return CoroutineUtil.StartCoroutineOnly(MicroStep_FingerTheStations(firstLoop));
+                yield return StartStep(MicroStep_FingerTheStations(firstLoop));
 
                 yield return waitForOneSec;
 
-                yield return CoroutineUtil.StartCoroutineOnly(MicroStep_FingerTheStations(firstLoop));
+                yield return StartStep(MicroStep_FingerTheStations(firstLoop));
 
                 yield return waitForOneSec;
             }
             else
             {
-                yield return CoroutineUtil.StartCoroutineOnly(MicroStep_FingerTheStations(firstLoop));
+                yield return StartStep(MicroStep_FingerTheStations(firstLoop));
             }
 
             firstLoop = false;
@@ -324,7 +324,7 @@ public class GameScreenTutorial : TutorialBehaviour
             // BARISTA LEVEL 5
             if (SaveData.CurrentShop.stations[0].coffeeMachineData.level < 5)
             {
-                yield return CoroutineUtil.StartCoroutineOnly(MicroStep_BaristaToLevel5());
+                yield return StartStep(MicroStep_BaristaToLevel5());
             }
 
             bool playerIdle = false;
@@ -377,15 +377,15 @@ public class GameScreenTutorial : TutorialBehaviour
             {
                 if (!SaveData.CurrentShop.cashierAutomated)
                 {
-                    yield return CoroutineUtil.StartCoroutineOnly(MicroStep_CashierManagerUnlock());
+                    yield return StartStep(MicroStep_CashierManagerUnlock());
                 }
                 else if (!m_counterController.data.isAutomated)
                 {
-                    yield return CoroutineUtil.StartCoroutineOnly(MicroStep_StationManagerUnlock());
+                    yield return StartStep(MicroStep_StationManagerUnlock());
                 }
                 else if (!SaveData.CurrentShop.conveyor.isAutomated)
                 {
-                    yield return CoroutineUtil.StartCoroutineOnly(MicroStep_CaptainManagerUnlock());
+                    yield return StartStep(MicroStep_CaptainManagerUnlock());
                 }
 
                 // Wait one frame so the automation flags set by the purchase are visible before

@@ -157,11 +157,11 @@ public class GameScreenTutorialLight : TutorialBehaviour
 
 		while (!AllManagerUnlocked())
 		{
-			yield return CoroutineUtil.StartCoroutineOnly(MicroStep_FingerTheStations());
+			yield return StartStep(MicroStep_FingerTheStations());
 
 			if (SaveData.CurrentShop.stations[0].coffeeMachineData.level < 5)
 			{
-				yield return CoroutineUtil.StartCoroutineOnly(MicroStep_BaristaToLevel5());
+				yield return StartStep(MicroStep_BaristaToLevel5());
 			}
 
 			// Wait until there's enough money to unlock a manager
@@ -211,15 +211,15 @@ public class GameScreenTutorialLight : TutorialBehaviour
 			{
 				if (!SaveData.CurrentShop.cashierAutomated)
 				{
-					yield return CoroutineUtil.StartCoroutineOnly(MicroStep_CashierManagerUnlock());
+					yield return StartStep(MicroStep_CashierManagerUnlock());
 				}
 				else if (!m_counterController.data.isAutomated)
 				{
-					yield return CoroutineUtil.StartCoroutineOnly(MicroStep_StationManagerUnlock());
+					yield return StartStep(MicroStep_StationManagerUnlock());
 				}
 				else if (!SaveData.CurrentShop.conveyor.isAutomated)
 				{
-					yield return CoroutineUtil.StartCoroutineOnly(MicroStep_CaptainManagerUnlock());
+					yield return StartStep(MicroStep_CaptainManagerUnlock());
 				}
 				// Yields a frame so that when no branch above applies, this loop cannot spin
 				// within a single frame.

@@ -108,6 +108,7 @@ public class PrestigePopup : UIScreenManager.UIScreen
             {
                 // The game screen is disabled before the animation screen is shown.
                 GameScreen.Instance.enabled = false;
+                GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>().CleanupAndKill();
             }
             PrestigeAnimation anim = UIScreenManager.Instance.Show<PrestigeAnimation>("PrestigeAnimation");
             // The animation starts one level below the saved level, and AdvanceNextView moves it

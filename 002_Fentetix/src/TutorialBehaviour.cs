@@ -71,9 +71,10 @@ public class TutorialBehaviour : MonoBehaviour
 		coroutinesStarted.Clear();
 	}
 
-	public void StartStep(IEnumerator stepToStart)
+	public Coroutine StartStep(IEnumerator stepToStart)
 	{
 		coroutinesStarted.Add(CoroutineUtil.StartCoroutineOnly(stepToStart));
+		return coroutinesStarted[coroutinesStarted.Count - 1];
 	}
 
 	public void HideFinger()

@@ -168,6 +168,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoTutorialStepThrowsWhenAPrestigeOrAMoveReloadsTheShop()
+        {
+            // Each reload comes while the tutorial waits for the barista tap: first the tutorial of a new shop,
+            // then the lighter one of a prestiged shop.
+            string[] signAndWait = { "call MarketingManagerUnlockView.OnSignClick", "wait 3", "call MainGUI.ShowMap", "wait 1" };
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(ServeOnce, signAndWait, new[]
+            {
+                "call UIMapCity.ShowPrestigePopup", "wait 1", "call PrestigePopup.OnPrestigeButton", "wait 2",
+                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "call BarrierView.UnlockCash", "wait 2",
+            }, ServeOnce, signAndWait, new[] { "call UIMapCity#1.OnUnlockButton", "wait 1", "call UIMapCity#1.OnUnlockButton", "wait 15", "quit" }));
+
+            Assert.DoesNotContain("Exception", output);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Equal("paris", (string)save["lastShopID"]);
+            Assert.Equal(1, (int)save["shops"]["youngstown"]["prestigeLevel"]);
+        }
+
+        [Fact]
         public void TheMoonAdvancesWithPlayAndItsGemDripUnlocksAStationWithGems()
         {
             // A new save has never been saved, so its first load counts a long absence: the moon has
