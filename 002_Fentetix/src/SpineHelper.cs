@@ -533,7 +533,7 @@ public class SpineHelper : MonoBehaviour
         packedTexture = null;
         packedMaterial = null;
 
-        if (wearableResources == null || wearableResources.Count == 0)
+        if (wearableResources == null)
             return null;
 
         // Adds a random gender-matched hair to the caller's list, which grows by one on each call.

@@ -66,6 +66,16 @@ namespace Game.Tests
             Assert.Contains("StatArea/statLineTemplate/boostNameText: STAT/barista_value_boost", output);
         }
 
+        [Fact]
+        public void TheDresserOpensForAPlayerWithNoEmployeeYet()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call MainGUI.ShowStaffEquip", "wait 2",
+                "call DresserScreen.BtnTorso", "wait 1", "call DresserScreen.CloseEquip", "wait 1", "look", "quit");
+
+            Assert.Contains("screen: DresserScreen", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
         static WearableData Wearable(string name, Slot slot, SetType set)
         {
             return new WearableData
