@@ -150,9 +150,8 @@ public class GameCore : MonoBehaviour
 
         for (int i = 0; i < counters.Count; i++)
         {
-            // A counter counts if it is unlocked or automated; only one that is neither is
-            // skipped.
-            if (!counters[i].isUnlocked && !counters[i].isAutomated)
+            // Only an unlocked counter counts.
+            if (!counters[i].isUnlocked)
             {
                 continue;
             }

@@ -229,7 +229,7 @@ namespace Game.Tests
             Assert.All(at, i => Assert.True(i >= 0));
             Assert.Equal(at.OrderBy(i => i), at);
             string[] parts = output.Split("> waited 60 s");
-            Assert.Contains("UICanvas/MainGUI/idleCashText: 250/s", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/idleCashText: 8/s", parts[0]);
             Assert.Contains("UICanvas/MainGUI/cashText: 479", parts[0]);
             Assert.Contains("UICanvas/MainGUI/cashText: 1.50 K", parts[1]);
             JObject shop = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"];
