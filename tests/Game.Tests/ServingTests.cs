@@ -149,6 +149,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterAPrestigeAServePaysTheOrderValueShown()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save.shops["youngstown"].prestigeLevel = 1);
+            string output = PlayerRun.Run(data, Play(ServeOnce, new[] { "look", "quit" }));
+
+            Assert.Contains("Station(Clone)/counterOrderCostText: 40", output);
+            Assert.Contains("UICanvas/MainGUI/cashText: 40", output);
+        }
+
+        [Fact]
         public void BuyingAShopOnTheMapAndTappingItMovesThePlayerThere()
         {
             string data = PlayerRun.NewDataFolder();
