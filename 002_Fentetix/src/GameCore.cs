@@ -42,7 +42,9 @@ public class GameCore : MonoBehaviour
         // The leaving shop's visit time is stamped before switching, so offline gains for it can
         // be measured on its next visit.
         SaveData.CurrentShop.lastVisitTime = FentetixTime.ToUnixTime(FentetixTime.UnbiasedUtcNow());
-        GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>().CleanupAndKill();
+        var tutorial = GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>();
+        if (tutorial != null)
+            tutorial.CleanupAndKill();
         SaveData.Instance.lastShopID = shopID;
 
         // ReloadScene unsubscribes itself after firing, so each ChangeShop call produces one

@@ -108,7 +108,9 @@ public class PrestigePopup : UIScreenManager.UIScreen
             {
                 // The game screen is disabled before the animation screen is shown.
                 GameScreen.Instance.enabled = false;
-                GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>().CleanupAndKill();
+                var tutorial = GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>();
+                if (tutorial != null)
+                    tutorial.CleanupAndKill();
             }
             PrestigeAnimation anim = UIScreenManager.Instance.Show<PrestigeAnimation>("PrestigeAnimation");
             // The animation starts one level below the saved level, and AdvanceNextView moves it

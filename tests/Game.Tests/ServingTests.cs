@@ -199,6 +199,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APrestigeAfterTheTutorialIsDoneReloadsTheShop()
+        {
+            // With the first crafts worn, equipping a captain is the tutorial's last step.
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save =>
+            {
+                save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.torso] = "vneck";
+                save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.leg] = "jeanshorts";
+                save[ResourceType.moongem] = 400;
+                save._moneyTypes["continent1"] = 100;
+            });
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1",
+                "call ChestInfoPopup.AssignData Large", "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton",
+                "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2",
+                "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1", "call CaptainsCornerScreen.RemoveSelf",
+                "call MainGUI.ShowMap", "wait 1", "call UIMapCity.ShowPrestigePopup", "wait 1", "call PrestigePopup.OnPrestigeButton", "wait 2",
+                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "quit");
+
+            Assert.Contains("[Firebase] LogEvent FTE_EquipCaptain", output);
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(1, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
+        }
+
+        [Fact]
         public void TheMoonAdvancesWithPlayAndItsGemDripUnlocksAStationWithGems()
         {
             // A new save has never been saved, so its first load counts a long absence: the moon has
