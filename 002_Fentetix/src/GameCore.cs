@@ -42,6 +42,9 @@ public class GameCore : MonoBehaviour
         // The leaving shop's visit time is stamped before switching, so offline gains for it can
         // be measured on its next visit.
         SaveData.CurrentShop.lastVisitTime = FentetixTime.ToUnixTime(FentetixTime.UnbiasedUtcNow());
+        var tutorial = GameScreen.Instance.GetComponentInChildren<TutorialBehaviour>();
+        if (tutorial != null)
+            tutorial.CleanupAndKill();
         SaveData.Instance.lastShopID = shopID;
 
         // ReloadScene unsubscribes itself after firing, so each ChangeShop call produces one
@@ -149,9 +152,8 @@ public class GameCore : MonoBehaviour
 
         for (int i = 0; i < counters.Count; i++)
         {
-            // A counter counts if it is unlocked or automated; only one that is neither is
-            // skipped.
-            if (!counters[i].isUnlocked && !counters[i].isAutomated)
+            // Only an unlocked counter counts.
+            if (!counters[i].isUnlocked)
             {
                 continue;
             }

@@ -131,6 +131,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterAPrestigeAServePaysTheOrderValueShown()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save.shops["youngstown"].prestigeLevel = 1);
+            string output = PlayerRun.Run(data, Play(ServeOnce, new[] { "look", "quit" }));
+
+            Assert.Contains("Station(Clone)/counterOrderCostText: 40", output);
+            Assert.Contains("UICanvas/MainGUI/cashText: 40", output);
+        }
+
+        [Fact]
         public void BuyingAShopOnTheMapAndTappingItMovesThePlayerThere()
         {
             string data = PlayerRun.NewDataFolder();
@@ -147,6 +159,50 @@ namespace Game.Tests
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal("paris", (string)save["lastShopID"]);
             Assert.Equal(0, (double)save["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
+        public void NoTutorialStepThrowsWhenAPrestigeOrAMoveReloadsTheShop()
+        {
+            // Each reload comes while the tutorial waits for the barista tap: first the tutorial of a new shop,
+            // then the lighter one of a prestiged shop.
+            string[] signAndWait = { "call MarketingManagerUnlockView.OnSignClick", "wait 3", "call MainGUI.ShowMap", "wait 1" };
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, Play(ServeOnce, signAndWait, new[]
+            {
+                "call UIMapCity.ShowPrestigePopup", "wait 1", "call PrestigePopup.OnPrestigeButton", "wait 2",
+                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "call BarrierView.UnlockCash", "wait 2",
+            }, ServeOnce, signAndWait, new[] { "call UIMapCity#1.OnUnlockButton", "wait 1", "call UIMapCity#1.OnUnlockButton", "wait 15", "quit" }));
+
+            Assert.DoesNotContain("Exception", output);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Equal("paris", (string)save["lastShopID"]);
+            Assert.Equal(1, (int)save["shops"]["youngstown"]["prestigeLevel"]);
+        }
+
+        [Fact]
+        public void APrestigeAfterTheTutorialIsDoneReloadsTheShop()
+        {
+            // With the first crafts worn, equipping a captain is the tutorial's last step.
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save =>
+            {
+                save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.torso] = "vneck";
+                save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.leg] = "jeanshorts";
+                save[ResourceType.moongem] = 400;
+                save._moneyTypes["continent1"] = 100;
+            });
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1",
+                "call ChestInfoPopup.AssignData Large", "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton",
+                "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2",
+                "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1", "call CaptainsCornerScreen.RemoveSelf",
+                "call MainGUI.ShowMap", "wait 1", "call UIMapCity.ShowPrestigePopup", "wait 1", "call PrestigePopup.OnPrestigeButton", "wait 2",
+                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "quit");
+
+            Assert.Contains("[Firebase] LogEvent FTE_EquipCaptain", output);
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(1, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
         }
 
         [Fact]
@@ -192,7 +248,7 @@ namespace Game.Tests
             Assert.All(at, i => Assert.True(i >= 0));
             Assert.Equal(at.OrderBy(i => i), at);
             string[] parts = output.Split("> waited 60 s");
-            Assert.Contains("UICanvas/MainGUI/idleCashText: 250/s", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/idleCashText: 8/s", parts[0]);
             Assert.Contains("UICanvas/MainGUI/cashText: 479", parts[0]);
             Assert.Contains("UICanvas/MainGUI/cashText: 1.50 K", parts[1]);
             JObject shop = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"];
