@@ -254,6 +254,7 @@ public class FentetixCoreEncryptPrefs
         // Also clamped at 0 against a backward clock. This has to run before SetHashAndVersion so
         // the updated time is inside the hashed data.
         totalPlayTimeTicks += Math.Max(0, lastSaveTime - FentetixTime.ToUnixTime(sessionStartTime));
+        sessionStartTime = FentetixTime.FromUnixTime(lastSaveTime);
 
         try
         {

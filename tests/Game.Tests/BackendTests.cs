@@ -126,6 +126,9 @@ namespace Game.Tests
             Assert.InRange(prefs.currentPlayTimeTicks, expected, expected + 10);
             prefs.PrepareSaveData();
             Assert.InRange(prefs.totalPlayTimeTicks, expected, expected + 10);
+            // A second save counts only the time since the first.
+            prefs.PrepareSaveData();
+            Assert.InRange(prefs.totalPlayTimeTicks, expected, expected + 10);
         }
 
         [Theory]
