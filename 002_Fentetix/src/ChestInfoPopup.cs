@@ -205,7 +205,7 @@ public class ChestInfoPopup : UIScreenManager.UIScreen
 		if (data.needsUnlockTime)
 		{
 			craftResourcesTitle.SetTerm("CHEST/DELIVERY_TIME");
-			craftResourcesText.text = UIUtility.SecondsToTimeCharString(data.unlockTime, false, false, false, string.Empty, string.Empty);
+			craftResourcesText.text = UIUtility.SecondsToTimeCharString(ChestDefinitions.GetChest(m_size).unlockTime, false, false, false, string.Empty, string.Empty);
 			craftResourcesIcon.enabled = false;
 		}
 		else

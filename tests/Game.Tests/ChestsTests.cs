@@ -87,6 +87,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheStarterChestInfoShowsItsOwnDeliveryTime()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call MainGUI.ShowBoutique", "wait 1",
+                "call UIShowChestInfo.ShowChestInfo", "wait 1", "look", "quit");
+
+            // The info borrows the Bit chest's drop list, but the delivery time is the starter chest's 30 s.
+            Assert.Contains("ChestInfoPopup/craftResourcesText: 30s", output);
+        }
+
+        [Fact]
         public void ClaimingTheDailyRewardPaysDayOneOnce()
         {
             string data = PlayerRun.NewDataFolder();
