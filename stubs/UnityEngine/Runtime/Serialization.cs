@@ -276,7 +276,9 @@ namespace UnityEngine.StandIn
             if (v == null) return null;
             if (v is Object o) return map != null && map.TryGetValue(o, out var r) ? r : o;
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string) return v;
+            // a struct comes boxed as a copy: its references are remapped in that copy
+            if (t.IsValueType) { CopyFields(v, v, map, depth + 1); return v; }
             if (v is Delegate) return Skip;
             if (depth > 10) return Skip;
             if (v is Array arr)
