@@ -84,6 +84,11 @@ public class MoveMoonPopup : UIScreenManager.UIScreen
 
     public void OnPurchaseClick()
     {
-
+        // The price is taken at the tap, as shown; the moon moves only when the gems are spent.
+        int seconds = MoonManager.SecondsToNextMoonTick();
+        if (CurrencyManager.Spend(ResourceType.moongem, CurrencyManager.GetInstantUnlockGemCost(seconds), "move_moon"))
+        {
+            MoonManager.HandleIdleTime(seconds);
+        }
     }
 }

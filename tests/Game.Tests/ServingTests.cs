@@ -189,6 +189,27 @@ namespace Game.Tests
             Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
         }
 
+        [Theory]
+        [InlineData(100, true)]
+        [InlineData(5, false)]
+        public void MovingTheMoonSpendsItsGemPriceAndBringsTheNextTickOrIsRefusedWhenShort(int gems, bool moved)
+        {
+            // Ten minutes before tick One, which grants a silver token: the price is 600 s at 97.28 s a gem.
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => { save[ResourceType.moongem] = gems; save.MapMoonSecondsIndex = 6600; });
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1",
+                "tap UICanvas/ScreenRoot/MapScreen/MoonTracker/MoveMoonButton", "wait 1", "look",
+                "tap UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton", "wait 1", "look", "quit");
+
+            Assert.Contains("MoveMoonPopup/MoveGemCostTxt: 6", output);
+            string after = output.Split("> tapped UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton")[1];
+            Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: " + (moved ? gems - 6 : gems), after);
+            Assert.Contains("MoonTracker/NextBeaconTimerText: " + (moved ? "5h 59m" : "9m"), after);
+            Assert.Equal(!moved, after.Contains("screen: SimplePopup"));
+            Assert.Equal(moved ? 2 : 1, (int)PlayerRun.NewestSave(data)["_resourceCount"]["silvermoontoken"]);
+        }
+
         [Fact]
         public void HiringEveryManagerRunsTheShopWithoutTaps()
         {
