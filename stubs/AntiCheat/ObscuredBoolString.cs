@@ -1,4 +1,4 @@
-// Stand-in for Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): bool and string kept XOR-encoded in memory.
+// Stand-in for Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): bool and string kept XOR-encoded in memory, with an encrypted form for storage.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -19,6 +19,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
         public static implicit operator bool(ObscuredBool value) { return value.Value; }
+
+        public int GetEncrypted() { return (Value ? 1 : 0) ^ ObscuredKey.StoredInt; }
+        public static ObscuredBool FromEncrypted(int encrypted) { return new ObscuredBool((encrypted ^ ObscuredKey.StoredInt) != 0); }
 
         public bool Equals(ObscuredBool other) { return Value == other.Value; }
         public override bool Equals(object obj)
@@ -62,6 +65,18 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredString(string value) { return value == null ? null : new ObscuredString(value); }
         public static implicit operator string(ObscuredString value) { return value is null ? null : value.Value; }
+
+        /// <summary>The characters XORed with the storage key; a key below 0x400 keeps surrogate pairs whole.</summary>
+        public string GetEncrypted() { return Xor(Value, ObscuredKey.StoredChar); }
+        public static ObscuredString FromEncrypted(string encrypted) { return encrypted == null ? null : new ObscuredString(Xor(encrypted, ObscuredKey.StoredChar)); }
+
+        private static string Xor(string text, char key)
+        {
+            char[] chars = text.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+                chars[i] ^= key;
+            return new string(chars);
+        }
 
         public static bool operator ==(ObscuredString a, string b) { return (string)a == b; }
         public static bool operator !=(ObscuredString a, string b) { return (string)a != b; }

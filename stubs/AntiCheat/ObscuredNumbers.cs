@@ -1,4 +1,4 @@
-// Stand-in for Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): numbers kept XOR-encoded in memory.
+// Stand-in for Anti-Cheat Toolkit (CodeStage.AntiCheat.ObscuredTypes): numbers kept XOR-encoded in memory, with an encrypted form for storage.
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -7,6 +7,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     {
         public static int NextInt() { return Random.Shared.Next(1, int.MaxValue); }
         public static long NextLong() { return Random.Shared.NextInt64(1, long.MaxValue); }
+
+        // The encrypted form handed out for storage uses one fixed key per width, so a value written
+        // by one run reads back in the next.
+        public const int StoredInt = 0x2B6E4F1D;
+        public const long StoredLong = 0x5C3A91E7248D0B63;
+        public const char StoredChar = (char)0x5A;
     }
 
     [Serializable]
@@ -25,6 +31,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.Value; }
+
+        public int GetEncrypted() { return Value ^ ObscuredKey.StoredInt; }
+        public static ObscuredInt FromEncrypted(int encrypted) { return new ObscuredInt(encrypted ^ ObscuredKey.StoredInt); }
 
         public bool Equals(ObscuredInt other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)
@@ -63,6 +72,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
         public static implicit operator long(ObscuredLong value) { return value.Value; }
 
+        public long GetEncrypted() { return Value ^ ObscuredKey.StoredLong; }
+        public static ObscuredLong FromEncrypted(long encrypted) { return new ObscuredLong(encrypted ^ ObscuredKey.StoredLong); }
+
         public bool Equals(ObscuredLong other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)
         {
@@ -100,6 +112,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.Value; }
 
+        public int GetEncrypted() { return BitConverter.SingleToInt32Bits(Value) ^ ObscuredKey.StoredInt; }
+        public static ObscuredFloat FromEncrypted(int encrypted) { return new ObscuredFloat(BitConverter.Int32BitsToSingle(encrypted ^ ObscuredKey.StoredInt)); }
+
         public bool Equals(ObscuredFloat other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)
         {
@@ -136,6 +151,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
         public static implicit operator double(ObscuredDouble value) { return value.Value; }
+
+        public long GetEncrypted() { return BitConverter.DoubleToInt64Bits(Value) ^ ObscuredKey.StoredLong; }
+        public static ObscuredDouble FromEncrypted(long encrypted) { return new ObscuredDouble(BitConverter.Int64BitsToDouble(encrypted ^ ObscuredKey.StoredLong)); }
 
         public bool Equals(ObscuredDouble other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj)

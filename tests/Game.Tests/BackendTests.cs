@@ -65,6 +65,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ObscuredValuesAreSavedEncryptedAndLoadBack()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 80);
+            string output = PlayerRun.Run(data, "wait 15", "look", "quit");
+
+            Assert.Contains("UICanvas/MainGUI/moonGemText: 80", output);
+            Assert.Contains("UICanvas/MainGUI/cashText: 10", output);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.NotEqual(80, (int)save["_resourceCount"]["moongem"]);
+            Assert.NotEqual(10.0, (double)save["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
         public void CloudSaveEveryFiveMinutesReachesPlayFabAndCanBeLoadedBack()
         {
             string data = PlayerRun.NewDataFolder();
@@ -74,7 +89,7 @@ namespace Game.Tests
             // The cloud copy was taken before the unlock spent the 10 cash.
             string afterLoad = output.Substring(output.IndexOf("called PFCloudSave.DangerousForceLoad"));
             Assert.Contains("UICanvas/MainGUI/cashText: 10", afterLoad);
-            Assert.Equal(10.0, (double)PlayerRun.NewestSave(data)["_moneyTypes"]["continent1"]);
+            Assert.Equal(10.0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
         }
 
         [Fact]

@@ -32,8 +32,9 @@ namespace Game.Tests
 
             Assert.Contains("ChestInfoPopup/costText: 1", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
-            Assert.InRange((int)save["_resourceCount"]["moonbit"], 50, 100);
+            SaveData loaded = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(0, (int)loaded._resourceCount[ResourceType.silvermoontoken]);
+            Assert.InRange((int)loaded._resourceCount[ResourceType.moonbit], 50, 100);
             Assert.Equal(1.0, (double)save["recordList"]["SmallGiftsOpened"]);
         }
 
@@ -65,7 +66,7 @@ namespace Game.Tests
                 "call AbilityTimerView.OnAbilityButton", "wait 1", "look", "quit");
 
             Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[0-2]s", output);
-            Assert.Equal(300f, (float)PlayerRun.NewestSave(data)["abilityCooldowns"]["instant_ordering"]);
+            Assert.Equal(300f, (float)PlayerRun.LoadNewestSave(data).abilityCooldowns[AbilityEnum.instant_ordering]);
         }
 
         [Fact]
@@ -83,7 +84,7 @@ namespace Game.Tests
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(1.0, (double)save["recordList"]["BitChestsOpened"]);
             Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
-            Assert.InRange((int)save["_resourceCount"]["bow"], 3, 5);
+            Assert.InRange((int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.bow], 3, 5);
         }
 
         [Fact]
@@ -107,7 +108,7 @@ namespace Game.Tests
 
             Assert.Contains("ResourceGainPopup/countText: +50", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(50, (int)save["_resourceCount"]["moonbit"]);
+            Assert.Equal(50, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.moonbit]);
             Assert.Equal(1, (int)save["NumDailyRewardCollected"]);
         }
 

@@ -22,7 +22,7 @@ namespace Game.Tests
             Assert.Contains("no live CraneEventScript", output);
             Assert.DoesNotContain("Exception", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
+            Assert.Equal(0, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.silvermoontoken]);
             Assert.Equal(1.0, (double)save["recordList"]["CrazeEventsPlayed"]);
         }
 

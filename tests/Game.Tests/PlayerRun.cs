@@ -45,6 +45,14 @@ namespace Game.Tests
             File.WriteAllText(file, SaveData.Instance.PrepareSaveData());
         }
 
+        /// <summary>The newest save in that data folder, loaded through the game's own classes, for its obscured values.</summary>
+        public static SaveData LoadNewestSave(string dataFolder)
+        {
+            CoffeeRecord.ListRecords();
+            SaveData.LoadData(File.ReadAllText(NewestSaveFile(dataFolder)));
+            return SaveData.Instance;
+        }
+
         // Game seconds already played in each data folder; the moon there runs that far ahead of the clock.
         static readonly Dictionary<string, int> playedSeconds = new Dictionary<string, int>();
 

@@ -164,7 +164,7 @@ namespace Game.Tests
             Assert.DoesNotContain("screen: MapScreen", parts[2]);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal("paris", (string)save["lastShopID"]);
-            Assert.Equal(0, (double)save["_moneyTypes"]["continent1"]);
+            Assert.Equal(0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
         }
 
         [Fact]
@@ -183,10 +183,10 @@ namespace Game.Tests
             Assert.NotEqual(before, after);
             Assert.Contains("BoutiqueScreen/MoongemDrip/timerText: 3<size=70%>H </size>59<size=70%>M </size>", output);
             Assert.Contains("Station(Clone)/laneNumberText: 1", output.Split("> called BarrierView.UnlockGems")[1]);
-            JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(5, (int)save["_resourceCount"]["moongem"]);
-            Assert.Equal(1, (int)save["_resourceCount"]["silvermoontoken"]);
-            Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
+            SaveData save = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(5, (int)save._resourceCount[ResourceType.moongem]);
+            Assert.Equal(1, (int)save._resourceCount[ResourceType.silvermoontoken]);
+            Assert.Equal(10, (double)save._moneyTypes["continent1"]);
         }
 
         [Theory]
@@ -207,7 +207,7 @@ namespace Game.Tests
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: " + (moved ? gems - 6 : gems), after);
             Assert.Contains("MoonTracker/NextBeaconTimerText: " + (moved ? "5h 59m" : "9m"), after);
             Assert.Equal(!moved, after.Contains("screen: SimplePopup"));
-            Assert.Equal(moved ? 2 : 1, (int)PlayerRun.NewestSave(data)["_resourceCount"]["silvermoontoken"]);
+            Assert.Equal(moved ? 2 : 1, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.silvermoontoken]);
         }
 
         [Fact]

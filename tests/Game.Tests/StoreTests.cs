@@ -39,9 +39,9 @@ namespace Game.Tests
 
             Assert.Contains("ResourceGainPopup/countText: +3", output);
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 450", output);
-            JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(450, (int)save["_resourceCount"]["moongem"]);
-            Assert.Equal(3, (int)save["_resourceCount"]["goldenmoontoken"]);
+            SaveData save = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(450, (int)save._resourceCount[ResourceType.moongem]);
+            Assert.Equal(3, (int)save._resourceCount[ResourceType.goldenmoontoken]);
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -57,11 +57,11 @@ namespace Game.Tests
 
             // The second press cannot be paid and sends the player to the gem area instead.
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 50", output);
-            JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(50, (int)save["_resourceCount"]["moongem"]);
+            SaveData save = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(50, (int)save._resourceCount[ResourceType.moongem]);
             // The paid press adds 12 hours of the idle rate, which is 0 until the conveyor is automated.
             Assert.Contains("StoreScreen/Coin12Hour/coinRewardAmountText: 0", output);
-            Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
+            Assert.Equal(10, (double)save._moneyTypes["continent1"]);
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -79,7 +79,7 @@ namespace Game.Tests
             Assert.Contains("screen: StoreScreen", output);
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 0", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Null(save["_resourceCount"]["moongem"]);
+            Assert.False(PlayerRun.LoadNewestSave(data)._resourceCount.ContainsKey(ResourceType.moongem));
             Assert.Equal(0, (int)save["recordList"]["IAPsAwarded"]);
         }
 
@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
             Assert.DoesNotContain("screen: IdleRewardPopup", output.Substring(output.LastIndexOf("> waited")));
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(10 + 2 * 1000, (double)save["_moneyTypes"]["continent1"]);
+            Assert.Equal(10 + 2 * 1000, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
             Assert.Equal(1, (int)save["recordList"]["RewardedVideoAdViews"]);
         }
 

@@ -29,14 +29,15 @@ namespace Game.Tests
         {
             string data = PlayerRun.NewDataFolder();
             PlayerRun.Run(data, OpenFteChest.Concat(new[] { "quit" }).ToArray());
-            int bowsBefore = (int)PlayerRun.NewestSave(data)["_resourceCount"]["bow"];
+            int bowsBefore = PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.bow];
 
             PlayerRun.Run(data, new[] { "wait 15", "call MainGUI.ShowBoutique", "wait 2" }.Concat(CraftVneck).Concat(new[] { "quit" }).ToArray());
 
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(1, (int)save["wearableLevels"]["vneck"]["level"]);
-            Assert.Equal(2, (int)save["wearableLevels"]["vneck"]["blueprints"]);
-            Assert.Equal(bowsBefore - 1, (int)save["_resourceCount"]["bow"]);
+            SaveData loaded = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(1, (int)loaded.wearableLevels["vneck"].level);
+            Assert.Equal(2, (int)loaded.wearableLevels["vneck"].blueprints);
+            Assert.Equal(bowsBefore - 1, (int)loaded._resourceCount[ResourceType.bow]);
             Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
         }
 

@@ -5,8 +5,8 @@ using Newtonsoft.Json;
 namespace Fentetix
 {
 	/// <summary>
-	/// Writes the ObscuredInt/Long/Float/Double/String/Bool fields of a save as their plain values and
-	/// reads plain values back into them, so a save file holds no in-memory obscuring state.
+	/// Writes the ObscuredInt/Long/Float/Double/String/Bool fields of a save in their encrypted form and
+	/// reads them back from it, so a save file holds no plain obscured value.
 	/// </summary>
 	public class ObscuredValueConverter : JsonConverter
 	{
@@ -25,27 +25,27 @@ namespace Fentetix
 			}
 			else if (value is ObscuredInt)
 			{
-				writer.WriteValue((int)(ObscuredInt)value);
+				writer.WriteValue(((ObscuredInt)value).GetEncrypted());
 			}
 			else if (value is ObscuredLong)
 			{
-				writer.WriteValue((long)(ObscuredLong)value);
+				writer.WriteValue(((ObscuredLong)value).GetEncrypted());
 			}
 			else if (value is ObscuredFloat)
 			{
-				writer.WriteValue((float)(ObscuredFloat)value);
+				writer.WriteValue(((ObscuredFloat)value).GetEncrypted());
 			}
 			else if (value is ObscuredDouble)
 			{
-				writer.WriteValue((double)(ObscuredDouble)value);
+				writer.WriteValue(((ObscuredDouble)value).GetEncrypted());
 			}
 			else if (value is ObscuredString)
 			{
-				writer.WriteValue((string)(ObscuredString)value);
+				writer.WriteValue(((ObscuredString)value).GetEncrypted());
 			}
 			else if (value is ObscuredBool)
 			{
-				writer.WriteValue((bool)(ObscuredBool)value);
+				writer.WriteValue(((ObscuredBool)value).GetEncrypted());
 			}
 			else
 			{
@@ -57,7 +57,7 @@ namespace Fentetix
 		{
 			if (objectType == typeof(ObscuredString))
 			{
-				return (ObscuredString)serializer.Deserialize<string>(reader);
+				return ObscuredString.FromEncrypted(serializer.Deserialize<string>(reader));
 			}
 			if (reader.TokenType == JsonToken.Null)
 			{
@@ -65,21 +65,21 @@ namespace Fentetix
 			}
 			if (objectType == typeof(ObscuredInt))
 			{
-				return (ObscuredInt)serializer.Deserialize<int>(reader);
+				return ObscuredInt.FromEncrypted(serializer.Deserialize<int>(reader));
 			}
 			if (objectType == typeof(ObscuredLong))
 			{
-				return (ObscuredLong)serializer.Deserialize<long>(reader);
+				return ObscuredLong.FromEncrypted(serializer.Deserialize<long>(reader));
 			}
 			if (objectType == typeof(ObscuredFloat))
 			{
-				return (ObscuredFloat)serializer.Deserialize<float>(reader);
+				return ObscuredFloat.FromEncrypted(serializer.Deserialize<int>(reader));
 			}
 			if (objectType == typeof(ObscuredDouble))
 			{
-				return (ObscuredDouble)serializer.Deserialize<double>(reader);
+				return ObscuredDouble.FromEncrypted(serializer.Deserialize<long>(reader));
 			}
-			return (ObscuredBool)serializer.Deserialize<bool>(reader);
+			return ObscuredBool.FromEncrypted(serializer.Deserialize<int>(reader));
 		}
 	}
 }
