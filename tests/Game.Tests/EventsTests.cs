@@ -22,8 +22,21 @@ namespace Game.Tests
             Assert.Contains("no live CraneEventScript", output);
             Assert.DoesNotContain("Exception", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
+            Assert.Equal(0, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.silvermoontoken]);
             Assert.Equal(1.0, (double)save["recordList"]["CrazeEventsPlayed"]);
+        }
+
+        [Fact]
+        public void TheSecondCrazeOfASessionAlsoPaysItsPrize()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save[ResourceType.silvermoontoken] = 2);
+            string[] craze = { "call MainGUI.ShowClawPopup", "wait 1", "call CraneGamePopup.SpendToken", "wait 3",
+                "call CraneEventScript.OnCraneTapped", "call CraneEventScript.OnCraneTapped", "wait 4", "call ClaimPopup.ClaimPrize", "wait 5" };
+            string output = PlayerRun.Run(data, new[] { "wait 15" }.Concat(craze).Concat(craze).Concat(new[] { "look", "quit" }).ToArray());
+
+            Assert.Contains("UICanvas/MainGUI/moonGemText: 6", output);
         }
 
         [Fact]

@@ -158,7 +158,7 @@ namespace Game.Tests
             Assert.DoesNotContain("screen: MapScreen", parts[2]);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal("paris", (string)save["lastShopID"]);
-            Assert.Equal(0, (double)save["_moneyTypes"]["continent1"]);
+            Assert.Equal(0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
         }
 
         [Fact]
@@ -221,10 +221,31 @@ namespace Game.Tests
             Assert.NotEqual(before, after);
             Assert.Contains("BoutiqueScreen/MoongemDrip/timerText: 3<size=70%>H </size>59<size=70%>M </size>", output);
             Assert.Contains("Station(Clone)/laneNumberText: 1", output.Split("> called BarrierView.UnlockGems")[1]);
-            JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(5, (int)save["_resourceCount"]["moongem"]);
-            Assert.Equal(1, (int)save["_resourceCount"]["silvermoontoken"]);
-            Assert.Equal(10, (double)save["_moneyTypes"]["continent1"]);
+            SaveData save = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(5, (int)save._resourceCount[ResourceType.moongem]);
+            Assert.Equal(1, (int)save._resourceCount[ResourceType.silvermoontoken]);
+            Assert.Equal(10, (double)save._moneyTypes["continent1"]);
+        }
+
+        [Theory]
+        [InlineData(100, true)]
+        [InlineData(5, false)]
+        public void MovingTheMoonSpendsItsGemPriceAndBringsTheNextTickOrIsRefusedWhenShort(int gems, bool moved)
+        {
+            // Ten minutes before tick One, which grants a silver token: the price is 600 s at 97.28 s a gem.
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => { save[ResourceType.moongem] = gems; save.MapMoonSecondsIndex = 6600; });
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1",
+                "tap UICanvas/ScreenRoot/MapScreen/MoonTracker/MoveMoonButton", "wait 1", "look",
+                "tap UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton", "wait 1", "look", "quit");
+
+            Assert.Contains("MoveMoonPopup/MoveGemCostTxt: 6", output);
+            string after = output.Split("> tapped UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton")[1];
+            Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: " + (moved ? gems - 6 : gems), after);
+            Assert.Contains("MoonTracker/NextBeaconTimerText: " + (moved ? "5h 59m" : "9m"), after);
+            Assert.Equal(!moved, after.Contains("screen: SimplePopup"));
+            Assert.Equal(moved ? 2 : 1, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.silvermoontoken]);
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace Game.Tests
         {
             string data = PlayerRun.NewDataFolder();
             PlayerRun.Run(data, OpenFteChest.Concat(new[] { "quit" }).ToArray());
-            int bowsBefore = (int)PlayerRun.NewestSave(data)["_resourceCount"]["bow"];
+            int bowsBefore = PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.bow];
 
             string output = PlayerRun.Run(data, new[] { "wait 15", "call MainGUI.ShowBoutique", "wait 2" }.Concat(CraftVneck)
                 .Concat(new[] { "call CollectionPopup.OnTabSelected 0", "wait 1", "look", "quit" }).ToArray());
@@ -40,9 +40,10 @@ namespace Game.Tests
             Assert.Contains("Item0/Container/OrderBtn: BOUTIQUE/UPGRADE", output);
             Assert.Contains("Name: WEARABLE/cap_red", output);
             JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(1, (int)save["wearableLevels"]["vneck"]["level"]);
-            Assert.Equal(2, (int)save["wearableLevels"]["vneck"]["blueprints"]);
-            Assert.Equal(bowsBefore - 1, (int)save["_resourceCount"]["bow"]);
+            SaveData loaded = PlayerRun.LoadNewestSave(data);
+            Assert.Equal(1, (int)loaded.wearableLevels["vneck"].level);
+            Assert.Equal(2, (int)loaded.wearableLevels["vneck"].blueprints);
+            Assert.Equal(bowsBefore - 1, (int)loaded._resourceCount[ResourceType.bow]);
             Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
         }
 
