@@ -32,12 +32,23 @@ namespace PlayFab.ClientModels
         public string CustomData;
     }
 
-    public class TitleNewsItem { }
+    public class TitleNewsItem
+    {
+        public string Title;
+        public string Body;
+    }
 
-    public class PlayerLeaderboardEntry { }
+    public class PlayerLeaderboardEntry
+    {
+        public string PlayFabId;
+        public string DisplayName;
+        public int StatValue;
+        public int Position;
+    }
 
     public class GetSegmentResult
     {
+        public string Id;
         public string Name;
     }
 

@@ -1,7 +1,14 @@
-// Stand-in for PlayFab.PlayFabClientAPI: an in-memory title server for one run; answers arrive on a later frame.
+// Stand-in for PlayFab.PlayFabClientAPI: the title's server. It answers from its title data and keeps its
+// players in a file in the data folder, so accounts, links, user data and inventories outlive a run;
+// answers arrive on a later frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using PlayFab.ClientModels;
+using UnityEngine;
 using UnityEngine.StandIn;
 
 namespace PlayFab
@@ -15,7 +22,38 @@ namespace PlayFab
             public string AndroidDeviceId;
             public string DisplayName;
             public string PushToken;
-            public readonly Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
+            public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
+            public List<ItemInstance> Inventory = new List<ItemInstance>();
+        }
+
+        // The title's data, read from PlayFab/TitleData.json beside the build (or the file named by
+        // PLAYFAB_TITLE_DATA): its catalog, what a new player is granted, its news, the segments its
+        // players are in and the other players' statistics.
+        private class Title
+        {
+            public List<TitleItem> Catalog = new List<TitleItem>();
+            public List<string> NewPlayerItems = new List<string>();
+            public List<TitleNewsItem> News = new List<TitleNewsItem>();
+            public List<GetSegmentResult> Segments = new List<GetSegmentResult>();
+            public List<TitlePlayer> Players = new List<TitlePlayer>();
+        }
+
+        private class TitleItem
+        {
+            public string ItemId;
+            public string ItemClass;
+            public string DisplayName;
+            public JToken CustomData;
+            public int? UsageCount;
+            public int? UsagePeriodSeconds;
+            public List<string> Contents;
+        }
+
+        private class TitlePlayer
+        {
+            public string PlayFabId;
+            public string DisplayName;
+            public Dictionary<string, int> Statistics = new Dictionary<string, int>();
         }
 
         private class ServerError : Exception
@@ -28,14 +66,21 @@ namespace PlayFab
             }
         }
 
-        private static readonly Dictionary<string, Player> byCustomId = new Dictionary<string, Player>();
-        private static readonly Dictionary<string, Player> byDeviceId = new Dictionary<string, Player>();
-        private static readonly List<Player> players = new List<Player>();
-        private static Player current;
+        // The players live in a file in the data folder, beside the save, read before each call and
+        // written when the call changed them; the player logged in on this device is kept by id.
+        private const string PlayersFile = "playfab-players.json";
+        private static List<Player> players;
+        private static Title title;
+        private static string currentId;
 
         public static bool IsClientLoggedIn()
         {
-            return current != null;
+            return currentId != null;
+        }
+
+        private static string TitlePath()
+        {
+            return Environment.GetEnvironmentVariable("PLAYFAB_TITLE_DATA") ?? Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json");
         }
 
         // Runs the request on the next frame as the player logged in when it was made,
@@ -43,12 +88,17 @@ namespace PlayFab
         private static void Call<TResult>(string api, bool needsLogin, Func<Player, TResult> work,
             Action<TResult> resultCallback, Action<PlayFabError> errorCallback, object customData)
         {
-            Player caller = current;
+            string callerId = currentId;
             Engine.Post(() =>
             {
+                string file = Path.Combine(Application.persistentDataPath, PlayersFile);
+                string before = File.Exists(file) ? File.ReadAllText(file) : "[]";
+                players = JsonConvert.DeserializeObject<List<Player>>(before);
+                title = JsonConvert.DeserializeObject<Title>(File.ReadAllText(TitlePath()));
                 TResult result;
                 try
                 {
+                    Player caller = players.Find(p => p.Id == callerId);
                     if (needsLogin && caller == null)
                     {
                         throw new ServerError(PlayFabErrorCode.NotLoggedIn, "Must be logged in to call this method");
@@ -62,6 +112,11 @@ namespace PlayFab
                         errorCallback(MakeError(api, e, customData));
                     }
                     return;
+                }
+                string after = JsonConvert.SerializeObject(players, Formatting.Indented);
+                if (after != before)
+                {
+                    File.WriteAllText(file, after);
                 }
                 if (resultCallback != null)
                 {
@@ -84,14 +139,69 @@ namespace PlayFab
             };
         }
 
+        private static string NewId()
+        {
+            return Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();
+        }
+
+        // A new account holds what the title grants every new player.
         private static Player NewPlayer()
         {
-            var player = new Player { Id = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant() };
+            var player = new Player { Id = NewId() };
+            foreach (string itemId in title.NewPlayerItems)
+            {
+                Grant(player, itemId, null);
+            }
             players.Add(player);
             return player;
         }
 
-        private static LoginResult LogIn(Dictionary<string, Player> index, string key, bool? createAccount,
+        private static TitleItem CatalogItem(string itemId)
+        {
+            TitleItem item = title.Catalog.Find(i => i.ItemId == itemId);
+            if (item == null)
+            {
+                throw new ServerError(PlayFabErrorCode.ItemNotFound, "No catalog item " + itemId);
+            }
+            return item;
+        }
+
+        // A fresh instance of the catalog item in the player's inventory, with its uses and the end of its usage period.
+        private static ItemInstance Grant(Player player, string itemId, string bundleParent)
+        {
+            TitleItem item = CatalogItem(itemId);
+            var instance = new ItemInstance
+            {
+                ItemInstanceId = NewId(),
+                ItemId = item.ItemId,
+                ItemClass = item.ItemClass,
+                DisplayName = item.DisplayName,
+                BundleParent = bundleParent,
+                RemainingUses = item.UsageCount,
+                Expiration = item.UsagePeriodSeconds == null ? (DateTime?)null : DateTime.UtcNow.AddSeconds(item.UsagePeriodSeconds.Value)
+            };
+            player.Inventory.Add(instance);
+            return instance;
+        }
+
+        // What the player holds: an item whose usage period has ended is gone.
+        private static List<ItemInstance> Inventory(Player player)
+        {
+            player.Inventory.RemoveAll(i => i.Expiration != null && i.Expiration.Value <= DateTime.UtcNow);
+            return player.Inventory;
+        }
+
+        private static ItemInstance Owned(Player player, string instanceId)
+        {
+            ItemInstance item = Inventory(player).Find(i => i.ItemInstanceId == instanceId);
+            if (item == null)
+            {
+                throw new ServerError(PlayFabErrorCode.ItemNotFound, "Item not found: " + instanceId);
+            }
+            return item;
+        }
+
+        private static LoginResult LogIn(Func<Player, string> idOf, string key, bool? createAccount,
             Action<Player> attach)
         {
             if (string.IsNullOrEmpty(PlayFabSettings.TitleId))
@@ -102,9 +212,9 @@ namespace PlayFab
             {
                 throw new ServerError(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
             }
-            Player player;
+            Player player = players.Find(p => idOf(p) == key);
             bool created = false;
-            if (!index.TryGetValue(key, out player))
+            if (player == null)
             {
                 if (createAccount != true)
                 {
@@ -112,10 +222,9 @@ namespace PlayFab
                 }
                 player = NewPlayer();
                 attach(player);
-                index[key] = player;
                 created = true;
             }
-            current = player;
+            currentId = player.Id;
             return new LoginResult { PlayFabId = player.Id, NewlyCreated = created };
         }
 
@@ -125,7 +234,7 @@ namespace PlayFab
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Call("LoginWithCustomID", false,
-                me => LogIn(byCustomId, request.CustomId, request.CreateAccount, p => p.CustomId = request.CustomId),
+                me => LogIn(p => p.CustomId, request.CustomId, request.CreateAccount, p => p.CustomId = request.CustomId),
                 resultCallback, errorCallback, customData);
         }
 
@@ -133,7 +242,7 @@ namespace PlayFab
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Call("LoginWithAndroidDeviceID", false,
-                me => LogIn(byDeviceId, request.AndroidDeviceId, request.CreateAccount, p => p.AndroidDeviceId = request.AndroidDeviceId),
+                me => LogIn(p => p.AndroidDeviceId, request.AndroidDeviceId, request.CreateAccount, p => p.AndroidDeviceId = request.AndroidDeviceId),
                 resultCallback, errorCallback, customData);
         }
 
@@ -146,8 +255,8 @@ namespace PlayFab
                 {
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
                 }
-                Player owner;
-                if (byCustomId.TryGetValue(request.CustomId, out owner) && owner != me)
+                Player owner = players.Find(p => p.CustomId == request.CustomId);
+                if (owner != null && owner != me)
                 {
                     throw new ServerError(PlayFabErrorCode.LinkedIdentifierAlreadyClaimed, "This Custom ID is already linked to another account");
                 }
@@ -156,7 +265,6 @@ namespace PlayFab
                     throw new ServerError(PlayFabErrorCode.AccountAlreadyLinked, "This account already has a Custom ID");
                 }
                 me.CustomId = request.CustomId;
-                byCustomId[request.CustomId] = me;
                 return new LinkCustomIDResult();
             }, resultCallback, errorCallback, customData);
         }
@@ -172,8 +280,8 @@ namespace PlayFab
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "Invalid input parameters");
                 }
                 bool force = request.ForceLink == true;
-                Player owner;
-                if (byDeviceId.TryGetValue(id, out owner) && owner != me)
+                Player owner = players.Find(p => p.AndroidDeviceId == id);
+                if (owner != null && owner != me)
                 {
                     if (!force)
                     {
@@ -181,16 +289,11 @@ namespace PlayFab
                     }
                     owner.AndroidDeviceId = null;
                 }
-                if (!string.IsNullOrEmpty(me.AndroidDeviceId) && me.AndroidDeviceId != id)
+                if (!string.IsNullOrEmpty(me.AndroidDeviceId) && me.AndroidDeviceId != id && !force)
                 {
-                    if (!force)
-                    {
-                        throw new ServerError(PlayFabErrorCode.AccountAlreadyLinked, "This account already has an Android device ID");
-                    }
-                    byDeviceId.Remove(me.AndroidDeviceId);
+                    throw new ServerError(PlayFabErrorCode.AccountAlreadyLinked, "This account already has an Android device ID");
                 }
                 me.AndroidDeviceId = id;
-                byDeviceId[id] = me;
                 return new LinkAndroidDeviceIDResult();
             }, resultCallback, errorCallback, customData);
         }
@@ -268,12 +371,9 @@ namespace PlayFab
                 {
                     throw new ServerError(PlayFabErrorCode.InvalidParams, "DisplayName must be between 3 and 25 characters");
                 }
-                foreach (var other in players)
+                if (players.Any(p => p != me && p.DisplayName == name) || title.Players.Any(p => p.DisplayName == name))
                 {
-                    if (other != me && other.DisplayName == name)
-                    {
-                        throw new ServerError(PlayFabErrorCode.NameNotAvailable, "Name not available");
-                    }
+                    throw new ServerError(PlayFabErrorCode.NameNotAvailable, "Name not available");
                 }
                 me.DisplayName = name;
                 return new UpdateUserTitleDisplayNameResult();
@@ -306,14 +406,15 @@ namespace PlayFab
             }, resultCallback, errorCallback, customData);
         }
 
-        // Inventory, containers and virtual currency: the title grants nothing, so all stay empty.
+        // Inventory, containers and virtual currency: each player holds what was granted to them; nobody
+        // holds any virtual currency.
 
         public static void GetUserInventory(GetUserInventoryRequest request, Action<GetUserInventoryResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             Call("GetUserInventory", true, me => new GetUserInventoryResult
             {
-                Inventory = new List<ItemInstance>(),
+                Inventory = new List<ItemInstance>(Inventory(me)),
                 VirtualCurrency = new Dictionary<string, int>()
             }, resultCallback, errorCallback, customData);
         }
@@ -321,17 +422,42 @@ namespace PlayFab
         public static void ConsumeItem(ConsumeItemRequest request, Action<ConsumeItemResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call<ConsumeItemResult>("ConsumeItem", true,
-                me => throw new ServerError(PlayFabErrorCode.ItemNotFound, "Item not found: " + request.ItemInstanceId),
-                resultCallback, errorCallback, customData);
+            Call("ConsumeItem", true, me =>
+            {
+                ItemInstance item = Owned(me, request.ItemInstanceId);
+                if (item.RemainingUses == null || request.ConsumeCount < 1 || request.ConsumeCount > item.RemainingUses)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, "Cannot consume " + request.ConsumeCount + " of " + item.ItemId);
+                }
+                item.RemainingUses -= request.ConsumeCount;
+                if (item.RemainingUses == 0)
+                {
+                    me.Inventory.Remove(item);
+                }
+                return new ConsumeItemResult { ItemInstanceId = item.ItemInstanceId };
+            }, resultCallback, errorCallback, customData);
         }
 
+        // Opening a container takes it out of the inventory and grants what the catalog lists in it.
         public static void UnlockContainerInstance(UnlockContainerInstanceRequest request, Action<UnlockContainerItemResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call<UnlockContainerItemResult>("UnlockContainerInstance", true,
-                me => throw new ServerError(PlayFabErrorCode.ItemNotFound, "Item not found: " + request.ContainerItemInstanceId),
-                resultCallback, errorCallback, customData);
+            Call("UnlockContainerInstance", true, me =>
+            {
+                ItemInstance container = Owned(me, request.ContainerItemInstanceId);
+                List<string> contents = CatalogItem(container.ItemId).Contents;
+                if (contents == null)
+                {
+                    throw new ServerError(PlayFabErrorCode.InvalidParams, container.ItemId + " is not a container");
+                }
+                me.Inventory.Remove(container);
+                return new UnlockContainerItemResult
+                {
+                    UnlockedItemInstanceId = container.ItemInstanceId,
+                    VirtualCurrency = new Dictionary<string, uint>(),
+                    GrantedItems = contents.Select(id => Grant(me, id, container.ItemId)).ToList()
+                };
+            }, resultCallback, errorCallback, customData);
         }
 
         public static void SubtractUserVirtualCurrency(SubtractUserVirtualCurrencyRequest request,
@@ -343,42 +469,71 @@ namespace PlayFab
                 resultCallback, errorCallback, customData);
         }
 
-        // Catalog, news, leaderboards, segments: nothing on this server.
+        // Catalog, news, leaderboards, segments: from the title's data.
 
         public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call("GetCatalogItems", true, me => new GetCatalogItemsResult { Catalog = new List<CatalogItem>() },
-                resultCallback, errorCallback, customData);
+            Call("GetCatalogItems", true, me => new GetCatalogItemsResult
+            {
+                Catalog = title.Catalog.Select(i => new CatalogItem
+                {
+                    ItemId = i.ItemId,
+                    CustomData = i.CustomData == null ? null : i.CustomData.ToString(Formatting.None)
+                }).ToList()
+            }, resultCallback, errorCallback, customData);
         }
 
         public static void GetTitleNews(GetTitleNewsRequest request, Action<GetTitleNewsResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call("GetTitleNews", true, me => new GetTitleNewsResult { News = new List<TitleNewsItem>() },
+            Call("GetTitleNews", true, me => new GetTitleNewsResult { News = title.News },
                 resultCallback, errorCallback, customData);
+        }
+
+        // The title's other players with a value of that statistic, highest first. The game writes its
+        // player's own statistics through a cloud script, which this title lacks, so the player is not ranked.
+        private static List<PlayerLeaderboardEntry> Ranked(string statistic)
+        {
+            return title.Players.Where(p => p.Statistics.ContainsKey(statistic))
+                .OrderByDescending(p => p.Statistics[statistic])
+                .Select((p, rank) => new PlayerLeaderboardEntry
+                {
+                    PlayFabId = p.PlayFabId,
+                    DisplayName = p.DisplayName,
+                    StatValue = p.Statistics[statistic],
+                    Position = rank
+                }).ToList();
         }
 
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call("GetLeaderboard", true, me => new GetLeaderboardResult { Leaderboard = new List<PlayerLeaderboardEntry>() },
-                resultCallback, errorCallback, customData);
+            Call("GetLeaderboard", true, me => new GetLeaderboardResult
+            {
+                Leaderboard = Ranked(request.StatisticName).Take(request.MaxResultsCount ?? 10).ToList()
+            }, resultCallback, errorCallback, customData);
         }
 
+        // An unranked player stands below everyone ranked, so the entries around them are the lowest ones.
         public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request,
             Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback,
             object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call("GetLeaderboardAroundPlayer", true,
-                me => new GetLeaderboardAroundPlayerResult { Leaderboard = new List<PlayerLeaderboardEntry>() },
-                resultCallback, errorCallback, customData);
+            Call("GetLeaderboardAroundPlayer", true, me =>
+            {
+                List<PlayerLeaderboardEntry> ranked = Ranked(request.StatisticName);
+                return new GetLeaderboardAroundPlayerResult
+                {
+                    Leaderboard = ranked.Skip(Math.Max(0, ranked.Count - (request.MaxResultsCount ?? 10))).ToList()
+                };
+            }, resultCallback, errorCallback, customData);
         }
 
         public static void GetPlayerSegments(GetPlayerSegmentsRequest request, Action<GetPlayerSegmentsResult> resultCallback,
             Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
-            Call("GetPlayerSegments", true, me => new GetPlayerSegmentsResult { Segments = new List<GetSegmentResult>() },
+            Call("GetPlayerSegments", true, me => new GetPlayerSegmentsResult { Segments = title.Segments },
                 resultCallback, errorCallback, customData);
         }
 

@@ -64,31 +64,53 @@ namespace Game.Tests
             Assert.Contains("Station(Clone)/laneNumberText: 1", output);
         }
 
-        [Fact]
-        public void CloudSaveEveryFiveMinutesReachesPlayFabAndCanBeLoadedBack()
+        /// <summary>The server's record of the player who made the newest save in that data folder.</summary>
+        static JObject ServerPlayer(string data)
         {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 310", "call BarrierView.UnlockCash", "wait 1",
-                "call PFCloudSave.DangerousForceLoad", "wait 3", "look", "quit");
-
-            // The cloud copy was taken before the unlock spent the 10 cash.
-            string afterLoad = output.Substring(output.IndexOf("called PFCloudSave.DangerousForceLoad"));
-            Assert.Contains("UICanvas/MainGUI/cashText: 10", afterLoad);
-            Assert.Equal(10.0, (double)PlayerRun.NewestSave(data)["_moneyTypes"]["continent1"]);
+            string id = (string)PlayerRun.NewestSave(data)["playfabID"];
+            return JArray.Parse(File.ReadAllText(Path.Combine(data, "playfab-players.json"))).Children<JObject>().Single(p => (string)p["Id"] == id);
         }
 
         [Fact]
-        public void InventoryAndCodeRedemptionAnswerAsTheEmptyServerDoes()
+        public void CloudSaveEveryFiveMinutesReachesPlayFab()
         {
             string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 30", "call PFInventoryHandler.CheckPFInventory", "wait 2",
-                "call AMPCodes.SpecialCodeCheck FREECOFFEE", "look", "quit");
+            PlayerRun.Run(data, "wait 310", "call BarrierView.UnlockCash", "wait 1", "quit");
 
-            Assert.Contains("SpecialCodeCheck = False", output);
-            Assert.DoesNotContain("GetInventory", output);
-            Assert.DoesNotContain("screen: PFRedeemPopup", output);
-            Assert.Contains("> quit", output);
-            Assert.Empty(PlayerRun.NewestSave(data)["RedemptionBundles"]);
+            // The cloud copy was taken before the unlock spent the 10 cash.
+            JObject cloud = JObject.Parse((string)ServerPlayer(data)["Data"]["saveData"]["Value"]);
+            Assert.Equal(10.0, (double)cloud["_moneyTypes"]["continent1"]);
+            Assert.Equal(0.0, (double)PlayerRun.NewestSave(data)["_moneyTypes"]["continent1"]);
+        }
+
+        [Fact]
+        public void TheForcedCloudLoadBringsBackTheCloudCopy()
+        {
+            InProcessGame.Wait(1);
+            PFCloudSave.ForceSave();
+            InProcessGame.Wait(1);
+            int collected = SaveData.Instance.NumDailyRewardCollected;
+            SaveData.Instance.NumDailyRewardCollected = collected + 5;
+
+            PFCloudSave.DangerousForceLoad();
+            InProcessGame.Wait(3);
+
+            Assert.Equal(collected, SaveData.Instance.NumDailyRewardCollected);
+        }
+
+        [Fact]
+        public void TheSameDeviceLogsInToTheSameAccountOnTheNextStart()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            string id = (string)PlayerRun.NewestSave(data)["playfabID"];
+
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
+
+            Assert.Contains("SettingsScreen/PlayerIDText: Player ID: " + id, output);
+            Assert.DoesNotContain("PFError", output);
+            // The account's gift was opened on the first start and is not granted again.
+            Assert.Single(PlayerRun.NewestSave(data)["RedemptionBundles"]);
         }
 
         [Theory]

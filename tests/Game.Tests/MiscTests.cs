@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
 using Xunit;
 
 namespace Game.Tests
@@ -32,25 +34,54 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NewsStatsLeaderboardsSegmentsAndNameAnswerAsTheEmptyServerDoes()
+        public void UpdatingUserStatsStampsThePushEvenThoughTheCloudScriptIsRefused()
         {
             string data = PlayerRun.NewDataFolder();
             long before = Now();
-            string output = PlayerRun.Run(data, "wait 30",
-                "call PFNewsController.HasNews",
-                "call GameLogic.UpdateUserStats", "call PFUserData.GetLeaderboardGlobal weekly",
-                "call PFUserData.GetLeaderboardAroundPlayer weekly", "call PFUserData.CheckPFSegements",
-                "call PFUserData.SetDisplayName Barista", "wait 2",
-                "call SegmentController.IsPlayerInSegment NonSpender", "quit");
+            PlayerRun.Run(data, "wait 15", "call GameLogic.UpdateUserStats", "wait 2", "quit");
 
-            Assert.Contains("HasNews = True", output);
-            Assert.Contains("IsPlayerInSegment = SegmentsNotInitalized", output);
-            Assert.DoesNotContain("PFError", output);
-            Assert.DoesNotContain("Exception", output);
-            Assert.DoesNotContain("> error", output);
-            JObject save = Saves(data).Last();
-            Assert.InRange((long)save["statsPushed"], before, Now());
-            Assert.InRange((long)save["segmentsChecked"], before, Now());
+            Assert.InRange((long)Saves(data).Last()["statsPushed"], before, Now());
+        }
+
+        [Fact]
+        public void TheTitlesNewsIsFetchedAtLogin()
+        {
+            InProcessGame.Wait(1);
+            PFNewsController.FetchNewsFromServer();
+            InProcessGame.Wait(1);
+
+            Assert.True(PFNewsController.HasNews());
+            Assert.Equal("The night market is open", PFNewsController.GetNews().Single().Title);
+        }
+
+        [Fact]
+        public void LeaderboardsListTheTitlesPlayersInRankOrderAndTheUnrankedPlayerAtTheBottom()
+        {
+            List<PlayerLeaderboardEntry> global = null;
+            List<PlayerLeaderboardEntry> around = null;
+            InProcessGame.Wait(1);
+            PFUserData.GetLeaderboardGlobal("TotalMoneyEarned", 3, false, r => global = r.Leaderboard);
+            PFUserData.GetLeaderboardAroundPlayer("TotalMoneyEarned", 2, false, r => around = r.Leaderboard);
+            InProcessGame.Wait(1);
+
+            Assert.Equal(new[] { "Ristretto", "Mocha", "Latte" }, global.Select(e => e.DisplayName));
+            Assert.Equal(new[] { 0, 1, 2 }, global.Select(e => e.Position));
+            Assert.Equal(new[] { 18700000, 5400000, 920000 }, global.Select(e => e.StatValue));
+            Assert.Equal(new[] { "Latte", "Cortado" }, around.Select(e => e.DisplayName));
+        }
+
+        [Fact]
+        public void ADisplayNameAnotherPlayerHoldsIsRefused()
+        {
+            PlayFabError taken = null;
+            bool set = false;
+            InProcessGame.Wait(1);
+            PFUserData.SetDisplayName("Mocha", false, null, e => taken = e);
+            PFUserData.SetDisplayName("Barista", false, r => set = true);
+            InProcessGame.Wait(1);
+
+            Assert.Equal(PlayFabErrorCode.NameNotAvailable, taken.Error);
+            Assert.True(set);
         }
 
         [Theory]
@@ -67,20 +98,30 @@ namespace Game.Tests
         [Fact]
         public void LinkingACustomIdKeepsItUntilTheAccountIsMovedToANewOne()
         {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 30", "call DeviceSync.CreateAndLinkCustomID", "wait 2", "call GameLogic.SaveLocal",
-                "call AMPCodes.SpecialCodeCheck syncdelink", "wait 2", "call GameLogic.SaveLocal",
-                "call DeviceSync.DeLinkToNewCustomID true", "wait 3", "quit");
-
-            // Oldest first: the saves up to the code's hold the linked ID, the later ones only the new ID.
-            string[] ids = Saves(data).Select(s => (string)s["CustomID"]).Where(id => !string.IsNullOrEmpty(id)).ToArray();
-            string linked = ids.First();
-            string moved = ids.Last();
-            Assert.Equal(new[] { linked, moved }, ids.Distinct());
+            InProcessGame.Wait(1);
+            DeviceSync.CreateAndLinkCustomID();
+            InProcessGame.Wait(2);
+            string linked = SaveData.Instance.CustomID;
+            // The move code only moves an account synced with Facebook; other codes are not the device's.
+            Assert.True(AMPCodes.SpecialCodeCheck("syncdelink"));
+            Assert.False(AMPCodes.SpecialCodeCheck("FREECOFFEE"));
+            InProcessGame.Wait(2);
+            Assert.Equal(linked, SaveData.Instance.CustomID);
             Assert.True(Guid.TryParse(linked, out _));
-            Assert.True(Guid.TryParse(moved, out _));
+
+            // The next start on this device logs in with the linked ID.
+            GameLogic.Instance.SaveLocal();
+            InProcessGame.Wait(1);
+            string data = UnityEngine.Application.persistentDataPath;
+            string output = PlayerRun.Run(data, "wait 5", "quit");
             Assert.DoesNotContain("PFError", output);
-            Assert.DoesNotContain("> error", output);
+            Assert.Equal(linked, (string)PlayerRun.NewestSave(data)["CustomID"]);
+
+            DeviceSync.DeLinkToNewCustomID(true);
+            InProcessGame.Wait(3);
+            string moved = SaveData.Instance.CustomID;
+            Assert.NotEqual(linked, moved);
+            Assert.True(Guid.TryParse(moved, out _));
         }
 
         [Fact]
