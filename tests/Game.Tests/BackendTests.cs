@@ -113,6 +113,15 @@ namespace Game.Tests
             Assert.Single(PlayerRun.NewestSave(data)["RedemptionBundles"]);
         }
 
+        [Fact]
+        public void TheStartRegistersTheDeviceForPush()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+
+            Assert.False(string.IsNullOrEmpty((string)ServerPlayer(data)["PushToken"]));
+        }
+
         [Theory]
         [InlineData("none", true)]
         [InlineData("value", false)]
