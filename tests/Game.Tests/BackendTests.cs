@@ -122,6 +122,31 @@ namespace Game.Tests
             Assert.False(string.IsNullOrEmpty((string)ServerPlayer(data)["PushToken"]));
         }
 
+        [Fact]
+        public void TheNewPlayersGiftShowsInTheRedemptionPopupAndItsStoreGrantIsSpentWithoutGems()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call UIScreenManager.Show PFRedeemPopup", "wait 1", "look",
+                "call PFRedeemPopup.OnCollectButton", "wait 2",
+                "call MainGUI.ShowStore", "wait 1", "look",
+                "call StoreBuyButton.OnBuyButton", "wait 1", "quit");
+
+            Assert.Contains("PFRedeemPopup/titleText: POPUPS/WELCOME_GIFT_TITLE", output);
+            Assert.Contains("PFRedeemPopup/Item0/itemText: CHEST/SMALL", output);
+            Assert.Contains("PFRedeemPopup/Item0/countText: x1", output);
+            string afterCollect = output.Substring(output.IndexOf("called PFRedeemPopup.OnCollectButton"));
+            Assert.DoesNotContain("screen: PFRedeemPopup", afterCollect);
+            Assert.Contains("StoreScreen/GoldTokensSmall/costText: 1x", afterCollect);
+            Assert.DoesNotContain("Exception", output);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Empty(save["RedemptionBundles"]);
+            Assert.Equal(1, (int)save["FreeChests"]["Small"]);
+            Assert.Equal(0, (int)save["FreeStoreItems"]["GoldTokensSmall"]);
+            Assert.Equal(3, (int)save["_resourceCount"]["goldenmoontoken"]);
+            Assert.Null(save["_resourceCount"]["moongem"]);
+        }
+
         [Theory]
         [InlineData("none", true)]
         [InlineData("value", false)]
