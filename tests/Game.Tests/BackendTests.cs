@@ -147,6 +147,30 @@ namespace Game.Tests
             Assert.Null(save["_resourceCount"]["moongem"]);
         }
 
+        [Fact]
+        public void TheSpecialOfferShowsInTheStoreWithItsContentsAndTimeLeftAndIsDeclinedUnpaid()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call MainGUI.ShowStore", "wait 1",
+                "call UISpecialOfferIAPStoreWidget.SpecialOfferButtonPressed", "wait 1", "look",
+                "call UISpecialOfferInfoPopup.OnSpecialOfferBuyButton", "wait 3", "quit");
+
+            // The offer lasts three days from its grant at the first login.
+            Assert.Contains("StoreScreen/specialOfferLayout/UISpecialOfferIAPStoreWidget(Clone)/expireText: 2d 23h", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentLineTemplate/countText: x1", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentLineTemplate/descriptionText: CHEST/Large", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/countText: x2", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/descriptionText: CHEST/Medium", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/countText: 500", output);
+            Assert.Contains("UISpecialOfferInfoPopup/costText: $4.99", output);
+            Assert.Contains("[Store] InitiatePurchase com.fentetix.idle.tycoon.coffeecraze.starter_offer", output);
+            Assert.Contains("IAP Fail: PaymentDeclined", output);
+            JObject save = PlayerRun.NewestSave(data);
+            Assert.Null(save["_resourceCount"]["moongem"]);
+            Assert.Equal(0, (int)save["recordList"]["IAPsAwarded"]);
+        }
+
         [Theory]
         [InlineData("none", true)]
         [InlineData("value", false)]
