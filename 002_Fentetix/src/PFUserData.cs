@@ -352,6 +352,7 @@ public static class PFUserData
                     segmentNames.Add(segment.Name);
                 }
             }
+            SegmentController.InitSegments(result.Segments.ConvertAll(segment => segment.Id));
 
             // Ab Segment is always required.  Log an error if it is not found.
             if (string.IsNullOrEmpty(abTestSegment))

@@ -71,6 +71,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePlayersSegmentsReachTheSegmentController()
+        {
+            InProcessGame.Wait(1);
+            long before = Now();
+            PFUserData.CheckPFSegements();
+            InProcessGame.Wait(1);
+
+            Assert.Equal(new[] { "3CF1E3F5325E02CD", "6D0E2B9A41C7F358" }, SegmentController.GetAllSegmentIDs());
+            Assert.Equal(SegmentStatus.PlayerInSegment, SegmentController.IsPlayerInSegment(SegmentController.SegmentEnum.NonSpender));
+            Assert.InRange(SaveData.Instance.segmentsChecked, before, Now());
+        }
+
+        [Fact]
         public void ADisplayNameAnotherPlayerHoldsIsRefused()
         {
             PlayFabError taken = null;
