@@ -94,31 +94,110 @@ namespace Game.Tests
             Assert.NotEqual(10.0, (double)save["_moneyTypes"]["continent1"]);
         }
 
-        [Fact]
-        public void CloudSaveEveryFiveMinutesReachesPlayFabAndCanBeLoadedBack()
+        /// <summary>The server's record of the player who made the newest save in that data folder.</summary>
+        static JObject ServerPlayer(string data)
         {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 310", "call BarrierView.UnlockCash", "wait 1",
-                "call PFCloudSave.DangerousForceLoad", "wait 3", "look", "quit");
-
-            // The cloud copy was taken before the unlock spent the 10 cash.
-            string afterLoad = output.Substring(output.IndexOf("called PFCloudSave.DangerousForceLoad"));
-            Assert.Contains("UICanvas/MainGUI/cashText: 10", afterLoad);
-            Assert.Equal(10.0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
+            string id = (string)PlayerRun.NewestSave(data)["playfabID"];
+            return JArray.Parse(File.ReadAllText(Path.Combine(data, "playfab-players.json"))).Children<JObject>().Single(p => (string)p["Id"] == id);
         }
 
         [Fact]
-        public void InventoryAndCodeRedemptionAnswerAsTheEmptyServerDoes()
+        public void CloudSaveEveryFiveMinutesReachesPlayFab()
         {
             string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 30", "call PFInventoryHandler.CheckPFInventory", "wait 2",
-                "call AMPCodes.SpecialCodeCheck FREECOFFEE", "look", "quit");
+            PlayerRun.Run(data, "wait 310", "call BarrierView.UnlockCash", "wait 1", "quit");
 
-            Assert.Contains("SpecialCodeCheck = False", output);
-            Assert.DoesNotContain("GetInventory", output);
-            Assert.DoesNotContain("screen: PFRedeemPopup", output);
-            Assert.Contains("> quit", output);
-            Assert.Empty(PlayerRun.NewestSave(data)["RedemptionBundles"]);
+            // The cloud copy was taken before the unlock spent the 10 cash.
+            Assert.Equal(0.0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
+            SaveData.LoadData((string)ServerPlayer(data)["Data"]["saveData"]["Value"]);
+            Assert.Equal(10.0, (double)SaveData.Instance._moneyTypes["continent1"]);
+        }
+
+        [Fact]
+        public void TheForcedCloudLoadBringsBackTheCloudCopy()
+        {
+            InProcessGame.Wait(1);
+            PFCloudSave.ForceSave();
+            InProcessGame.Wait(1);
+            int collected = SaveData.Instance.NumDailyRewardCollected;
+            SaveData.Instance.NumDailyRewardCollected = collected + 5;
+
+            PFCloudSave.DangerousForceLoad();
+            InProcessGame.Wait(3);
+
+            Assert.Equal(collected, SaveData.Instance.NumDailyRewardCollected);
+        }
+
+        [Fact]
+        public void TheSameDeviceLogsInToTheSameAccountOnTheNextStart()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            string id = (string)PlayerRun.NewestSave(data)["playfabID"];
+
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
+
+            Assert.Contains("SettingsScreen/PlayerIDText: Player ID: " + id, output);
+            Assert.DoesNotContain("PFError", output);
+            // The account's gift was opened on the first start and is not granted again.
+            Assert.Single(PlayerRun.NewestSave(data)["RedemptionBundles"]);
+        }
+
+        [Fact]
+        public void TheStartRegistersTheDeviceForPush()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+
+            Assert.False(string.IsNullOrEmpty((string)ServerPlayer(data)["PushToken"]));
+        }
+
+        [Fact]
+        public void TheNewPlayersGiftShowsInTheRedemptionPopupAndItsStoreGrantIsSpentWithoutGems()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call UIScreenManager.Show PFRedeemPopup", "wait 1", "look",
+                "call PFRedeemPopup.OnCollectButton", "wait 2",
+                "call MainGUI.ShowStore", "wait 1", "look",
+                "call StoreBuyButton.OnBuyButton", "wait 1", "quit");
+
+            Assert.Contains("PFRedeemPopup/titleText: POPUPS/WELCOME_GIFT_TITLE", output);
+            Assert.Contains("PFRedeemPopup/Item0/itemText: CHEST/SMALL", output);
+            Assert.Contains("PFRedeemPopup/Item0/countText: x1", output);
+            string afterCollect = output.Substring(output.IndexOf("called PFRedeemPopup.OnCollectButton"));
+            Assert.DoesNotContain("screen: PFRedeemPopup", afterCollect);
+            Assert.Contains("StoreScreen/GoldTokensSmall/costText: 1x", afterCollect);
+            Assert.DoesNotContain("Exception", output);
+            SaveData save = PlayerRun.LoadNewestSave(data);
+            Assert.Empty(save.RedemptionBundles);
+            Assert.Equal(1, (int)save.FreeChests[ChestSize.Small]);
+            Assert.Equal(0, (int)save.FreeStoreItems["GoldTokensSmall"]);
+            Assert.Equal(3, (int)save[ResourceType.goldenmoontoken]);
+            Assert.False(save._resourceCount.ContainsKey(ResourceType.moongem));
+        }
+
+        [Fact]
+        public void TheSpecialOfferShowsInTheStoreWithItsContentsAndTimeLeftAndIsDeclinedUnpaid()
+        {
+            string data = PlayerRun.NewDataFolder();
+            string output = PlayerRun.Run(data, "wait 15",
+                "call MainGUI.ShowStore", "wait 1",
+                "call UISpecialOfferIAPStoreWidget.SpecialOfferButtonPressed", "wait 1", "look",
+                "call UISpecialOfferInfoPopup.OnSpecialOfferBuyButton", "wait 3", "quit");
+
+            // The offer lasts three days from its grant at the first login.
+            Assert.Contains("StoreScreen/specialOfferLayout/UISpecialOfferIAPStoreWidget(Clone)/expireText: 2d 23h", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentLineTemplate/countText: x1", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentLineTemplate/descriptionText: CHEST/Large", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/countText: x2", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/descriptionText: CHEST/Medium", output);
+            Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/countText: 500", output);
+            Assert.Contains("UISpecialOfferInfoPopup/costText: $4.99", output);
+            Assert.Contains("[Store] InitiatePurchase com.fentetix.idle.tycoon.coffeecraze.starter_offer", output);
+            Assert.Contains("IAP Fail: PaymentDeclined", output);
+            Assert.False(PlayerRun.LoadNewestSave(data)._resourceCount.ContainsKey(ResourceType.moongem));
+            Assert.Equal(0, (int)PlayerRun.NewestSave(data)["recordList"]["IAPsAwarded"]);
         }
 
         [Theory]

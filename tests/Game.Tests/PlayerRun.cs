@@ -38,11 +38,9 @@ namespace Game.Tests
         /// </summary>
         public static void ChangeSave(string dataFolder, Action<SaveData> change)
         {
-            string file = NewestSaveFile(dataFolder);
-            CoffeeRecord.ListRecords();
-            SaveData.LoadData(File.ReadAllText(file));
-            change(SaveData.Instance);
-            File.WriteAllText(file, SaveData.Instance.PrepareSaveData());
+            SaveData save = LoadNewestSave(dataFolder);
+            change(save);
+            File.WriteAllText(NewestSaveFile(dataFolder), save.PrepareSaveData());
         }
 
         /// <summary>The newest save in that data folder, loaded through the game's own classes, for its obscured values.</summary>
