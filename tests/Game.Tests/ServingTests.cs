@@ -209,13 +209,14 @@ namespace Game.Tests
         public void TheMoonAdvancesWithPlayAndItsGemDripUnlocksAStationWithGems()
         {
             // A new save has never been saved, so its first load counts a long absence: the moon has
-            // gone round (a silver token for the craze) and the gem drip is full.
+            // gone round (a silver token for the craze) and the gem drip is full. The game's one-second
+            // timer runs a frame or two over a second, so 70 s of play hold over a minute of its ticks.
             string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1", "look", "wait 60", "look",
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1", "look", "wait 70", "look",
                 "call MapScreen.RemoveSelf", "call MainGUI.ShowBoutique", "wait 1", "call UIMoonGemDripTimer.CollectMoonDrip",
                 "wait 2", "look", "call BoutiqueScreen.RemoveSelf", "wait 1", "call BarrierView.UnlockGems", "wait 2", "look", "quit");
 
-            string[] parts = output.Split("> waited 60 s");
+            string[] parts = output.Split("> waited 70 s");
             string before = parts[0].Split('\n').First(l => l.Contains("MoonTracker/NextBeaconTimerText"));
             string after = parts[1].Split('\n').First(l => l.Contains("MoonTracker/NextBeaconTimerText"));
             Assert.NotEqual(before, after);
