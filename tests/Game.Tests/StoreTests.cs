@@ -35,9 +35,11 @@ namespace Game.Tests
             string output = PlayerRun.Run(data, "wait 15",
                 "call MainGUI.ShowStore", "wait 1",
                 "call StoreBuyButton.OnBuyButton", "wait 1",
-                "look", "quit");
+                "look", "wait 3", "look", "quit");
 
             Assert.Contains("ResourceGainPopup/countText: +3", output);
+            // The gain popup closes by itself once its two seconds are up.
+            Assert.DoesNotContain("screen: ResourceGainPopup", output.Substring(output.LastIndexOf("> waited 3 s")));
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: 450", output);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(450, (int)save["_resourceCount"]["moongem"]);
