@@ -33,6 +33,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QualityChosenByItsButtonIsKeptAfterARestart()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1",
+                "tap UICanvas/ScreenRoot/SettingsScreen/HighQuality/UnPressed", "wait 1", "quit");
+
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
+
+            // The chosen level shows pressed; the others can still be tapped.
+            Assert.Contains("button: UICanvas/ScreenRoot/SettingsScreen/LowQuality/UnPressed", output);
+            Assert.Contains("button: UICanvas/ScreenRoot/SettingsScreen/MediumQuality/UnPressed", output);
+            Assert.DoesNotContain("HighQuality/UnPressed", output);
+            Assert.Equal(60, (int)JObject.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")))["ints"]["targetFrameRate"]);
+        }
+
+        [Fact]
         public void SavesEvery31SecondsAndOnQuitAndTheNextStartLoadsTheNewest()
         {
             string data = PlayerRun.NewDataFolder();
