@@ -49,6 +49,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EarlyAccessOpensItsPopupFromTheSettingsAndItsCloseButtonShutsIt()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1",
+                "call SettingsScreen.OnEarlyAccessClick", "wait 1", "look",
+                "tap UICanvas/ScreenRoot/EarlyAccessPopup/Close", "wait 1", "look", "quit");
+
+            string[] parts = output.Split("> tapped UICanvas/ScreenRoot/EarlyAccessPopup/Close");
+            Assert.Contains("screen: EarlyAccessPopup", parts[0]);
+            Assert.DoesNotContain("screen: EarlyAccessPopup", parts[1]);
+            Assert.DoesNotContain("> error", output);
+        }
+
+        [Fact]
         public void SavesEvery31SecondsAndOnQuitAndTheNextStartLoadsTheNewest()
         {
             string data = PlayerRun.NewDataFolder();
