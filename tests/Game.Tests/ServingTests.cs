@@ -48,6 +48,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheConveyorUpgradePopupShowsEachStatWithTheNextLevelsGain()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call ConveyorView.OnUpgradeButton", "wait 0.5", "look", "quit");
+
+            Assert.Contains("UpgradePopup/Rate/Line/currentValueText: 250/s", output);
+            Assert.Contains("UpgradePopup/Rate/Line/nextValueText: +75/s", output);
+            Assert.Contains("UpgradePopup/Value/Line/currentValueText: 1 K/s", output);
+            Assert.Contains("UpgradePopup/Value/Line/nextValueText: +300/s", output);
+            Assert.Contains("UpgradePopup/Speed/Line/currentValueText: 0.4m/s", output);
+            Assert.Contains("UpgradePopup/Speed/Line/nextValueText: +0.1m/s", output);
+            Assert.Contains("UpgradePopup/Multiplier/Line/currentValueText: 1", output);
+            // Upgrade is no row of its own.
+            Assert.DoesNotContain("UpgradePopup/Upgrade/", output);
+        }
+
+        [Fact]
         public void HiringTheMarketingManagerAfterTheTutorialLoopAutomatesTheCashier()
         {
             // The tutorial shows the manager button only once the barista reached level 5 and the
