@@ -25,15 +25,23 @@ namespace Game.Tests
         [Fact]
         public void OpeningASmallChestSpendsItsTokenAndGrantsItsDrops()
         {
+            // The store's chest buttons open each chest's info; the small one is bought and its summary lists the drops.
             string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1",
-                "call ChestInfoPopup.AssignData Small", "look", "call ChestInfoPopup.OnBuyButton", "wait 2",
-                "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowStore", "wait 1",
+                "tap UICanvas/ScreenRoot/StoreScreen/LargeChest", "wait 1", "look", "call ChestInfoPopup.OnCloseButton", "wait 1",
+                "tap UICanvas/ScreenRoot/StoreScreen/MediumChest", "wait 1", "look", "call ChestInfoPopup.OnCloseButton", "wait 1",
+                "tap UICanvas/ScreenRoot/StoreScreen/SmallChest", "wait 1", "look", "call ChestInfoPopup.OnBuyButton", "wait 2",
+                "call ChestAnimation.OnSkipButton", "wait 3", "look", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
 
-            Assert.Contains("ChestInfoPopup/costText: 1", output);
+            string[] infos = output.Split("> tapped UICanvas/ScreenRoot/StoreScreen/");
+            Assert.Contains("ChestInfoPopup/costText: 400", infos[1]);
+            Assert.Contains("ChestInfoPopup/costText: 150", infos[2]);
+            Assert.Contains("ChestInfoPopup/costText: 1", infos[3]);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(0, (int)save["_resourceCount"]["silvermoontoken"]);
-            Assert.InRange((int)save["_resourceCount"]["moonbit"], 50, 100);
+            int moonbits = (int)save["_resourceCount"]["moonbit"];
+            Assert.InRange(moonbits, 50, 100);
+            Assert.Matches(@"ChestAnimation/FullLoot/Item\d/countText: \+" + moonbits + "\n", infos[3].Split("> called ChestAnimation.OnSkipButton")[1]);
             Assert.Equal(1.0, (double)save["recordList"]["SmallGiftsOpened"]);
         }
 
