@@ -3,5 +3,6 @@
 /// </summary>
 public enum SetType
 {
-	none
+	none,
+	classic
 }

@@ -66,6 +66,30 @@ namespace Game.Tests
             Assert.Contains("StatArea/statLineTemplate/boostNameText: STAT/barista_value_boost", output);
         }
 
+        [Fact]
+        public void WearingTheLastPieceOfASetShowsItsBonusInTheDresser()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save =>
+            {
+                var worn = save.shops["youngstown"].employeeOutfit.equippedWearables;
+                foreach (var piece in new[] { (Slot.head, "cap_red"), (Slot.torso, "shirt_blue"), (Slot.leg, "pants_green"), (Slot.foot, "shoes_black") })
+                {
+                    save.wearableLevels[piece.Item2] = new WearableSaveData { level = 1 };
+                    worn[piece.Item1] = piece.Item1 == Slot.foot ? "" : piece.Item2;
+                }
+            });
+
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowStaffEquip", "wait 2", "look", "call DresserScreen.BtnFeet", "wait 2",
+                "call EquipCellView.OnSelect", "wait 1", "call DresserScreen.OnEquipButton", "wait 2", "look", "quit");
+
+            string[] parts = output.Split("> called DresserScreen.OnEquipButton");
+            Assert.DoesNotContain("STAT/marketing_value_boost", parts[0]);
+            Assert.Contains("StatArea/rightSectionParent/rightSideTemplate(Clone)/statText: +10%", parts[1]);
+            Assert.Contains("StatArea/rightSectionParent/rightSideTemplate(Clone)/boostNameText: STAT/marketing_value_boost", parts[1]);
+        }
+
         static WearableData Wearable(string name, Slot slot, SetType set)
         {
             return new WearableData
