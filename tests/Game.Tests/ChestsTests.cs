@@ -101,8 +101,9 @@ namespace Game.Tests
             string now = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString();
             string output = PlayerRun.Run(data, "wait 15", "call PFServerTime.SetupServerTime " + now,
                 "call UIScreenManager.Show DailyRewardScreen", "wait 1", "call DailyRewardScreen.ClaimReward",
-                "wait 1", "call DailyRewardScreen.ClaimReward", "wait 1", "look", "quit");
+                "wait 1", "call DailyRewardScreen.ClaimReward", "look", "wait 1", "quit");
 
+            // The gain popup closes two seconds after the first claim.
             Assert.Contains("ResourceGainPopup/countText: +50", output);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(50, (int)save["_resourceCount"]["moonbit"]);
