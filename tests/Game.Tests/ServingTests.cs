@@ -184,6 +184,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MovingToParisTintsTheLaneNumbersWithItsSkin()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save.currShopCurrency = 20);
+            // The renderer's colour of every live text, read after the move and the first Paris station.
+            var colours = Enumerable.Range(0, 400).Select(i => "call TextMeshProUGUI#" + i + ".get_color");
+            string output = PlayerRun.Run(data, new[]
+            {
+                "wait 15", "call MainGUI.ShowMap", "wait 1", "call UIMapCity#1.OnUnlockButton", "wait 1",
+                "call UIMapCity#1.OnUnlockButton", "wait 15", "call BarrierView.UnlockCash", "wait 2",
+            }.Concat(colours).Concat(new[] { "quit" }).ToArray());
+
+            Assert.Equal("paris", (string)PlayerRun.NewestSave(data)["lastShopID"]);
+            Assert.Contains(".get_color = (1, 0.9, 0.8, 1)", output);
+        }
+
+        [Fact]
         public void TheMoonAdvancesWithPlayAndItsGemDripUnlocksAStationWithGems()
         {
             // A new save has never been saved, so its first load counts a long absence: the moon has
