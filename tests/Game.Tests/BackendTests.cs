@@ -48,6 +48,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QualityChosenByItsButtonIsKeptAfterARestart()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1",
+                "tap UICanvas/ScreenRoot/SettingsScreen/HighQuality/UnPressed", "wait 1", "quit");
+
+            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
+
+            // The chosen level shows pressed; the others can still be tapped.
+            Assert.Contains("button: UICanvas/ScreenRoot/SettingsScreen/LowQuality/UnPressed", output);
+            Assert.Contains("button: UICanvas/ScreenRoot/SettingsScreen/MediumQuality/UnPressed", output);
+            Assert.DoesNotContain("HighQuality/UnPressed", output);
+            Assert.Equal(60, (int)JObject.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")))["ints"]["targetFrameRate"]);
+        }
+
+        [Fact]
+        public void EarlyAccessOpensItsPopupFromTheSettingsAndItsCloseButtonShutsIt()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call UIScreenManager.Show SettingsScreen", "wait 1",
+                "call SettingsScreen.OnEarlyAccessClick", "wait 1", "look",
+                "tap UICanvas/ScreenRoot/EarlyAccessPopup/Close", "wait 1", "look", "quit");
+
+            string[] parts = output.Split("> tapped UICanvas/ScreenRoot/EarlyAccessPopup/Close");
+            Assert.Contains("screen: EarlyAccessPopup", parts[0]);
+            Assert.DoesNotContain("screen: EarlyAccessPopup", parts[1]);
+            Assert.DoesNotContain("> error", output);
+        }
+
+        [Fact]
         public void SavesEvery31SecondsAndOnQuitAndTheNextStartLoadsTheNewest()
         {
             string data = PlayerRun.NewDataFolder();

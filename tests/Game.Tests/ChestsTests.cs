@@ -26,16 +26,24 @@ namespace Game.Tests
         [Fact]
         public void OpeningASmallChestSpendsItsTokenAndGrantsItsDrops()
         {
+            // The store's chest buttons open each chest's info; the small one is bought and its summary lists the drops.
             string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1",
-                "call ChestInfoPopup.AssignData Small", "look", "call ChestInfoPopup.OnBuyButton", "wait 2",
-                "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
+            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowStore", "wait 1",
+                "tap UICanvas/ScreenRoot/StoreScreen/LargeChest", "wait 1", "look", "call ChestInfoPopup.OnCloseButton", "wait 1",
+                "tap UICanvas/ScreenRoot/StoreScreen/MediumChest", "wait 1", "look", "call ChestInfoPopup.OnCloseButton", "wait 1",
+                "tap UICanvas/ScreenRoot/StoreScreen/SmallChest", "wait 1", "look", "call ChestInfoPopup.OnBuyButton", "wait 2",
+                "call ChestAnimation.OnSkipButton", "wait 3", "look", "call ChestAnimation.OnButtonTap", "wait 1", "quit");
 
-            Assert.Contains("ChestInfoPopup/costText: 1", output);
+            string[] infos = output.Split("> tapped UICanvas/ScreenRoot/StoreScreen/");
+            Assert.Contains("ChestInfoPopup/costText: 400", infos[1]);
+            Assert.Contains("ChestInfoPopup/costText: 150", infos[2]);
+            Assert.Contains("ChestInfoPopup/costText: 1", infos[3]);
             JObject save = PlayerRun.NewestSave(data);
             SaveData loaded = PlayerRun.LoadNewestSave(data);
             Assert.Equal(0, (int)loaded._resourceCount[ResourceType.silvermoontoken]);
-            Assert.InRange((int)loaded._resourceCount[ResourceType.moonbit], 50, 100);
+            int moonbits = loaded._resourceCount[ResourceType.moonbit];
+            Assert.InRange(moonbits, 50, 100);
+            Assert.Matches(@"ChestAnimation/FullLoot/Item\d/countText: \+" + moonbits + "\n", infos[3].Split("> called ChestAnimation.OnSkipButton")[1]);
             Assert.Equal(1.0, (double)save["recordList"]["SmallGiftsOpened"]);
         }
 
@@ -122,8 +130,9 @@ namespace Game.Tests
         {
             string data = PlayerRun.NewDataFolder();
             string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show DailyRewardScreen", "wait 1", "call DailyRewardScreen.ClaimReward",
-                "wait 1", "call DailyRewardScreen.ClaimReward", "wait 1", "look", "quit");
+                "wait 1", "call DailyRewardScreen.ClaimReward", "look", "wait 1", "quit");
 
+            // The gain popup closes two seconds after the first claim.
             Assert.Contains("ResourceGainPopup/countText: +50", output);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(50, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.moonbit]);

@@ -48,6 +48,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheConveyorUpgradePopupShowsEachStatWithTheNextLevelsGain()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call ConveyorView.OnUpgradeButton", "wait 0.5", "look", "quit");
+
+            Assert.Contains("UpgradePopup/Rate/Line/currentValueText: 250/s", output);
+            Assert.Contains("UpgradePopup/Rate/Line/nextValueText: +75/s", output);
+            Assert.Contains("UpgradePopup/Value/Line/currentValueText: 1 K/s", output);
+            Assert.Contains("UpgradePopup/Value/Line/nextValueText: +300/s", output);
+            Assert.Contains("UpgradePopup/Speed/Line/currentValueText: 0.4m/s", output);
+            Assert.Contains("UpgradePopup/Speed/Line/nextValueText: +0.1m/s", output);
+            Assert.Contains("UpgradePopup/Multiplier/Line/currentValueText: 1", output);
+            // Upgrade is no row of its own.
+            Assert.DoesNotContain("UpgradePopup/Upgrade/", output);
+        }
+
         public void PrestigeIsRefusedWhileItsCostIsNotMet()
         {
             string data = PlayerRun.NewDataFolder();
@@ -203,6 +218,24 @@ namespace Game.Tests
             Assert.Contains("[Firebase] LogEvent FTE_EquipCaptain", output);
             Assert.DoesNotContain("Exception", output);
             Assert.Equal(1, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
+        }
+
+        [Fact]
+        public void MovingToParisTintsTheLaneNumbersWithItsSkin()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            PlayerRun.ChangeSave(data, save => save.currShopCurrency = 20);
+            // The renderer's colour of every live text, read after the move and the first Paris station.
+            var colours = Enumerable.Range(0, 400).Select(i => "call TextMeshProUGUI#" + i + ".get_color");
+            string output = PlayerRun.Run(data, new[]
+            {
+                "wait 15", "call MainGUI.ShowMap", "wait 1", "call UIMapCity#1.OnUnlockButton", "wait 1",
+                "call UIMapCity#1.OnUnlockButton", "wait 15", "call BarrierView.UnlockCash", "wait 2",
+            }.Concat(colours).Concat(new[] { "quit" }).ToArray());
+
+            Assert.Equal("paris", (string)PlayerRun.NewestSave(data)["lastShopID"]);
+            Assert.Contains(".get_color = (1, 0.9, 0.8, 1)", output);
         }
 
         [Fact]
