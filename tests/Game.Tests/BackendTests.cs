@@ -186,7 +186,7 @@ namespace Game.Tests
         {
             string data = PlayerRun.NewDataFolder();
             string output = PlayerRun.Run(data, "wait 15",
-                "call UIScreenManager.Show PFRedeemPopup", "wait 1", "look",
+                "tap UICanvas/CallsToAction/Redemption", "wait 1", "look",
                 "call PFRedeemPopup.OnCollectButton", "wait 2",
                 "call MainGUI.ShowStore", "wait 1", "look",
                 "call StoreBuyButton.OnBuyButton", "wait 1", "quit");
@@ -196,6 +196,7 @@ namespace Game.Tests
             Assert.Contains("PFRedeemPopup/Item0/countText: x1", output);
             string afterCollect = output.Substring(output.IndexOf("called PFRedeemPopup.OnCollectButton"));
             Assert.DoesNotContain("screen: PFRedeemPopup", afterCollect);
+            Assert.DoesNotContain("button: UICanvas/CallsToAction/Redemption", afterCollect);
             Assert.Contains("StoreScreen/GoldTokensSmall/costText: 1x", afterCollect);
             Assert.DoesNotContain("Exception", output);
             SaveData save = PlayerRun.LoadNewestSave(data);
