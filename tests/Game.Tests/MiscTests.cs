@@ -183,9 +183,11 @@ namespace Game.Tests
             string data = PlayerRun.NewDataFolder();
             PlayerRun.Run(data, "wait 15", "quit");
             // The drip is full after the first start; it is prompted once a craze was played and a bit chest opened.
-            // The daily reward is prompted once a captain is equipped and the third station is open.
+            // The daily reward is prompted once a captain is equipped and the third station is open, the
+            // special offer the server granted once a captain's ability was used.
             PlayerRun.ChangeSave(data, save =>
             {
+                RecordsController.SetRecord(CoffeeRecord.CaptainAbilitiesUses, 1);
                 RecordsController.SetRecord(CoffeeRecord.CrazeEventsPlayed, 1);
                 RecordsController.SetRecord(CoffeeRecord.BitChestsOpened, 1);
                 save.shops["youngstown"].equippedCaptain = "captain_joe";
@@ -193,17 +195,18 @@ namespace Game.Tests
             });
 
             string output = PlayerRun.Run(data, "wait 15", "look", "tap UICanvas/CallsToAction/MoonGemDrip", "wait 1", "look",
-                "tap UICanvas/CallsToAction/DailyReward", "wait 1", "look", "quit");
+                "tap UICanvas/CallsToAction/DailyReward", "wait 1", "look", "tap UICanvas/CallsToAction/SpecialOffer", "wait 2", "look", "quit");
 
             string[] parts = output.Split("> tapped UICanvas/CallsToAction/MoonGemDrip");
             Assert.Contains("button: UICanvas/CallsToAction/MoonGemDrip", parts[0]);
             Assert.Contains("button: UICanvas/CallsToAction/DailyReward", parts[0]);
-            // No special offer is in the empty inventory.
-            Assert.DoesNotContain("CallsToAction/SpecialOffer", output);
+            Assert.Contains("button: UICanvas/CallsToAction/SpecialOffer", parts[0]);
             // The boutique, where the drip is collected, hides its prompt.
             Assert.Contains("screen: BoutiqueScreen", parts[1]);
             Assert.DoesNotContain("CallsToAction/MoonGemDrip", parts[1]);
             Assert.Contains("screen: DailyRewardScreen", output.Split("> tapped UICanvas/CallsToAction/DailyReward")[1]);
+            // The offer's prompt goes once it was seen.
+            Assert.DoesNotContain("CallsToAction/SpecialOffer", output.Split("> tapped UICanvas/CallsToAction/SpecialOffer")[1]);
         }
     }
 }
