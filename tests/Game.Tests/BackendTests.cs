@@ -111,9 +111,7 @@ namespace Game.Tests
         [Fact]
         public void ObscuredValuesAreSavedEncryptedAndLoadBack()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 80);
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.moongem] = 80);
             string output = PlayerRun.Run(data, "wait 15", "look", "quit");
 
             Assert.Contains("UICanvas/MainGUI/moonGemText: 80", output);

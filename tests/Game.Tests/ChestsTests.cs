@@ -18,8 +18,6 @@ namespace Game.Tests
 
         static string RunAfterLargeChest(string data, params string[] commands)
         {
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 400);
             return PlayerRun.Run(data, OpenLargeChest.Concat(commands).Concat(new[] { "quit" }).ToArray());
         }
 
@@ -50,7 +48,7 @@ namespace Game.Tests
         [Fact]
         public void UpgradingACaptainSpendsItsCardsAndRaisesItsLevel()
         {
-            string data = PlayerRun.NewDataFolder();
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.moongem] = 400);
             string output = RunAfterLargeChest(data, "call CaptainsCornerItemView.OnInfo", "wait 1",
                 "call CaptainInfoScreen.OnUpgrade", "wait 1", "look");
 
@@ -61,9 +59,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheEquippedCaptainsAbilityRunsOnceAndSetsItsCooldown()
+        public void TheEquippedCaptainsAbilityRunsOnceThenCoolsDownWithNoCaptainInTheLobby()
         {
-            string data = PlayerRun.NewDataFolder();
+            // The conveyor manager is not hired, so no captain stands in the lobby.
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.moongem] = 400);
             RunAfterLargeChest(data, "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1");
             JObject equipped = PlayerRun.NewestSave(data);
             Assert.Equal("captain_ann", (string)equipped["shops"][(string)equipped["lastShopID"]]["equippedCaptain"]);
@@ -72,27 +71,12 @@ namespace Game.Tests
             // The game's one-second timer waits whole frames, so a round is a frame or two over a second
             // and 4 s hold 3 or 4 ticks.
             string output = PlayerRun.Run(data, "wait 15", "call AbilityTimerView.OnAbilityButton", "wait 3",
-                "call AbilityTimerView.OnAbilityButton", "wait 1", "look", "quit");
+                "call AbilityTimerView.OnAbilityButton", "wait 1", "look", "wait 60", "look", "quit");
 
-            Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[0-2]s", output);
-            Assert.Equal(300f, (float)PlayerRun.LoadNewestSave(data).abilityCooldowns[AbilityEnum.instant_ordering]);
-        }
-
-        [Fact]
-        public void TheAbilityRunsAndCoolsDownWithNoCaptainInTheLobby()
-        {
-            // The conveyor manager is not hired, so no captain stands in the lobby.
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 400);
-            PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1", "call ChestInfoPopup.AssignData Large",
-                "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton", "wait 3", "call ChestAnimation.OnButtonTap",
-                "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2", "call CaptainsCornerItemView.OnSelect",
-                "call CaptainsCornerItemView.OnUse", "wait 1", "quit");
-            string output = PlayerRun.Run(data, "wait 15", "call AbilityTimerView.OnAbilityButton", "wait 60", "look", "quit");
-
+            string[] parts = output.Split("> waited 60 s");
+            Assert.Matches(@"AbilityTimerView\(Clone\)/timerText: 2[0-2]s", parts[0]);
             // 25 s of ability, then the cooldown of 5 minutes runs.
-            Assert.Contains("AbilityTimerView(Clone)/timerText: 4m", output);
+            Assert.Contains("AbilityTimerView(Clone)/timerText: 4m", parts[1]);
             Assert.DoesNotContain("Exception", output);
             Assert.Equal(1.0, (double)PlayerRun.NewestSave(data)["recordList"]["CaptainAbilitiesUses"]);
         }

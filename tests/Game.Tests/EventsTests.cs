@@ -29,9 +29,7 @@ namespace Game.Tests
         [Fact]
         public void TheSecondCrazeOfASessionAlsoPaysItsPrize()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save[ResourceType.silvermoontoken] = 2);
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.silvermoontoken] = 2);
             string[] craze = { "call MainGUI.ShowClawPopup", "wait 1", "call CraneGamePopup.SpendToken", "wait 3",
                 "call CraneEventScript.OnCraneTapped", "call CraneEventScript.OnCraneTapped", "wait 4", "call ClaimPopup.ClaimPrize", "wait 5" };
             string output = PlayerRun.Run(data, new[] { "wait 15" }.Concat(craze).Concat(craze).Concat(new[] { "look", "quit" }).ToArray());

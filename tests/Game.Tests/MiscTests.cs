@@ -180,12 +180,10 @@ namespace Game.Tests
         [Fact]
         public void PromptsShowWhileTheirConditionHoldsAndLeadToTheirScreens()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
             // The drip is full after the first start; it is prompted once a craze was played and a bit chest opened.
             // The daily reward is prompted once a captain is equipped and the third station is open, the
             // special offer the server granted once a captain's ability was used.
-            PlayerRun.ChangeSave(data, save =>
+            string data = PlayerRun.NewDataFolderWithSave(save =>
             {
                 RecordsController.SetRecord(CoffeeRecord.CaptainAbilitiesUses, 1);
                 RecordsController.SetRecord(CoffeeRecord.CrazeEventsPlayed, 1);

@@ -33,14 +33,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A later point of play: the newest save in that data folder, changed through the game's own
-        /// classes and hashed again with its own code, for the next start to load.
+        /// A later point of play: a new data folder whose first start's save is changed through the game's
+        /// own classes and hashed again with its own code, for the next start to load.
         /// </summary>
-        public static void ChangeSave(string dataFolder, Action<SaveData> change)
+        public static string NewDataFolderWithSave(Action<SaveData> change)
         {
+            string dataFolder = NewDataFolder();
+            Run(dataFolder, "wait 15", "quit");
             SaveData save = LoadNewestSave(dataFolder);
             change(save);
             File.WriteAllText(NewestSaveFile(dataFolder), save.PrepareSaveData());
+            return dataFolder;
         }
 
         /// <summary>The newest save in that data folder, loaded through the game's own classes, for its obscured values.</summary>

@@ -148,9 +148,7 @@ namespace Game.Tests
         [Fact]
         public void AfterAPrestigeAServePaysTheOrderValueShown()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save.shops["youngstown"].prestigeLevel = 1);
+            string data = PlayerRun.NewDataFolderWithSave(save => save.shops["youngstown"].prestigeLevel = 1);
             string output = PlayerRun.Run(data, Play(ServeOnce, new[] { "look", "quit" }));
 
             Assert.Contains("Station(Clone)/counterOrderCostText: 40", output);
@@ -199,9 +197,7 @@ namespace Game.Tests
         public void APrestigeAfterTheTutorialIsDoneReloadsTheShop()
         {
             // With the first crafts worn, equipping a captain is the tutorial's last step.
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save =>
+            string data = PlayerRun.NewDataFolderWithSave(save =>
             {
                 save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.torso] = "vneck";
                 save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.leg] = "jeanshorts";
@@ -223,9 +219,7 @@ namespace Game.Tests
         [Fact]
         public void MovingToParisTintsTheLaneNumbersWithItsSkin()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save.currShopCurrency = 20);
+            string data = PlayerRun.NewDataFolderWithSave(save => save.currShopCurrency = 20);
             // The renderer's colour of every live text, read after the move and the first Paris station.
             var colours = Enumerable.Range(0, 400).Select(i => "call TextMeshProUGUI#" + i + ".get_color");
             string output = PlayerRun.Run(data, new[]
@@ -267,9 +261,7 @@ namespace Game.Tests
         public void MovingTheMoonSpendsItsGemPriceAndBringsTheNextTickOrIsRefusedWhenShort(int gems, bool moved)
         {
             // Ten minutes before tick One, which grants a silver token: the price is 600 s at 97.28 s a gem.
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => { save[ResourceType.moongem] = gems; save.MapMoonSecondsIndex = 6600; });
+            string data = PlayerRun.NewDataFolderWithSave(save => { save[ResourceType.moongem] = gems; save.MapMoonSecondsIndex = 6600; });
             string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1",
                 "tap UICanvas/ScreenRoot/MapScreen/MoonTracker/MoveMoonButton", "wait 1", "look",
                 "tap UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton", "wait 1", "look", "quit");

@@ -29,9 +29,7 @@ namespace Game.Tests
         [Fact]
         public void BuyingAStoreItemWithMoongemsGrantsItAndSpendsTheGems()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 500);
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.moongem] = 500);
             string output = PlayerRun.Run(data, "wait 15",
                 "call MainGUI.ShowStore", "wait 1",
                 "call StoreBuyButton.OnBuyButton", "wait 1",
@@ -50,9 +48,7 @@ namespace Game.Tests
         [Fact]
         public void CoinPackTheGemsCannotPayForSpendsNothing()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save => save[ResourceType.moongem] = 150);
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.moongem] = 150);
             string output = PlayerRun.Run(data, "wait 15",
                 "call MainGUI.ShowStore", "wait 1",
                 "call StoreCoinBuyButton.OnBuyButton", "call StoreCoinBuyButton.OnBuyButton", "wait 1",
@@ -107,9 +103,7 @@ namespace Game.Tests
         // A later point of play: counters 1 to 5 open and cash for counter 6's timed barrier (240 M, 1 h).
         static string AtTheTimedBarrier()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save =>
+            string data = PlayerRun.NewDataFolderWithSave(save =>
             {
                 save.shops["youngstown"].stations.Take(5).ToList().ForEach(counter => counter.isUnlocked = true);
                 save._moneyTypes["continent1"] = 250e6;

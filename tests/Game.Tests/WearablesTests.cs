@@ -74,9 +74,7 @@ namespace Game.Tests
         [Fact]
         public void WearingTheLastPieceOfASetShowsItsBonusInTheDresser()
         {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "quit");
-            PlayerRun.ChangeSave(data, save =>
+            string data = PlayerRun.NewDataFolderWithSave(save =>
             {
                 var worn = save.shops["youngstown"].employeeOutfit.equippedWearables;
                 foreach (var piece in new[] { (Slot.head, "cap_red"), (Slot.torso, "shirt_blue"), (Slot.leg, "pants_green"), (Slot.foot, "shoes_black") })
