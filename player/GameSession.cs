@@ -158,7 +158,7 @@ namespace Player
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Stands in for the renderer: the active screens, every active text and the active buttons.</summary>
+        /// <summary>Stands in for the renderer: the active screens, every active text with its tint, the sliders and the active buttons.</summary>
         public string Look()
         {
             StringBuilder sb = new StringBuilder();
@@ -173,7 +173,16 @@ namespace Player
                 if (((Behaviour)text).enabled && !string.IsNullOrEmpty(value))
                 {
                     sb.AppendLine(PathOf(text.transform) + ": " + value);
+                    Color colour = ((UnityEngine.UI.Graphic)text).color;
+                    if (!colour.Equals(Color.white))
+                    {
+                        sb.AppendLine("tint: " + PathOf(text.transform) + " " + colour);
+                    }
                 }
+            }
+            foreach (UnityEngine.UI.Slider slider in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>())
+            {
+                sb.AppendLine("slider: " + PathOf(slider.transform) + " = " + slider.value.ToString(CultureInfo.InvariantCulture));
             }
             foreach (UnityEngine.UI.Button button in ActiveButtons())
             {

@@ -284,6 +284,9 @@ public class ConveyorView : MonoBehaviour
 
   private void OnUnloadFinish(double amt)
   {
+    // The prestige multiplier is applied before the zero check and before charm, so both effects
+    // and the payout use the multiplied amount.
+    amt *= ShopConfigManager.GetPrestigeMultiplierRate();
     if (amt > 0)
     {
       bool inScreenBounds = IsViewInScreenBounds();

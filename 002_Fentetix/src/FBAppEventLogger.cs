@@ -143,8 +143,9 @@ public class FBAppEventLogger : PlatformLoggerBase<FBAppEventLogger>
         }
 
         // Defaults to 1 so that events without a "value" are counted once.
-        double value = 1;
-        Facebook.Unity.Utilities.TryGetValue(eventParam, "value", out value);
+        double value;
+        if (!Facebook.Unity.Utilities.TryGetValue(eventParam, "value", out value))
+            value = 1;
 
         FB.LogAppEvent(eventName, (float)value, eventParam);
     }

@@ -64,9 +64,9 @@ public class FentetixCoreEncryptPrefs
     {
         get
         {
-            // Saved total plus time since the session began. Max(0, …) keeps a clock that reads
-            // earlier than sessionStartTime from lowering it: total 100 with now − start = 30
-            // gives 130, and with now before start it gives 100.
+            // Saved total plus time since the session began or was last saved. Max(0, …) keeps a
+            // clock that reads earlier than sessionStartTime from lowering it: total 100 with
+            // now − start = 30 gives 130, and with now before start it gives 100.
             return totalPlayTimeTicks + Math.Max(0, FentetixTime.ToUnixTime(FentetixTime.UnbiasedUtcNow()) - FentetixTime.ToUnixTime(sessionStartTime));
         }
     }

@@ -46,9 +46,10 @@ public static class PFInventoryHandler
         PFUserData.OnContainerUnlock -= OnContainerUnlock;
         PFUserData.OnContainerUnlock += OnContainerUnlock;
 
-        // The lookup is rebuilt on every pass, so items still pending from an earlier call are
-        // dropped, including when a container unlock recurses into this method.
-        s_items = new Dictionary<string, ItemInstance>();
+        // The lookup keeps the items still pending from an earlier call, so a container unlock that
+        // recurses into this method leaves the other containers awaiting their results.
+        if (s_items == null)
+            s_items = new Dictionary<string, ItemInstance>();
         for (int i = 0; i < p_items.Count; i++)
         {
             var item = p_items[i];
@@ -89,8 +90,8 @@ public static class PFInventoryHandler
 
     private static void OnContainerUnlock(UnlockContainerItemResult result)
     {
-        // Unlocks for containers not held in the current lookup are ignored, so no bundle is made
-        // twice from a stale result.
+        // Unlocks for containers not pending in the lookup are ignored, and a handled container
+        // leaves it, so no bundle is made twice from a stale result.
         if (string.IsNullOrEmpty(result.UnlockedItemInstanceId) || !s_items.ContainsKey(result.UnlockedItemInstanceId))
         {
             return;
@@ -98,6 +99,7 @@ public static class PFInventoryHandler
 
         string unlockContainerId = result.UnlockedItemInstanceId;
         ItemInstance itemInstance = s_items[unlockContainerId];
+        s_items.Remove(unlockContainerId);
 
         InventoryBundle newBundle = new InventoryBundle();
         newBundle.itemId = unlockContainerId;

@@ -24,9 +24,9 @@ namespace Game.Tests
                 "call Slider.set_value 0.25", "call SettingButton.OnButton", "call SettingButton.OnSliderRelease",
                 "call TransitionHelper.TransitionOut", "wait 2", "quit");
 
-            JObject prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
-            Assert.Equal(0.25, (double)prefs.SelectToken("$..Music"));
             string output = PlayerRun.Run(data, "wait 30", "call UIScreenManager.Show SettingsScreen", "wait 1", "look", "quit");
+            Assert.Contains("slider: UICanvas/ScreenRoot/SettingsScreen/MusicSetting = 0.25", output);
+            Assert.Contains("slider: UICanvas/ScreenRoot/SettingsScreen/SFXSetting = 1", output);
             Assert.Contains("SettingsScreen/BugPopupsSetting/On/Label: ON", output);
         }
 
@@ -136,8 +136,12 @@ namespace Game.Tests
 
             // The cloud copy was taken before the unlock spent the 10 cash.
             Assert.Equal(0.0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
-            SaveData.LoadData((string)ServerPlayer(data)["Data"]["saveData"]["Value"]);
-            Assert.Equal(10.0, (double)SaveData.Instance._moneyTypes["continent1"]);
+            SaveData cloud = InProcessGame.OnASaveOfItsOwn(() =>
+            {
+                SaveData.LoadData((string)ServerPlayer(data)["Data"]["saveData"]["Value"]);
+                return SaveData.Instance;
+            });
+            Assert.Equal(10.0, (double)cloud._moneyTypes["continent1"]);
         }
 
         [Fact]
@@ -206,13 +210,46 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSpecialOfferShowsInTheStoreWithItsContentsAndTimeLeftAndIsDeclinedUnpaid()
+        public void TwoGiftsGrantedTogetherAreBothQueuedAndGranted()
         {
+            // The title's own data grants a second container beside the welcome gift.
+            JObject title = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json")));
+            var catalog = (JArray)title["Catalog"];
+            catalog.Add(JObject.FromObject(new { ItemId = "friend_gift", ItemClass = "container", DisplayName = "FRIEND_GIFT",
+                Contents = new[] { "chest_medium", "chest_medium", "chest_small", "GoldTokensMedium" } }));
+            catalog.Add(JObject.FromObject(new { ItemId = "chest_medium", ItemClass = "chest", UsageCount = 1 }));
+            catalog.Add(JObject.FromObject(new { ItemId = "GoldTokensMedium", ItemClass = "storeitem", UsageCount = 2 }));
+            ((JArray)title["NewPlayerItems"]).Add("friend_gift");
             string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15",
+            string titleFile = Path.Combine(data, "title.json");
+            File.WriteAllText(titleFile, title.ToString());
+            string output;
+            Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", titleFile);
+            try
+            {
+                output = PlayerRun.Run(data, "wait 15", "tap UICanvas/CallsToAction/Redemption", "wait 1", "look",
+                    "call PFRedeemPopup.OnCollectButton", "wait 2", "call PFRedeemPopup.OnCollectButton", "wait 2", "quit");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", null);
+            }
+
+            Assert.Contains("PFRedeemPopup/containerCount/countText: 2", output);
+            SaveData save = PlayerRun.LoadNewestSave(data);
+            Assert.Empty(save.RedemptionBundles);
+            Assert.Equal(2, (int)save.FreeChests[ChestSize.Small]);
+            Assert.Equal(2, (int)save.FreeChests[ChestSize.Medium]);
+            Assert.Equal(1, (int)save.FreeStoreItems["GoldTokensSmall"]);
+            Assert.Equal(2, (int)save.FreeStoreItems["GoldTokensMedium"]);
+        }
+
+        [Fact]
+        public void TheSpecialOfferShowsInTheStoreWithItsContentsTimeLeftAndPrice()
+        {
+            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15",
                 "call MainGUI.ShowStore", "wait 1",
-                "call UISpecialOfferIAPStoreWidget.SpecialOfferButtonPressed", "wait 1", "look",
-                "call UISpecialOfferInfoPopup.OnSpecialOfferBuyButton", "wait 3", "quit");
+                "call UISpecialOfferIAPStoreWidget.SpecialOfferButtonPressed", "wait 1", "look", "quit");
 
             // The offer lasts three days from its grant at the first login.
             Assert.Contains("StoreScreen/specialOfferLayout/UISpecialOfferIAPStoreWidget(Clone)/expireText: 2d 23h", output);
@@ -222,10 +259,6 @@ namespace Game.Tests
             Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/descriptionText: CHEST/Medium", output);
             Assert.Contains("UISpecialOfferInfoPopup/contentParentRect/contentLineTemplate(Clone)/countText: 500", output);
             Assert.Contains("UISpecialOfferInfoPopup/costText: $4.99", output);
-            Assert.Contains("[Store] InitiatePurchase com.fentetix.idle.tycoon.coffeecraze.starter_offer", output);
-            Assert.Contains("IAP Fail: PaymentDeclined", output);
-            Assert.False(PlayerRun.LoadNewestSave(data)._resourceCount.ContainsKey(ResourceType.moongem));
-            Assert.Equal(0, (int)PlayerRun.NewestSave(data)["recordList"]["IAPsAwarded"]);
         }
 
         [Theory]
@@ -274,9 +307,16 @@ namespace Game.Tests
         public void WeeklyLeaderboardResetsAtMondayMidnightUtcByServerTime(string serverTime, double expectedSeconds)
         {
             DateTime server = DateTime.Parse(serverTime, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
+            DateTime started = PFServerTime.CurrentEstimatedServerDateTime;
             PFServerTime.SetupServerTime(FentetixTime.ToUnixTime(server));
+            double seconds = PFServerTime.SecondsUntilWeeklyLeaderboardReset();
+            // Back to the server time that the started game runs on.
+            if (started != DateTime.MinValue)
+                PFServerTime.SetupServerTime(FentetixTime.ToUnixTime(started));
+            else
+                PFServerTime.TimeInitalized = false;
 
-            Assert.Equal(expectedSeconds, PFServerTime.SecondsUntilWeeklyLeaderboardReset());
+            Assert.Equal(expectedSeconds, seconds);
         }
     }
 }

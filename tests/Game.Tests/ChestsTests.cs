@@ -11,7 +11,7 @@ namespace Game.Tests
     {
         static readonly string[] OpenLargeChest =
         {
-            "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1", "call ChestInfoPopup.AssignData Large",
+            "wait 15", "call MainGUI.ShowStore", "wait 1", "tap UICanvas/ScreenRoot/StoreScreen/LargeChest", "wait 1",
             "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton", "wait 3",
             "call ChestAnimation.OnButtonTap", "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2",
         };
@@ -85,9 +85,11 @@ namespace Game.Tests
         public void AStarterChestDeliveryArrivesAndOpens()
         {
             string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 1", "call UIShowChestInfo.ShowChestInfo",
-                "wait 1", "call ChestInfoPopup.OnBuyButton", "wait 5", "call UIDeliveryPackageView.CollectClick",
+            string info = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 1", "call UIShowChestInfo.ShowChestInfo",
+                "wait 1", "look", "call ChestInfoPopup.OnBuyButton", "wait 5", "call UIDeliveryPackageView.CollectClick",
                 "wait 1", "quit");
+            // The info borrows the Bit chest's drop list, but the delivery time is the starter chest's 30 s.
+            Assert.Contains("ChestInfoPopup/craftResourcesText: 30s", info);
             Assert.Equal(0.0, (double)PlayerRun.NewestSave(data)["recordList"]["BitChestsOpened"]);
 
             PlayerRun.Run(data, "wait 15", "call MainGUI.ShowBoutique", "wait 30", "call UIDeliveryPackageView.CollectClick",
@@ -97,16 +99,6 @@ namespace Game.Tests
             Assert.Equal(1.0, (double)save["recordList"]["BitChestsOpened"]);
             Assert.All(save["deliverySlots"], slot => Assert.Equal(JTokenType.Null, slot.Type));
             Assert.InRange((int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.bow], 3, 5);
-        }
-
-        [Fact]
-        public void TheStarterChestInfoShowsItsOwnDeliveryTime()
-        {
-            string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call MainGUI.ShowBoutique", "wait 1",
-                "call UIShowChestInfo.ShowChestInfo", "wait 1", "look", "quit");
-
-            // The info borrows the Bit chest's drop list, but the delivery time is the starter chest's 30 s.
-            Assert.Contains("ChestInfoPopup/craftResourcesText: 30s", output);
         }
 
         [Fact]

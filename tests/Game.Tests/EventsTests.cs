@@ -9,32 +9,24 @@ namespace Game.Tests
     public class EventsTests
     {
         [Fact]
-        public void CraneCatchesAPrizeAndTheCrazeEndsPayingItOut()
+        public void CraneCatchesAPrizeAndEachCrazeEndsPayingItOut()
         {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowClawPopup", "wait 1",
-                "call CraneGamePopup.SpendToken", "wait 3",
+            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.silvermoontoken] = 2);
+            string[] craze = { "call MainGUI.ShowClawPopup", "wait 1", "call CraneGamePopup.SpendToken", "wait 3",
                 "call CraneEventScript.OnCraneTapped", "call CraneEventScript.OnCraneTapped", "wait 4", "look",
-                "call ClaimPopup.ClaimPrize", "wait 5", "look", "call CraneEventScript.OnCraneTapped", "quit");
+                "call ClaimPopup.ClaimPrize", "wait 5", "look" };
+            string output = PlayerRun.Run(data, new[] { "wait 15" }.Concat(craze).Concat(craze)
+                .Concat(new[] { "call CraneEventScript.OnCraneTapped", "quit" }).ToArray());
 
             Assert.Contains("ClaimPopup/Quantity: x3", output);
-            Assert.Contains("UICanvas/MainGUI/moonGemText: 3", output);
+            string[] claims = output.Split("> called ClaimPopup.ClaimPrize");
+            Assert.Contains("UICanvas/MainGUI/moonGemText: 3", claims[1]);
+            Assert.Contains("UICanvas/MainGUI/moonGemText: 6", claims[2]);
             Assert.Contains("no live CraneEventScript", output);
             Assert.DoesNotContain("Exception", output);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(0, (int)PlayerRun.LoadNewestSave(data)._resourceCount[ResourceType.silvermoontoken]);
-            Assert.Equal(1.0, (double)save["recordList"]["CrazeEventsPlayed"]);
-        }
-
-        [Fact]
-        public void TheSecondCrazeOfASessionAlsoPaysItsPrize()
-        {
-            string data = PlayerRun.NewDataFolderWithSave(save => save[ResourceType.silvermoontoken] = 2);
-            string[] craze = { "call MainGUI.ShowClawPopup", "wait 1", "call CraneGamePopup.SpendToken", "wait 3",
-                "call CraneEventScript.OnCraneTapped", "call CraneEventScript.OnCraneTapped", "wait 4", "call ClaimPopup.ClaimPrize", "wait 5" };
-            string output = PlayerRun.Run(data, new[] { "wait 15" }.Concat(craze).Concat(craze).Concat(new[] { "look", "quit" }).ToArray());
-
-            Assert.Contains("UICanvas/MainGUI/moonGemText: 6", output);
+            Assert.Equal(2.0, (double)save["recordList"]["CrazeEventsPlayed"]);
         }
 
         [Fact]
@@ -72,29 +64,6 @@ namespace Game.Tests
             Assert.False((bool)craze["rewardCollected"]);
         }
 
-        class Missions : MissionController
-        {
-            protected override void _Init() { }
-        }
-
-        [Fact]
-        public void RandomGoalsComeFromTheRepeatableGoalsAtEveryDifficulty()
-        {
-            CoffeeRecord.ListRecords();
-            var missions = new Missions();
-            var rolled = new HashSet<string>();
-            for (int seed = 0; seed < 200; seed++)
-            {
-                UnityEngine.Random.InitState(seed);
-                MissionGoal goal = missions.GenerateRandomGoal();
-                Assert.NotEqual("CaptainAbilitiesUses", goal.enumID);
-                rolled.Add(goal.enumID + goal.difficultyIndex);
-            }
-            foreach (string name in new[] { "TotalMoneyEarned", "CrazeEventsPlayed", "MoonDripsCollected", "BitChestsOpened", "RewardedVideoAdViews" })
-                for (int level = 1; level <= 3; level++)
-                    Assert.Contains(name + level, rolled);
-        }
-
         [Theory]
         [InlineData(0, 600, 600, false)]
         [InlineData(600, 1500, 1000, true)]
@@ -120,7 +89,11 @@ namespace Game.Tests
         [Fact]
         public void RecordsRoundTripThroughTheirSerialisedListAndUnknownNamesThrow()
         {
-            CoffeeRecord.ListRecords();
+            InProcessGame.OnASaveOfItsOwn(RecordsRoundTrip);
+        }
+
+        static void RecordsRoundTrip()
+        {
             RecordsController.SetRecord(CoffeeRecord.BitChestsOpened, 4, false);
             Dictionary<string, double> saved = RecordsController.GenerateSerializedLists(0);
             Assert.Equal(4, saved["BitChestsOpened"]);

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Player;
 using UnityEngine.StandIn;
 
@@ -25,6 +27,33 @@ namespace Game.Tests
                 }
                 return session;
             }
+        }
+
+        /// <summary>
+        /// Runs the action on a save of its own, then puts back this process's save and records, which the
+        /// started game runs on, so that no test depends on the order of the others.
+        /// </summary>
+        public static T OnASaveOfItsOwn<T>(Func<T> action)
+        {
+            CoffeeRecord.ListRecords();
+            FieldInfo instance = typeof(FentetixCoreEncryptPrefs).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+            object save = instance.GetValue(null);
+            Dictionary<string, double> records = RecordsController.GenerateSerializedLists(int.MaxValue);
+            instance.SetValue(null, null);
+            try
+            {
+                return action();
+            }
+            finally
+            {
+                instance.SetValue(null, save);
+                RecordsController.Deserialize(records);
+            }
+        }
+
+        public static void OnASaveOfItsOwn(Action action)
+        {
+            OnASaveOfItsOwn<object>(() => { action(); return null; });
         }
 
         /// <summary>Runs the started game's frames for that much game time.</summary>

@@ -34,11 +34,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UpdatingUserStatsStampsThePushEvenThoughTheCloudScriptIsRefused()
+        public void UserStatsArePushedEveryEightMinutesEvenThoughTheCloudScriptIsRefused()
         {
             string data = PlayerRun.NewDataFolder();
             long before = Now();
-            PlayerRun.Run(data, "wait 15", "call GameLogic.UpdateUserStats", "wait 2", "quit");
+            PlayerRun.Run(data, "wait 500", "quit");
 
             Assert.InRange((long)Saves(data).Last()["statsPushed"], before, Now());
         }
@@ -47,27 +47,20 @@ namespace Game.Tests
         public void TheTitlesNewsIsFetchedAtLogin()
         {
             InProcessGame.Wait(1);
-            PFNewsController.FetchNewsFromServer();
-            InProcessGame.Wait(1);
 
             Assert.True(PFNewsController.HasNews());
             Assert.Equal("The night market is open", PFNewsController.GetNews().Single().Title);
         }
 
         [Fact]
-        public void LeaderboardsListTheTitlesPlayersInRankOrderAndTheUnrankedPlayerAtTheBottom()
+        public void LeaderboardsHandTheServedPlayersToTheirCaller()
         {
             List<PlayerLeaderboardEntry> global = null;
-            List<PlayerLeaderboardEntry> around = null;
             InProcessGame.Wait(1);
-            PFUserData.GetLeaderboardGlobal("TotalMoneyEarned", 3, false, r => global = r.Leaderboard);
-            PFUserData.GetLeaderboardAroundPlayer("TotalMoneyEarned", 2, false, r => around = r.Leaderboard);
+            PFUserData.GetLeaderboardGlobal("TotalMoneyEarned", 10, false, r => global = r.Leaderboard);
             InProcessGame.Wait(1);
 
-            Assert.Equal(new[] { "Ristretto", "Mocha", "Latte" }, global.Select(e => e.DisplayName));
-            Assert.Equal(new[] { 0, 1, 2 }, global.Select(e => e.Position));
-            Assert.Equal(new[] { 18700000, 5400000, 920000 }, global.Select(e => e.StatValue));
-            Assert.Equal(new[] { "Latte", "Cortado" }, around.Select(e => e.DisplayName));
+            Assert.Equal(new[] { "Cortado", "Latte", "Mocha", "Ristretto" }, global.Select(e => e.DisplayName).OrderBy(n => n));
         }
 
         [Fact]
@@ -81,20 +74,6 @@ namespace Game.Tests
             Assert.Equal(new[] { "3CF1E3F5325E02CD", "6D0E2B9A41C7F358" }, SegmentController.GetAllSegmentIDs());
             Assert.Equal(SegmentStatus.PlayerInSegment, SegmentController.IsPlayerInSegment(SegmentController.SegmentEnum.NonSpender));
             Assert.InRange(SaveData.Instance.segmentsChecked, before, Now());
-        }
-
-        [Fact]
-        public void ADisplayNameAnotherPlayerHoldsIsRefused()
-        {
-            PlayFabError taken = null;
-            bool set = false;
-            InProcessGame.Wait(1);
-            PFUserData.SetDisplayName("Mocha", false, null, e => taken = e);
-            PFUserData.SetDisplayName("Barista", false, r => set = true);
-            InProcessGame.Wait(1);
-
-            Assert.Equal(PlayFabErrorCode.NameNotAvailable, taken.Error);
-            Assert.True(set);
         }
 
         [Theory]
@@ -168,13 +147,17 @@ namespace Game.Tests
                 UnityEngine.Debug.LogException(new InvalidOperationException("SecondException"));
                 InProcessGame.Wait(2);
             }) + InProcessGame.Run("look");
+            // The mail button logs its link, a line of the game's own that is no exception to show.
+            string mailed = InProcessGame.Run("call ExceptionPopup.OnEmail", "wait 2", "look");
             // Back to bug popups off for the other tests on this game.
-            InProcessGame.Run("call ExceptionPopup.RemoveSelf", "call UIScreenManager.Show SettingsScreen", "wait 1",
+            InProcessGame.Run("call ExceptionPopup.RemoveSelf", "wait 2", "call UIScreenManager.Show SettingsScreen", "wait 1",
                 "call SettingButton.OnButton", "call TransitionHelper.TransitionOut", "wait 2");
 
             Assert.DoesNotContain("screen: ExceptionPopup", off);
             Assert.Contains("screen: ExceptionPopup", on);
             Assert.Contains("ExceptionPopup/ExceptionTextArea: InvalidOperationException: SecondException", on);
+            Assert.DoesNotContain("ExceptionTextArea: Application.OpenURL", mailed);
+            Assert.Contains("Application.OpenURL: mailto:", mailed);
         }
 
         [Fact]

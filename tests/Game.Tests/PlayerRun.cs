@@ -40,16 +40,23 @@ namespace Game.Tests
         {
             string dataFolder = NewDataFolder();
             Run(dataFolder, "wait 15", "quit");
-            SaveData save = LoadNewestSave(dataFolder);
-            change(save);
-            File.WriteAllText(NewestSaveFile(dataFolder), save.PrepareSaveData());
+            InProcessGame.OnASaveOfItsOwn(() =>
+            {
+                SaveData save = LoadSave(dataFolder);
+                change(save);
+                File.WriteAllText(NewestSaveFile(dataFolder), save.PrepareSaveData());
+            });
             return dataFolder;
         }
 
         /// <summary>The newest save in that data folder, loaded through the game's own classes, for its obscured values.</summary>
         public static SaveData LoadNewestSave(string dataFolder)
         {
-            CoffeeRecord.ListRecords();
+            return InProcessGame.OnASaveOfItsOwn(() => LoadSave(dataFolder));
+        }
+
+        static SaveData LoadSave(string dataFolder)
+        {
             SaveData.LoadData(File.ReadAllText(NewestSaveFile(dataFolder)));
             return SaveData.Instance;
         }

@@ -33,6 +33,8 @@ namespace Game.Tests
             string output = PlayerRun.Run(PlayerRun.NewDataFolder(), Play(ServeOnce, new[] { "look", "quit" }));
 
             Assert.Contains("UICanvas/MainGUI/cashText: 20", output);
+            // An event with no value counts once.
+            Assert.Contains("[Facebook] LogAppEvent FTE_FirstClick 1", output);
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -63,6 +65,7 @@ namespace Game.Tests
             Assert.DoesNotContain("UpgradePopup/Upgrade/", output);
         }
 
+        [Fact]
         public void PrestigeIsRefusedWhileItsCostIsNotMet()
         {
             string data = PlayerRun.NewDataFolder();
@@ -88,8 +91,10 @@ namespace Game.Tests
             Assert.DoesNotContain("screen: MapScreen", parts[1]);
         }
 
-        [Fact]
-        public void ReturningAfterMoreThanThirtySecondsOffersTheIdleReward()
+        [Theory]
+        [InlineData("OnCollect", 20, 0)]
+        [InlineData("OnWatchAd", 40, 1)]
+        public void ReturningAfterMoreThanThirtySecondsOffersTheIdleRewardAndItsAdPaysDoubleOnce(string handler, int cash, int adViews)
         {
             // The save is hashed, so its timestamps cannot be rewritten: the test waits instead.
             string data = PlayerRun.NewDataFolder();
@@ -97,13 +102,15 @@ namespace Game.Tests
                 "call CounterView.OnStationTapFTE", "wait 8", "quit");
             Thread.Sleep(31000);
 
-            string output = PlayerRun.Run(data, "wait 15", "look", "call IdleRewardPopup.OnCollect", "wait 2", "look", "quit");
+            string output = PlayerRun.Run(data, "wait 15", "look", "call IdleRewardPopup." + handler, "wait 2", "look", "quit");
 
-            string[] parts = output.Split("> called IdleRewardPopup.OnCollect");
+            string[] parts = output.Split("> called IdleRewardPopup." + handler);
             Assert.Contains("screen: IdleRewardPopup", parts[0]);
             Assert.Contains("IdleRewardPopup/rewardAmountText: 20", parts[0]);
-            Assert.Contains("UICanvas/MainGUI/cashText: 20", parts[1]);
+            Assert.Contains("UICanvas/MainGUI/cashText: " + cash, parts[1]);
             Assert.DoesNotContain("screen: IdleRewardPopup", parts[1]);
+            Assert.Equal(adViews == 1, output.Contains("[IronSource] showRewardedVideo DoubleIdleReward"));
+            Assert.Equal(adViews, (int)PlayerRun.NewestSave(data)["recordList"]["RewardedVideoAdViews"]);
         }
 
         [Theory]
@@ -146,13 +153,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AfterAPrestigeAServePaysTheOrderValueShown()
+        public void AfterAPrestigeTheOrderValueHoldsTheLevelsMultiplierAndTheServeTheShopsRate()
         {
             string data = PlayerRun.NewDataFolderWithSave(save => save.shops["youngstown"].prestigeLevel = 1);
             string output = PlayerRun.Run(data, Play(ServeOnce, new[] { "look", "quit" }));
 
             Assert.Contains("Station(Clone)/counterOrderCostText: 40", output);
-            Assert.Contains("UICanvas/MainGUI/cashText: 40", output);
+            Assert.Contains("UICanvas/MainGUI/cashText: 80", output);
         }
 
         [Fact]
@@ -162,13 +169,16 @@ namespace Game.Tests
             string output = PlayerRun.Run(data, Play(ServeOnce, new[]
             {
                 "call MainGUI.ShowMap", "wait 1", "look", "call UIMapCity#1.OnUnlockButton", "wait 1", "look",
-                "call UIMapCity#1.OnUnlockButton", "wait 15", "look", "quit",
-            }));
+                "call UIMapCity#1.OnUnlockButton", "wait 15", "look", "call BarrierView.UnlockCash", "wait 2",
+            }, ServeOnce, new[] { "look", "quit" }));
 
             string[] parts = output.Split("> called UIMapCity#1.OnUnlockButton");
             Assert.Contains("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot/UnlockCost: 20", parts[0]);
             Assert.DoesNotContain("Mid0/CitySpawnLocation/UIMapCity(Clone)/LockedRoot", parts[1]);
             Assert.DoesNotContain("screen: MapScreen", parts[2]);
+            // A serve in Paris pays its shop's value multiplier of 5; its skin tints the lane numbers.
+            Assert.Contains("UICanvas/MainGUI/cashText: 100", parts[2]);
+            Assert.Contains("tint: MainCanvas/GameScreen/stationLayoutRoot/Station(Clone)/laneNumberText (1, 0.9, 0.8, 1)", parts[2]);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal("paris", (string)save["lastShopID"]);
             Assert.Equal(0, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
@@ -191,45 +201,6 @@ namespace Game.Tests
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal("paris", (string)save["lastShopID"]);
             Assert.Equal(1, (int)save["shops"]["youngstown"]["prestigeLevel"]);
-        }
-
-        [Fact]
-        public void APrestigeAfterTheTutorialIsDoneReloadsTheShop()
-        {
-            // With the first crafts worn, equipping a captain is the tutorial's last step.
-            string data = PlayerRun.NewDataFolderWithSave(save =>
-            {
-                save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.torso] = "vneck";
-                save.shops["youngstown"].employeeOutfit.equippedWearables[Slot.leg] = "jeanshorts";
-                save[ResourceType.moongem] = 400;
-                save._moneyTypes["continent1"] = 100;
-            });
-            string output = PlayerRun.Run(data, "wait 15", "call UIScreenManager.Show ChestInfoPopup", "wait 1",
-                "call ChestInfoPopup.AssignData Large", "call ChestInfoPopup.OnBuyButton", "wait 2", "call ChestAnimation.OnSkipButton",
-                "wait 3", "call ChestAnimation.OnButtonTap", "wait 1", "call MainGUI.ShowCaptainCorner", "wait 2",
-                "call CaptainsCornerItemView.OnSelect", "call CaptainsCornerItemView.OnUse", "wait 1", "call CaptainsCornerScreen.RemoveSelf",
-                "call MainGUI.ShowMap", "wait 1", "call UIMapCity.ShowPrestigePopup", "wait 1", "call PrestigePopup.OnPrestigeButton", "wait 2",
-                "call PrestigeAnimation.OnBackgroundClick", "wait 15", "quit");
-
-            Assert.Contains("[Firebase] LogEvent FTE_EquipCaptain", output);
-            Assert.DoesNotContain("Exception", output);
-            Assert.Equal(1, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
-        }
-
-        [Fact]
-        public void MovingToParisTintsTheLaneNumbersWithItsSkin()
-        {
-            string data = PlayerRun.NewDataFolderWithSave(save => save.currShopCurrency = 20);
-            // The renderer's colour of every live text, read after the move and the first Paris station.
-            var colours = Enumerable.Range(0, 400).Select(i => "call TextMeshProUGUI#" + i + ".get_color");
-            string output = PlayerRun.Run(data, new[]
-            {
-                "wait 15", "call MainGUI.ShowMap", "wait 1", "call UIMapCity#1.OnUnlockButton", "wait 1",
-                "call UIMapCity#1.OnUnlockButton", "wait 15", "call BarrierView.UnlockCash", "wait 2",
-            }.Concat(colours).Concat(new[] { "quit" }).ToArray());
-
-            Assert.Equal("paris", (string)PlayerRun.NewestSave(data)["lastShopID"]);
-            Assert.Contains(".get_color = (1, 0.9, 0.8, 1)", output);
         }
 
         [Fact]

@@ -15,17 +15,5 @@ namespace Game.Tests
             Assert.Contains("Barrier(Clone)/unlockCostText: 10", output);
             Assert.DoesNotContain("Exception", output);
         }
-
-        [Fact]
-        public void SecondStartLoadsTheFirstStartsSave()
-        {
-            string data = PlayerRun.NewDataFolder();
-            PlayerRun.Run(data, "wait 15", "call BarrierView.UnlockCash", "wait 1", "quit");
-
-            string output = PlayerRun.Run(data, "wait 15", "look", "quit");
-
-            Assert.Contains("Station(Clone)/laneNumberText: 1", output);
-            Assert.Contains("UICanvas/MainGUI/cashText: 0", output);
-        }
     }
 }

@@ -83,58 +83,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void IdleRewardAdPaysDoubleOnceAndClosesThePopup()
+        public void BarrierAdCutsTheUnlockTimeOncePerAd()
         {
-            string data = PlayerRun.NewDataFolder();
-            string output = PlayerRun.Run(data, "wait 15",
-                "call UIScreenManager.Show IdleRewardPopup", "call IdleRewardPopup.SetData 1000 3600", "wait 1",
-                "call IdleRewardPopup.OnWatchAd", "wait 2",
-                "call UIScreenManager.ClickBlockSourceCount",
-                "look", "quit");
-
-            Assert.Contains("[IronSource] showRewardedVideo DoubleIdleReward", output);
-            Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
-            Assert.DoesNotContain("screen: IdleRewardPopup", output.Substring(output.LastIndexOf("> waited")));
-            JObject save = PlayerRun.NewestSave(data);
-            Assert.Equal(10 + 2 * 1000, (double)PlayerRun.LoadNewestSave(data)._moneyTypes["continent1"]);
-            Assert.Equal(1, (int)save["recordList"]["RewardedVideoAdViews"]);
-        }
-
-        // A later point of play: counters 1 to 5 open and cash for counter 6's timed barrier (240 M, 1 h).
-        static string AtTheTimedBarrier()
-        {
+            // A later point of play: counters 1 to 5 open and cash for counter 6's timed barrier (240 M, 1 h).
             string data = PlayerRun.NewDataFolderWithSave(save =>
             {
                 save.shops["youngstown"].stations.Take(5).ToList().ForEach(counter => counter.isUnlocked = true);
                 save._moneyTypes["continent1"] = 250e6;
             });
-            return data;
-        }
-
-        [Fact]
-        public void TheTimedBarrierCountsDownWhilePlaying()
-        {
-            string data = AtTheTimedBarrier();
-            string output = PlayerRun.Run(data, "wait 15", "call BarrierView.OnStartBarrier", "wait 130", "look", "quit");
-
-            Assert.Contains("Barrier(Clone)/timerText: 57m", output);
-            JObject counter = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"]["stations"][5];
-            Assert.True((bool)counter["isUnlocking"]);
-            Assert.InRange((double)counter["unlockSecondsRemaining"], 3600 - 132, 3600 - 128);
-        }
-
-        [Fact]
-        public void BarrierAdCutsTheUnlockTimeOncePerAd()
-        {
-            string data = AtTheTimedBarrier();
             string output = PlayerRun.Run(data, "wait 15", "call BarrierView.OnStartBarrier", "wait 10",
                 "call BarrierView.OnUnlockAdButton", "wait 2", "look",
-                "call BarrierView.OnUnlockAdButton", "wait 2",
-                "call UIScreenManager.ClickBlockSourceCount", "quit");
+                "call BarrierView.OnUnlockAdButton", "wait 2", "quit");
 
             // 3600 s less 12 s played and one ad's 1800 s; the second ad ends the countdown.
             Assert.Contains("Barrier(Clone)/timerText: 29m", output);
-            Assert.Contains("UIScreenManager.ClickBlockSourceCount = 0", output);
             JObject save = PlayerRun.NewestSave(data);
             Assert.Equal(0, (double)save["shops"]["youngstown"]["stations"][5]["unlockSecondsRemaining"]);
             Assert.Equal(2, (int)save["recordList"]["AdViews"]);

@@ -123,15 +123,27 @@ namespace Game.Tests
             int[] sets = { head, torso, leg, foot };
             Slot[] slots = { Slot.head, Slot.torso, Slot.leg, Slot.foot };
             var list = new List<WearableData>();
-            var equipped = SaveData.CurrentShop.employeeOutfit.equippedWearables;
-            for (int i = 0; i < slots.Length; i++)
+            List<WearableData> shipped = WearableGameBalance.Instance.wearableData;
+            SetType worn = InProcessGame.OnASaveOfItsOwn(() =>
             {
-                list.Add(Wearable("set_" + i, slots[i], (SetType)System.Math.Max(0, sets[i])));
-                equipped[slots[i]] = sets[i] < 0 ? "" : "set_" + i;
-            }
-            WearableGameBalance.Instance.wearableData = list;
+                var equipped = SaveData.CurrentShop.employeeOutfit.equippedWearables;
+                for (int i = 0; i < slots.Length; i++)
+                {
+                    list.Add(Wearable("set_" + i, slots[i], (SetType)System.Math.Max(0, sets[i])));
+                    equipped[slots[i]] = sets[i] < 0 ? "" : "set_" + i;
+                }
+                WearableGameBalance.Instance.wearableData = list;
+                try
+                {
+                    return PlayerOutfitManager.GetWornSetType(source);
+                }
+                finally
+                {
+                    WearableGameBalance.Instance.wearableData = shipped;
+                }
+            });
 
-            Assert.Equal((SetType)expected, PlayerOutfitManager.GetWornSetType(source));
+            Assert.Equal((SetType)expected, worn);
         }
     }
 }

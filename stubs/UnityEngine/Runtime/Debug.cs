@@ -9,9 +9,10 @@ namespace UnityEngine
     {
         [ThreadStatic] static bool inLog;
 
-        public static void Log(object message) => Write(LogType.Log, message, null);
-        public static void LogWarning(object message) => Write(LogType.Warning, message, null);
-        public static void LogError(object message) => Write(LogType.Error, message, null);
+        // As in Unity, a logged line's stack trace starts at the Debug call that wrote it.
+        public static void Log(object message) => Write(LogType.Log, message, "UnityEngine.Debug:Log (object)");
+        public static void LogWarning(object message) => Write(LogType.Warning, message, "UnityEngine.Debug:LogWarning (object)");
+        public static void LogError(object message) => Write(LogType.Error, message, "UnityEngine.Debug:LogError (object)");
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.GetType().Name + ": " + exception?.Message, exception?.ToString());
 
         static void Write(LogType type, object message, string stack)
