@@ -63,6 +63,7 @@ namespace Game.Tests
             Assert.DoesNotContain("UpgradePopup/Upgrade/", output);
         }
 
+        [Fact]
         public void PrestigeIsRefusedWhileItsCostIsNotMet()
         {
             string data = PlayerRun.NewDataFolder();
@@ -72,6 +73,10 @@ namespace Game.Tests
             Assert.Contains("screen: PrestigePopup", output);
             Assert.DoesNotContain("screen: PrestigeAnimation", output);
             Assert.Contains("PrestigePopup/prestigeCityText: Restart CITY/youngstown Coffee Shop!", output);
+            // The next prestige: level 1, for 20, at twice the earnings.
+            Assert.Contains("PrestigePopup/Cost/targetText: 20\n", output);
+            Assert.Contains("PrestigePopup/Level/targetText: 1\n", output);
+            Assert.Contains("PrestigePopup/Multiplier/targetText: 2x\n", output);
             Assert.Equal(0, (int)PlayerRun.NewestSave(data)["shops"]["youngstown"]["prestigeLevel"]);
         }
 
