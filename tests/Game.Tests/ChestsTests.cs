@@ -34,6 +34,13 @@ namespace Game.Tests
 
             string[] infos = output.Split("> tapped UICanvas/ScreenRoot/StoreScreen/");
             Assert.Contains("ChestInfoPopup/costText: 400", infos[1]);
+            // Rarest last: the rare cards, then the common blueprints and cards.
+            Assert.Contains("DropItems/Item2/rarityText: RARITY/rare\n", infos[1]);
+            Assert.Contains("DropItems/Item2/countText: x2\n", infos[1]);
+            Assert.Contains("DropItems/Item1/rarityText: RARITY/common\n", infos[1]);
+            Assert.Contains("DropItems/Item1/countText: x20\n", infos[1]);
+            Assert.Contains("DropItems/Item0/rarityText: RARITY/common\n", infos[1]);
+            Assert.Contains("DropItems/Item0/countText: x3\n", infos[1]);
             Assert.Contains("ChestInfoPopup/costText: 150", infos[2]);
             Assert.Contains("ChestInfoPopup/costText: 1", infos[3]);
             JObject save = PlayerRun.NewestSave(data);
