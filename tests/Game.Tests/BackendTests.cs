@@ -108,6 +108,30 @@ namespace Game.Tests
             Assert.Contains("Station(Clone)/laneNumberText: 1", output);
         }
 
+        /// <summary>Another build's save, whose version is text: hashed by the game's own code, it cannot load as this build's save.</summary>
+        class SaveOfAnotherBuild : SaveData
+        {
+            public new string SAVE_VERSION = "early access";
+        }
+
+        [Fact]
+        public void ASaveThatPassesItsHashButFailsToLoadStartsAFreshGameAndSaysSoInAPopupThatCloses()
+        {
+            string data = PlayerRun.NewDataFolder();
+            PlayerRun.Run(data, "wait 15", "quit");
+            string text = new SaveOfAnotherBuild().PrepareSaveData();
+            Assert.True(FentetixCoreEncryptPrefs.CheckHashMatch(text));
+            File.WriteAllText(SaveFiles(data).Last(), text);
+
+            string output = PlayerRun.Run(data, "wait 15", "look", "tap UICanvas/ScreenRoot/EarlyAccessSaveWipePopup/Close", "wait 1", "look", "quit");
+
+            string[] parts = output.Split("> tapped UICanvas/ScreenRoot/EarlyAccessSaveWipePopup/Close");
+            Assert.Contains("UICanvas/MainGUI/cashText: 10", parts[0]);
+            Assert.Contains("screen: EarlyAccessSaveWipePopup", parts[0]);
+            Assert.Contains("EarlyAccessSaveWipePopup/Message: Your saved game could not be loaded, so a new game has started.", parts[0]);
+            Assert.DoesNotContain("screen: EarlyAccessSaveWipePopup", parts[1]);
+        }
+
         [Fact]
         public void ObscuredValuesAreSavedEncryptedAndLoadBack()
         {
