@@ -39,6 +39,10 @@ namespace Game.Tests
         public static string NewDataFolderWithSave(Action<SaveData> change)
         {
             string dataFolder = NewDataFolder();
+            // A wait for a moon tick between this start and the next would move the changed save's moon on by
+            // the time waited: a tick due before the next start has played five minutes is waited for now.
+            KeepClearOfMoonTick(dataFolder, new[] { "wait 300" });
+            playedSeconds.Remove(dataFolder);
             Run(dataFolder, "wait 15", "quit");
             InProcessGame.OnASaveOfItsOwn(() =>
             {
