@@ -236,10 +236,11 @@ namespace Game.Tests
         public void MovingTheMoonSpendsItsGemPriceAndBringsTheNextTickOrIsRefusedWhenShort(int gems, bool moved)
         {
             // Ten minutes before tick One, which grants a silver token: the price is 600 s at 97.28 s a gem.
+            // The moved moon stands on the tick until the one-second timer, a frame or two over a second, has run.
             string data = PlayerRun.NewDataFolderWithSave(save => { save[ResourceType.moongem] = gems; save.MapMoonSecondsIndex = 6600; });
             string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1",
                 "tap UICanvas/ScreenRoot/MapScreen/MoonTracker/MoveMoonButton", "wait 1", "look",
-                "tap UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton", "wait 1", "look", "quit");
+                "tap UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton", "wait 2", "look", "quit");
 
             Assert.Contains("MoveMoonPopup/MoveGemCostTxt: 6", output);
             string after = output.Split("> tapped UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton")[1];
