@@ -110,7 +110,7 @@ public static class AMPCodes
 			activeCallback(match);
 		}
 
-        if (!match)
+        if (!match || itemText == null)
         {
             return;
         }
