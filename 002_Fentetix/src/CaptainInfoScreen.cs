@@ -172,11 +172,14 @@ public class CaptainInfoScreen : UIScreenManager.UIScreen
         if (canUpgrade)
         {
             statPreview = new Dictionary<Stat, float>();
-            // The preview holds the next level's value per stat. Unlike the current stats,
-            // duplicate stats overwrite one another here instead of summing.
+            // The preview holds the next level's value per stat. As with the current stats,
+            // duplicate stats are summed.
             for (int i = 0; i < m_data.statPairings.Length; i++)
             {
-                statPreview[m_data.statPairings[i].GetStat()] = m_data.statPairings[i].GetModiferValue(m_data.saveData.level + 1);
+                float previewValue = 0;
+                statPreview.TryGetValue(m_data.statPairings[i].GetStat(), out previewValue);
+
+                statPreview[m_data.statPairings[i].GetStat()] = previewValue + m_data.statPairings[i].GetModiferValue(m_data.saveData.level + 1);
             }
         }
         // The preview is null when no upgrade is possible, which the dresser view receives as no
