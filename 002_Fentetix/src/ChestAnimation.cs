@@ -107,6 +107,7 @@ public class ChestAnimation : MonoBehaviour
         // Reset so that a leftover true value from the previous chest cannot let the first tap
         // after the summary close this one at once.
         m_closePauseTimer = false;
+        m_transitionInComplete = false;
         GameObject prefab = null;
         ChestDataController.instance.GetChestOpenPrefab(size, out prefab);
 
