@@ -93,6 +93,7 @@ public class ClaimPopup : UIScreenManager.UIScreen
                     SingletonBehaviour<ChestDataController>.Instance.StartChestOpen(ChestSize.Bit);
                     break;
             }
+            CrazeSpawnItemToReward = null;
         }
         // These two calls run even when nothing was set to reward, so claiming always ends the
         // craze.
