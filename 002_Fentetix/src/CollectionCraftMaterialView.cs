@@ -33,6 +33,7 @@ public class CollectionCraftMaterialView : MonoBehaviour
 			}
 			else
 			{
+				this.gameObject.SetActive(true);
 				int count = 0;
 
 				// Blueprints are counted per item and show that item's icon; other materials use
