@@ -31,9 +31,10 @@ public class DOTweenAnimationCollection : MonoBehaviour
     {
         for (int i = 0; i < Animations.Length; i++)
         {
-            Animations[i].DOKill();
             // Rewind returns targets to their start values before the restart.
             Animations[i].DORewind();
+            Animations[i].DOKill();
+            Animations[i].CreateTween();
             Animations[i].DORestart();
         }
     }
