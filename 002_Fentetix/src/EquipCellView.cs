@@ -151,8 +151,8 @@ public class EquipCellView : EnhancedScrollerCellView
         SetBonus sb = WearableSetBonus.Instance.GetSetBonus(wData.set);
         totalLines += sb == null ? 0 : 1;
         System.DateTime startTime = System.DateTime.Now;
-        // Rows are only added, never removed, so a recycled cell with more rows than needed keeps
-        // extras showing old content.
+        // Rows are only added, never removed; a recycled cell with more rows than needed hides the
+        // extras after filling.
         while (m_spawnedItems.Count < totalLines)
         {
             // Yields once the frame has spent about 1/60 second creating rows, spreading large
@@ -191,6 +191,7 @@ public class EquipCellView : EnhancedScrollerCellView
         for (int i = 0; i < wData.mods.Length; i++)
         {
             DresserStatRowItemView view = m_spawnedItems[nextIndex];
+            view.gameObject.SetActive(true);
             nextIndex++;
 
             int level = WearableManager.GetWearableLevel(wData.name);
@@ -199,7 +200,14 @@ public class EquipCellView : EnhancedScrollerCellView
 
         if (sb != null && nextIndex < m_spawnedItems.Count)
         {
+            m_spawnedItems[nextIndex].gameObject.SetActive(true);
             m_spawnedItems[nextIndex].SetAsSetBonus(wData);
+            nextIndex++;
+        }
+
+        for (int i = nextIndex; i < m_spawnedItems.Count; i++)
+        {
+            m_spawnedItems[i].gameObject.SetActive(false);
         }
     }
 }
