@@ -268,7 +268,7 @@ public class FentetixCoreGameBalance
                                 classInstance = loadedObjects[0];
 
                                 // Should the list be decoupled ?
-                                if( fieldInfo.GetValue( classInstance).GetType().GetGenericTypeDefinition() == typeof( List<>).GetGenericTypeDefinition())
+                                if( fieldInfo.GetValue( classInstance) != null && fieldInfo.GetValue( classInstance).GetType().IsGenericType && fieldInfo.GetValue( classInstance).GetType().GetGenericTypeDefinition() == typeof( List<>).GetGenericTypeDefinition())
                                 {
                                     // Decoupling is opt-in, through a bool field named
                                     // shouldDecoupleListAsGameBalance on the same class.
