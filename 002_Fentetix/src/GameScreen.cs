@@ -290,6 +290,7 @@ public class GameScreen : MonoBehaviour
 		lobby.SetupCashierManager(null);
 
 		m_controllers = new List<BaseController>();
+		m_counterControllers.Clear();
 
 		// The conveyor controller list is emptied here, so the conveyor creation below spawns the
 		// full expected count for the current level.
@@ -352,8 +353,8 @@ public class GameScreen : MonoBehaviour
 		// expected count has since grown.
 		UpdateView();
 
-		// Only conveyors that exist at this point get the unload handler. Conveyors created later
-		// through UpdateView are not subscribed here.
+		// Conveyors that exist at this point get the unload handler. Conveyors created later
+		// through UpdateView are subscribed when they are created.
 		foreach (var item in m_conveyorController)
 		{
 			item.OnUnloadFinishWithCurrency -= OnConveyorUnload;
@@ -381,6 +382,8 @@ public class GameScreen : MonoBehaviour
 		// The index is read before the barrier is destroyed, so the new station takes the
 		// barrier's slot in the layout.
 		int index = bv.transform.GetSiblingIndex();
+		m_barriers.Remove(bv);
+		m_controllers.Remove(cc);
 		Destroy(bv.gameObject);
 
 		// update the barrier after this
@@ -634,6 +637,8 @@ public class GameScreen : MonoBehaviour
 			m_conveyorViews.Add(cv);
 			m_conveyorController.Add(cc);
 			m_controllers.Add(cc);
+			cc.OnUnloadFinishWithCurrency -= OnConveyorUnload;
+			cc.OnUnloadFinishWithCurrency += OnConveyorUnload;
 
 			//continue spawning from there
 			if (cc.data.isAutomated)

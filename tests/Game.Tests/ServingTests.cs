@@ -272,8 +272,8 @@ namespace Game.Tests
             Assert.Equal(at.OrderBy(i => i), at);
             string[] parts = output.Split("> waited 60 s");
             Assert.Contains("UICanvas/MainGUI/idleCashText: 8/s", parts[0]);
-            Assert.Contains("UICanvas/MainGUI/cashText: 479", parts[0]);
-            Assert.Contains("UICanvas/MainGUI/cashText: 1.50 K", parts[1]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 287", parts[0]);
+            Assert.Contains("UICanvas/MainGUI/cashText: 927", parts[1]);
             JObject shop = (JObject)PlayerRun.NewestSave(data)["shops"]["youngstown"];
             Assert.True((bool)shop["cashierAutomated"] && (bool)shop["stations"][0]["isAutomated"] && (bool)shop["conveyor"]["isAutomated"]);
         }
