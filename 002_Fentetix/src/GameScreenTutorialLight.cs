@@ -152,8 +152,11 @@ public class GameScreenTutorialLight : TutorialBehaviour
 		}
 		m_gameScreen.lobby.captainUnlockRoot.gameObject.SetActive(false);
 		m_counterView.managerOutlineRoot.SetActive(false);
-		m_counterView.BaristaUpgradeButtonCG.alpha = 0;
-		m_counterView.BaristaUpgradeButtonCG.blocksRaycasts = false;
+		if (SaveData.CurrentShop.stations[0].coffeeMachineData.level < 5)
+		{
+			m_counterView.BaristaUpgradeButtonCG.alpha = 0;
+			m_counterView.BaristaUpgradeButtonCG.blocksRaycasts = false;
+		}
 
 		while (!AllManagerUnlocked())
 		{
