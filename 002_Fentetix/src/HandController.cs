@@ -69,6 +69,7 @@ public class HandController : BaseController
             case HandState.Returning:
                 currentLevel = targetLevel;
                 targetLevel = currentLevel - 1;
+                TryCollectCustomer(currentLevel);
                 // After passing below station 0, one more task of hook_speed length handles the
                 // unload.
                 if (currentLevel < 0)
