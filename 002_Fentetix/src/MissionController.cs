@@ -87,7 +87,8 @@ public class MissionController
 			var mgTmp = FentetixCoreEncryptPrefs.Instance.missionGoals[ii];
 			// Dropping the goal types held by the other slots keeps the replacement from
 			// duplicating one of them.
-			repeatableList.Remove(mgTmp.goalData);
+			if(mgTmp != null)
+				repeatableList.Remove(mgTmp.goalData);
 		}
 
 		mg = GenerateRandomGoal(repeatableList);
