@@ -120,6 +120,8 @@ public class MobileSaveSystem : PlatformSaveSystem
             filesAttempted = new List<string>();
         }
         
+        int attemptedCount = filesAttempted.Count;
+        
         try
         {
             SaveSystem.isLoading = true;
@@ -173,7 +175,10 @@ public class MobileSaveSystem : PlatformSaveSystem
                 hasLoadingFailed = true;
             }
             
-            LoadFromDisk( hasLoadingFailed, filesAttempted);
+            if (filesAttempted.Count > attemptedCount)
+            {
+                LoadFromDisk( hasLoadingFailed, filesAttempted);
+            }
         }
         finally
         {
