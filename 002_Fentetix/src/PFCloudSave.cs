@@ -121,7 +121,7 @@ public static class PFCloudSave
 			pfReq,
 			(GetUserDataResult result) =>
 			{
-				if (result.Data != null && result.Data.ContainsKey(SAVEKEY))
+				if (!onClose && result.Data != null && result.Data.ContainsKey(SAVEKEY))
 				{
           			// If onClose, we don't check if cloud is further ahead
           			//  In the case that they are connected to the internet, but still signing out
