@@ -75,7 +75,7 @@ public static class PFServerTime
 
 		if (time != DateTime.MinValue)
 		{
-			Random.InitState(time.Millisecond);
+			Random.InitState((int)unixTime);
 		}
 
 		// Propogate the callback
@@ -96,7 +96,7 @@ public static class PFServerTime
 
 			PFAuthController.AuthRetryWithCallback(() =>
 			{
-				CheckPFUnixTime(true);
+				CheckPFUnixTime(true, callback);
 			});
 
 			return;
@@ -159,7 +159,8 @@ public static class PFServerTime
 		}
 
 		// Find next Monday
-		DateTime nextResetDate = LastServerDateTime.AddDays(1);
+		DateTime now = CurrentEstimatedServerDateTime;
+		DateTime nextResetDate = now.AddDays(1);
 		while (nextResetDate.DayOfWeek != DayOfWeek.Monday)
 		{
 			nextResetDate = nextResetDate.AddDays(1);
@@ -167,7 +168,7 @@ public static class PFServerTime
 
 		// Set to early morning Monday - 12AM UTC
 		var nextResetDateToMorning = new DateTime(nextResetDate.Year, nextResetDate.Month, nextResetDate.Day, 0, 0, 0, DateTimeKind.Utc);
-		TimeSpan nextReset = nextResetDateToMorning.Subtract(LastServerDateTime);
+		TimeSpan nextReset = nextResetDateToMorning.Subtract(now);
 
 		return nextReset.TotalSeconds;
 	}
