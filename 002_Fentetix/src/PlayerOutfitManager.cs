@@ -96,7 +96,7 @@ public static class PlayerOutfitManager
                 {
                     SetType compareType = WearableManager.GetWearableData(pair.Value).set;
                     // Items with no set mixed in with set items still count toward the found set.
-                    if(setType != SetType.none && setType != compareType)
+                    if(setType != SetType.none && compareType != SetType.none && setType != compareType)
                     {
                         //crap, we have mixed types equipped, bail
                         return SetType.none;

@@ -117,6 +117,7 @@ namespace Game.Tests
         [InlineData(1, 1, 1, 1, WearableSource.EmployeeSetBonus, 1)]
         [InlineData(1, 2, 1, 1, WearableSource.EmployeeSetBonus, 0)]
         [InlineData(1, -1, 1, 1, WearableSource.EmployeeSetBonus, 0)]
+        [InlineData(1, 1, 1, 0, WearableSource.EmployeeSetBonus, 1)]
         [InlineData(1, 1, 1, 1, WearableSource.EmployeeOutfit, 0)]
         public void SetIsWornOnlyWhenEverySlotIsFilledWithoutAnotherSet(int head, int torso, int leg, int foot, WearableSource source, int expected)
         {
