@@ -52,8 +52,8 @@ public class PrestigeCostWidget : MonoBehaviour
         // Counts levelOffset plus the next level. For example, level 4, offset 0 and max 5 gives
         // "-" instead of a cost.
         bool isMax = currentLevel + 1 + levelOffset >= maxPrestige;
-        // The cost is looked up at the current level. levelOffset only affects the max check.
-        cost = ShopConfigManager.GetPrestigeCost(shop, currentLevel);
+        // The cost is looked up at the current level plus levelOffset.
+        cost = ShopConfigManager.GetPrestigeCost(shop, currentLevel + levelOffset);
 
         // Update text
         targetText.text = UIUtility.Suffixify(cost);
@@ -81,7 +81,7 @@ public class PrestigeCostWidget : MonoBehaviour
         {
             currentLevel = SaveData.CurrentShop.prestigeLevel;
         }
-        cost = ShopConfigManager.GetPrestigeCost(shop, currentLevel);
+        cost = ShopConfigManager.GetPrestigeCost(shop, currentLevel + levelOffset);
 
         // Update text colors
         bool canAfford = (double)SaveData.Instance.currShopCurrency >= cost;
