@@ -19,9 +19,9 @@ public static class ScreenshotController
 		// top-left, 2 is top-right, 3 is bottom-right.
 		int w= (int) Mathf.Abs( (v[1].x - v[2].x ));
 		int h= (int) Mathf.Abs( (v[2].y - v[3].y ));
-		// The render target is sized to the display resolution, so the read rectangle must fall
+		// The render target is sized to the window, so the read rectangle must fall
 		// inside it.
-		RenderTexture rt = new RenderTexture(Screen.currentResolution.width, Screen.currentResolution.height, 0);
+		RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 0);
 		Texture2D tex= new Texture2D( w, h, TextureFormat.RGB24,false);
 		camToUse.targetTexture = rt;
 		camToUse.Render();
