@@ -301,6 +301,15 @@ public class SoundManager : SingletonBehaviour<SoundManager>
             // and returned to that pool.
             AudioSourceListDefinition AudioSourceDefinition = SoundToListAudioSource[soundType];
             yield return new WaitForSeconds(seconds);
+            if (audioSourceToSetInactive == null)
+            {
+                // the source was destroyed together with the transform it was attached to
+                GameObject replacementContainer = Instantiate(AudioSourcePoolChildPrefab);
+                replacementContainer.transform.parent = transform;
+                audioSourceToSetInactive = replacementContainer.GetComponent<AudioPoolChildScript>();
+                audioSourceToSetInactive.SoundType = soundType;
+            }
+            audioSourceToSetInactive.transform.SetParent(transform);
             audioSourceToSetInactive.AudioSourceInstance.Stop();
             audioSourceToSetInactive.AudioSourceInstance.pitch = GlobalPitchSetting;
             audioSourceToSetInactive.AudioSourceInstance.loop = false;
