@@ -113,6 +113,16 @@ public class SpineHelper : MonoBehaviour
     public void SetCompleteHandler(Action handler)
     {
         this.CompleteHandlerAction = handler;
+        SubscribeCompleteHandler();
+    }
+
+    private void SubscribeCompleteHandler()
+    {
+        if (SkeletonAnimationInstance == null || SkeletonAnimationInstance.AnimationState == null)
+            return;
+
+        SkeletonAnimationInstance.AnimationState.Complete -= HandleComplete;
+        SkeletonAnimationInstance.AnimationState.Complete += HandleComplete;
     }
 
     void HandleComplete(TrackEntry trackEntry)
@@ -147,7 +157,8 @@ public class SpineHelper : MonoBehaviour
         if(!hasSkinInit)
             Init();
 
-        CurrentSkin = SkeletonAnimationInstance.Skeleton.Data.FindSkin(skinName);
+        Skin foundSkin = SkeletonAnimationInstance.Skeleton.Data.FindSkin(skinName);
+        CurrentSkin = foundSkin == null ? null : SkinUtilities.GetClone(foundSkin);
         ApplySkin(false);
     }
 
@@ -289,6 +300,7 @@ public class SpineHelper : MonoBehaviour
     {
         // Overwrites a previous initialization only on the first call.
         SkeletonAnimationInstance.Initialize(!hasSkinInit);
+        SubscribeCompleteHandler();
         hasSkinInit = true;
         SkeletonInstance = SkeletonAnimationInstance.skeleton;
         SkeletonData = SkeletonInstance.Data;
@@ -339,6 +351,7 @@ public class SpineHelper : MonoBehaviour
             return;
 
         SkeletonAnimationInstance.Initialize(true);
+        SubscribeCompleteHandler();
         hasSkinInit = true;
         SkeletonInstance = SkeletonAnimationInstance.skeleton;
         SkeletonData = SkeletonInstance.Data;
@@ -351,6 +364,8 @@ public class SpineHelper : MonoBehaviour
             string skin_name = CurrentGender + "_" + CurrentSkinTone.ToString();
 
             CurrentSkin = SkeletonAnimationInstance.skeleton.Data.FindSkin(skin_name);
+            if (CurrentSkin != null)
+                CurrentSkin = SkinUtilities.GetClone(CurrentSkin);
 
             SetOutfitNoSkin(EmptyOutfit);
             ApplyHair();
@@ -383,7 +398,7 @@ public class SpineHelper : MonoBehaviour
         ClearAttachments();
 
         ApplySkinTone(cDetails);
-        ApplyHair(cDetails);
+        ApplyHair(cDetails, true);
 
         SpineAssetCache.SpinePackage spinePackage = SetOutfitMulti(cDetails.WearablesEquipped, false, repackTextures);
         return spinePackage;

@@ -197,6 +197,8 @@ namespace Spine
 
         public SkeletonData Data { get; private set; }
 
+        public event TrackEntryDelegate Complete;
+
         public AnimationState(SkeletonData data)
         {
             Data = data;
@@ -226,7 +228,7 @@ namespace Spine
             tracks.Clear();
         }
 
-        /// <summary>Advances every track; an entry raises Complete each time it reaches the end of its animation.</summary>
+        /// <summary>Advances every track; an entry, then the state, raises Complete each time it reaches the end of its animation.</summary>
         public void Update(float delta)
         {
             foreach (TrackEntry entry in tracks.ToArray())
@@ -242,6 +244,8 @@ namespace Spine
                 {
                     entry.completions++;
                     entry.RaiseComplete();
+                    if (Complete != null)
+                        Complete(entry);
                 }
             }
         }
