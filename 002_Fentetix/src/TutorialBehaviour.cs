@@ -145,6 +145,12 @@ public class TutorialBehaviour : MonoBehaviour
 			return;
 		}
 
+		if(skipAnimation && blackFadeTweenOut != null)
+		{
+			blackFadeTweenOut.Kill(false);
+			blackFadeTweenOut = null;
+		}
+
 		if(blackFadeTweenSequence != null)
 		{
 			blackFadeTweenSequence.Kill(false);
