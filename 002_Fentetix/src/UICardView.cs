@@ -273,6 +273,7 @@ public class UICardView : MonoBehaviour
         var cr = rr.asset as CardResources;
         // Stores the loaded asset in m_resource, but _UpdateView reads m_data.resource.
         m_resource = cr;
+        m_waitResourceRoutine = null;
 
         _UpdateView();
     }
