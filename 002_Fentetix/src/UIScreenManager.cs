@@ -34,6 +34,7 @@ public class UIScreenManager : MonoBehaviour
     List<string> screenStacks = new List<string>();
     Dictionary<string, string> clickBlockSources = new Dictionary<string, string>();
     Queue<UIPopupQueueData> m_popupQueue = new Queue<UIPopupQueueData>();
+    bool m_holdModalQueue = false;
 
     public UIScreen[] initScreens;
 
@@ -382,11 +383,10 @@ public class UIScreenManager : MonoBehaviour
         {
             activeScreens.Remove(screen);
 
-            // Always drops the front name, whichever screen is hidden, on the assumption that the
-            // hidden screen is the front one.
+            // Drops the hidden screen's own name, wherever it sits in the stack.
             if (screenStacks.Count > 0)
             {
-                screenStacks.RemoveAt(0);
+                screenStacks.Remove(screenName);
             }
         }
 
@@ -539,16 +539,24 @@ public class UIScreenManager : MonoBehaviour
     {
         // Hides modals from the front until a non-modal screen or an empty list is reached; each
         // Hide must remove index 0 or this loop never ends.
-        while (activeScreens.Count > 0)
+        m_holdModalQueue = true;
+        try
         {
-            if (!activeScreens[0].IsModal)
+            while (activeScreens.Count > 0)
             {
-                break;
+                if (!activeScreens[0].IsModal)
+                {
+                    break;
+                }
+                if (activeScreens[0].IsModal)
+                {
+                    activeScreens[0].Hide();
+                }
             }
-            if (activeScreens[0].IsModal)
-            {
-                activeScreens[0].Hide();
-            }
+        }
+        finally
+        {
+            m_holdModalQueue = false;
         }
     }
 
@@ -563,9 +571,16 @@ public class UIScreenManager : MonoBehaviour
         bool isModal = activeScreens[0].IsModal;
         while(isModal)
         {
-            BackHidden();
-            // Throws if backing out leaves no active screens.
-            isModal = activeScreens[0].IsModal;
+            if (screenStacks.Count > 1)
+            {
+                BackHidden();
+            }
+            else
+            {
+                activeScreens[0].Hide();
+            }
+            // Stops once no active screen is left.
+            isModal = activeScreens.Count > 0 && activeScreens[0].IsModal;
         }
     }
 
@@ -609,7 +624,7 @@ public class UIScreenManager : MonoBehaviour
 
     private void ProcessModalQueue()
     {
-        if(m_popupQueue.Count > 0)
+        if(m_popupQueue.Count > 0 && !m_holdModalQueue)
         {
             // Only one queued modal is shown at a time; the rest wait until the front modal goes
             // away.
@@ -648,6 +663,7 @@ public class UIScreenManager : MonoBehaviour
         {
             Destroy(loadedScreens[key].gameObject);
         }
+        loadedScreens.Clear();
         loadedPrefabs.Clear();
         loadedScreenNames.Clear();
         screenStacks.Clear();
@@ -658,10 +674,14 @@ public class UIScreenManager : MonoBehaviour
     void Remove(UIScreen uiScreen)
     {
         // Keyed by object name, which LoadScreen set to the screen name.
-        loadedScreens.Remove(uiScreen.gameObject.name);
-        if (screenStacks.Contains(uiScreen.name))
+        if (!loadedScreens.ContainsKey(uiScreen.gameObject.name) ||
+            ReferenceEquals(loadedScreens[uiScreen.gameObject.name], uiScreen))
         {
-            screenStacks.Remove(uiScreen.name);
+            loadedScreens.Remove(uiScreen.gameObject.name);
+            if (screenStacks.Contains(uiScreen.name))
+            {
+                screenStacks.Remove(uiScreen.name);
+            }
         }
         if (activeScreens.Contains(uiScreen))
         {
