@@ -70,7 +70,7 @@ public static class UIUtility
 			dec = (int)((preImage - img) * 100);
 		}
 
-		return img.ToString() + (dec > 0 ? "."+dec.ToString() : string.Empty) + " " + suffix;
+		return img.ToString() + (dec > 0 ? "."+dec.ToString(digits == 1 ? "00" : "0") : string.Empty) + " " + suffix;
 	}
 
 	public static int NumOfDigits(double num)
@@ -106,9 +106,9 @@ public static class UIUtility
 			sBuilder.Append(m);
 			sBuilder.Append(":");
 		}
-		if(s > 0)
+		if(s > 0 || m > 0 || h > 0)
 		{
-			if (s < 10 && m > 0)
+			if (s < 10 && (m > 0 || h > 0))
 			{
 				sBuilder.Append('0');
 			}
