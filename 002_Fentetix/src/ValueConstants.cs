@@ -310,7 +310,7 @@ public static class ValueConstants
                 var segmentLevelQuantity = nextScalingIntervalLevel - currLevel;
 
                 // calc levels up to next increment
-                if (scaleFactor != 1)
+                if (segmentLevelQuantity > 0)
                 {
                     // Geometric sum of n levels whose first costs c: c*(f^n - 1)/(f - 1). With
                     // c=10, f=1.1, n=3 that is 10+11+12.1 = 33.1.
@@ -318,16 +318,17 @@ public static class ValueConstants
                     {
                         var costTemp = GetUpgradeCost(p_tier, currLevel, 1, p_station);
 
-                        // This overwrites the running total, so the first-level cost set at the
-                        // start is not added to it.
-                        result = (costTemp * (Mathf.Pow(scaleFactor, segmentLevelQuantity) - 1)) / (scaleFactor - 1);
+                        // The start level's cost is already in the running total, so it is not
+                        // added again here.
+                        result += GetSeriesCost(costTemp, scaleFactor, segmentLevelQuantity);
+                        if (currLevel == p_startLevel) result -= costTemp;
 
                         currLevel = nextScalingIntervalLevel;
                     }
                     else if (segmentLevelQuantity == 1)
                     {
                         var costTemp = GetUpgradeCost(p_tier, currLevel, 1, p_station);
-                        result += costTemp;
+                        if (currLevel != p_startLevel) result += costTemp;
                         currLevel += 1;
                     }
                 }
@@ -348,10 +349,10 @@ public static class ValueConstants
 
                     // The same geometric sum over the levels left after the last change level
                     // before lastLevel.
-                    result += (costTemp * (Mathf.Pow(scaleFactor, remainingLevels) - 1)) / (scaleFactor - 1);
+                    result += GetSeriesCost(costTemp, scaleFactor, remainingLevels);
 
                     // fix the counter that gets unnecessary charge from calcs (because it will be finished buying)
-                    if (costTemp == cost) result -= costTemp;
+                    if (currLevel == p_startLevel) result -= costTemp;
                 }
                 else if (remainingLevels == 1)
                 {
@@ -415,6 +416,9 @@ public static class ValueConstants
 
                     return numBuyable + quantity;
                 }
+
+                // With a factor of 1 every level in the segment costs the same.
+                return numBuyable + (int)System.Math.Floor(p_money / startCost);
             }
             else
             {
@@ -432,11 +436,24 @@ public static class ValueConstants
             startCost = GetUpgradeCost(p_tier, currLoopLevel, 1, p_station);
         }
 
+        // Every level up to the cap is already counted, so no money is spent past it.
+        if (currLoopLevel >= GetLevelCap(p_station))
+            return numBuyable;
+
         // The money left over after the last full segment is spent at the final factor, using the
         // same log inversion.
         var finalCheck = System.Math.Log(1 + (scaleFactor - 1) * p_money / startCost) / Mathf.Log(scaleFactor);
 
         return (int)System.Math.Floor(finalCheck) + numBuyable;
+    }
+
+    // Sum of p_count level costs starting at p_firstCost, each scaled by p_factor from the one before.
+    private static double GetSeriesCost(double p_firstCost, float p_factor, int p_count)
+    {
+        if (p_factor == 1)
+            return p_firstCost * p_count;
+
+        return (p_firstCost * (Mathf.Pow(p_factor, p_count) - 1)) / (p_factor - 1);
     }
         #region calc
 

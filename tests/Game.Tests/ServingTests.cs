@@ -50,6 +50,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TenBaristaLevelsAtOnceCostWhatTheTenSingleLevelsCost()
+        {
+            // Levels 1 to 10 cross the scaling change levels 2 and 10; one at a time they cost 220 in all.
+            // The 1,050 cash left keeps the zero of its first decimal.
+            string data = PlayerRun.NewDataFolderWithSave(save => save._moneyTypes["continent1"] = 1280);
+            string output = PlayerRun.Run(data, "wait 15", "call BarrierView.UnlockCash", "wait 2", "call CounterView.UpgradeMachine", "wait 0.5",
+                "call UpgradePopup.On10xClick", "look", "call UpgradePopup.OnUpgradeClick", "call UpgradePopup.OnCloseButton", "wait 1.5", "look", "quit");
+
+            Assert.Contains("UpgradePopup/upgradeCostText: 220", output);
+            Assert.Contains("Station(Clone)/coffeeView/levelText: 11", output);
+            Assert.Contains("UICanvas/MainGUI/cashText: 1.05 K", output);
+        }
+
+        [Fact]
         public void TheConveyorUpgradePopupShowsEachStatWithTheNextLevelsGain()
         {
             string output = PlayerRun.Run(PlayerRun.NewDataFolder(), "wait 15", "call ConveyorView.OnUpgradeButton", "wait 0.5", "look", "quit");
