@@ -61,8 +61,8 @@ public class CaptainsCornerItemView : MonoBehaviour
         {
             // Selection is matched by id rather than by view, so a recycled cell restores its
             // buttons when it shows the selected captain again.
-            bool equipped = CaptainsCornerScreen.s_currentlySelectedCaptain == m_data.id;
-            ShowButtons(equipped, true);
+            bool isSelected = CaptainsCornerScreen.s_currentlySelectedCaptain == m_data.id;
+            ShowButtons(isSelected, true);
         }
 
         var unlocked = m_data.IsUnlocked();
@@ -192,10 +192,10 @@ public class CaptainsCornerItemView : MonoBehaviour
 
     public void OnUse()
     {
-        string prevCaptain = SaveData.CurrentShop.ShopID;
-        string currCaptain = m_data.CurrentShop;
+        string currentShopId = SaveData.CurrentShop.ShopID;
+        string captainShopId = m_data.CurrentShop;
 
-        if (prevCaptain == currCaptain)
+        if (currentShopId == captainShopId)
         {
             return;
         }
@@ -208,9 +208,9 @@ public class CaptainsCornerItemView : MonoBehaviour
         }
 
         // Remove old captain
-        if (!string.IsNullOrEmpty(currCaptain))
+        if (!string.IsNullOrEmpty(captainShopId))
         {
-            SaveData.Instance.shops[currCaptain].equippedCaptain = string.Empty;
+            SaveData.Instance.shops[captainShopId].equippedCaptain = string.Empty;
         }
 
         SaveData.CurrentShop.equippedCaptain = m_data.id;
@@ -417,7 +417,7 @@ public class CaptainsCornerScrollController : MonoBehaviour, IEnhancedScrollerDe
     /// <returns>The size of the cell. This will be the height for a vertical scroller and the width for a horizontal scroller.</returns>
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
     {
-        bool cellContainsUnlocked = false;
+        bool isBannerRow = false;
         int startIndex = m_barrierIndex;
         int length = numberOfCellsPerRow;
         int barrierStart = -1;
@@ -441,9 +441,9 @@ public class CaptainsCornerScrollController : MonoBehaviour, IEnhancedScrollerDe
 
         // The banner row is the one whose first item equals barrier plus overflow. It gets a
         // height of 45 instead of 195.
-        cellContainsUnlocked = dataIndex >= barrierStart && dataIndex + length <= barrierEnd && m_barrierIndex >= 0;
+        isBannerRow = dataIndex >= barrierStart && dataIndex + length <= barrierEnd && m_barrierIndex >= 0;
 
-        return cellContainsUnlocked ? 45 : 195;
+        return isBannerRow ? 45 : 195;
     }
 
     /// <summary>

@@ -50,9 +50,9 @@ public class CaptiansCornerRowView : EnhancedScrollerCellView
             bool outOfRange = cellIndex >= data.Count || cellIndex < 0;
             // This blanks the padding slots that finish the last unlocked row.
             bool betweenCells = startingIndex + i >= barrierIndex && startingIndex + i <= barrierIndex + overflow && barrierIndex >= 0;
-            bool doHide = !outOfRange && !betweenCells;
+            bool showCard = !outOfRange && !betweenCells;
 
-            captainItems[i].SetData(doHide ? data[cellIndex] : null);
+            captainItems[i].SetData(showCard ? data[cellIndex] : null);
 
             captainItems[i].gameObject.SetActive(!hideCells);
 

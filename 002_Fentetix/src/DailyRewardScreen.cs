@@ -42,10 +42,10 @@ public class DailyRewardScreen : UIScreenManager.UIScreen
             if (m_updateDelta >= m_updateFrequency)
             {
                 m_updateDelta = 0;
-                System.DateTime currentTime = FentetixTime.FromUnixTime(SaveData.Instance.lastDailyReward);
+                System.DateTime lastRewardTime = FentetixTime.FromUnixTime(SaveData.Instance.lastDailyReward);
                 // The next reward is 24 hours after the last claim, compared against estimated
                 // server time.
-                System.DateTime nextRewardTime = currentTime.AddHours(24);
+                System.DateTime nextRewardTime = lastRewardTime.AddHours(24);
                 System.DateTime curServerTime = PFServerTime.CurrentEstimatedServerDateTime;
                 System.TimeSpan timeDiff = nextRewardTime - curServerTime;
                 if (nextRewardTime > curServerTime)

@@ -99,14 +99,14 @@ public static class MoonManager
     {
 
 
-        MoonTickLocation currTick = NextMoonInterval();
-        if (currTick == desiredTick)
+        MoonTickLocation nextTick = NextMoonInterval();
+        if (nextTick == desiredTick)
         {
             return SecondsToNextMoonTick();
         }
         else
         {
-            int startIndex = (int)currTick;
+            int startIndex = (int)nextTick;
             int targetIndex = (int)desiredTick;
             // Counts whole ticks from the next tick to the desired one, for example one tick from
             // One to Two.

@@ -105,8 +105,8 @@ public static class PFVersionCheck
                     FentetixCoreEncryptPrefs dataObj = Newtonsoft.Json.JsonConvert.DeserializeObject<FentetixCoreEncryptPrefs>(dataString);
                     if (dataObj != null)
                     {
-                        bool loadSuccess = PFCloudSave.IsSaveFurtherInProgression(dataObj);
-                        if (loadSuccess)
+                        bool cloudIsFurther = PFCloudSave.IsSaveFurtherInProgression(dataObj);
+                        if (cloudIsFurther)
                         {
                             SaveSystem.LoadFromCloudString(dataString, false, true);
                         }

@@ -165,8 +165,8 @@ public static class SaveSystem
     {
         // Candidate folders start with persistentDataPath. The JNI block adds the Android internal
         // files dir and the external files dir if they differ from it.
-        string androidSavePath = string.Empty;
-        string androidExternalSave = string.Empty;
+        string androidExternalSavePath = string.Empty;
+        string androidInternalSavePath = string.Empty;
         List<string> possilbeStoragePaths = new List<string>();
         possilbeStoragePaths.Add(Application.persistentDataPath);
         // On non-Android platforms or if JNI fails, the exception is swallowed and only
@@ -189,18 +189,18 @@ public static class SaveSystem
                     IntPtr getAbsolutePath = AndroidJNIHelper.GetMethodID(cIntPtr, "getAbsolutePath", "()Ljava/lang/String;");
 
                     StoragePath = AndroidJNI.CallStringMethod(fileInt, getAbsolutePath, new jvalue[0]);
-                    androidSavePath = AndroidJNI.CallStringMethod(externalSaveFile, getAbsolutePath, new jvalue[0]);
+                    androidExternalSavePath = AndroidJNI.CallStringMethod(externalSaveFile, getAbsolutePath, new jvalue[0]);
 
                     // This reads getFilesDir again, the same value as StoragePath above.
-                    androidExternalSave = AndroidJNI.CallStringMethod(fileInt, getAbsolutePath, new jvalue[0]);
+                    androidInternalSavePath = AndroidJNI.CallStringMethod(fileInt, getAbsolutePath, new jvalue[0]);
 
-                    if (!string.IsNullOrEmpty(androidSavePath) && !possilbeStoragePaths.Contains(androidSavePath))
+                    if (!string.IsNullOrEmpty(androidExternalSavePath) && !possilbeStoragePaths.Contains(androidExternalSavePath))
                     {
-                        possilbeStoragePaths.Add(androidSavePath);
+                        possilbeStoragePaths.Add(androidExternalSavePath);
                     }
-                    if (!possilbeStoragePaths.Contains(androidExternalSave))
+                    if (!possilbeStoragePaths.Contains(androidInternalSavePath))
                     {
-                        possilbeStoragePaths.Add(androidExternalSave);
+                        possilbeStoragePaths.Add(androidInternalSavePath);
                     }
                 }
             }
@@ -229,16 +229,16 @@ public static class SaveSystem
                 // With two folders, if only one holds "fentetix*" save files, that folder wins without
                 // reading any file.
                 DirectoryInfo storageDirInfo = new DirectoryInfo(possilbeStoragePaths[0]);
-                DirectoryInfo storageDirInfoWithExtraFolder = new DirectoryInfo(possilbeStoragePaths[1]);
-                FileInfo[] fileInfoStorageComparison = storageDirInfo.GetFiles("fentetix*");
-                FileInfo[] fileInfoComparisonStorage = storageDirInfoWithExtraFolder.GetFiles("fentetix*");
+                DirectoryInfo secondStorageDirInfo = new DirectoryInfo(possilbeStoragePaths[1]);
+                FileInfo[] firstFolderSaves = storageDirInfo.GetFiles("fentetix*");
+                FileInfo[] secondFolderSaves = secondStorageDirInfo.GetFiles("fentetix*");
 
-                if (fileInfoComparisonStorage.Length == 0 && fileInfoStorageComparison.Length > 0)
+                if (secondFolderSaves.Length == 0 && firstFolderSaves.Length > 0)
                 {
                     StoragePath = possilbeStoragePaths[0];
                     return;
                 }
-                else if (fileInfoStorageComparison.Length == 0 && fileInfoComparisonStorage.Length > 0)
+                else if (firstFolderSaves.Length == 0 && secondFolderSaves.Length > 0)
                 {
                     StoragePath = possilbeStoragePaths[1];
                     return;

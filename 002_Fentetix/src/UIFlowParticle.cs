@@ -25,9 +25,9 @@ public class UIFlowParticle : MonoBehaviour
         rectTransform.position = origPosition;
 
         // With SetSpeedBased this value is a speed, not a duration.
-        float time = options.moveSpeed;
+        float speed = options.moveSpeed;
 
-        rectTransform.DOLocalMove(Vector3.zero, time)
+        rectTransform.DOLocalMove(Vector3.zero, speed)
             .SetEase(Ease.OutBack)
             .SetSpeedBased()
             .OnComplete(() =>
@@ -55,10 +55,10 @@ public class UIFlowParticle : MonoBehaviour
         rectTransform.SetParent(end);
         rectTransform.position = origPosition;
 
-        float time = options.moveSpeed;
+        float speed = options.moveSpeed;
 
         Vector3 upVector = rectTransform.localPosition + pos;
-        rectTransform.DOLocalPath(new Vector3[] { upVector, Vector3.zero }, time, PathType.CatmullRom)
+        rectTransform.DOLocalPath(new Vector3[] { upVector, Vector3.zero }, speed, PathType.CatmullRom)
             .SetEase(Ease.OutBack)
             .SetSpeedBased()
             .OnComplete(() =>

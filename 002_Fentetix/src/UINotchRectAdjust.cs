@@ -51,13 +51,13 @@ public class UINotchRectAdjust : MonoBehaviour {
     {
         if (Platform == PlatformToAdjust.iPhoneX && Fentetix.iOS.IsiPhoneX())
         {
-            var oldOffetMax = RectToAdjust.offsetMin;
-            var oldOffsetMin = RectToAdjust.offsetMax;
+            var oldOffsetMin = RectToAdjust.offsetMin;
+            var oldOffsetMax = RectToAdjust.offsetMax;
 
             RectToAdjust.anchorMax = new Vector2(RectToAdjust.anchorMax.x, IPHONE_YMAX);
 
-            RectToAdjust.offsetMin = oldOffetMax;
-            RectToAdjust.offsetMax = oldOffsetMin;
+            RectToAdjust.offsetMin = oldOffsetMin;
+            RectToAdjust.offsetMax = oldOffsetMax;
         }
     }
 }

@@ -220,8 +220,8 @@ public class UpgradePopup : UIScreenManager.UIScreen
             }
             else
             {
-                var filleTime = Mathf.Abs(percent - fillBar.value);
-                var fillTime = filleTime * 2;
+                var fillDistance = Mathf.Abs(percent - fillBar.value);
+                var fillTime = fillDistance * 2;
                 fillBar.DOValue(percent, fillTime)
                     .SetEase(Ease.OutQuad)
                     .SetId(tweenId);
