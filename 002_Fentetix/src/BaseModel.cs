@@ -62,18 +62,18 @@ public class BaseModel
             // threshold; a return of -1 ends the walk.
             int profLevel = Mathf.Max(2, level);
             int currLevelDiff = levels;
-            int diff = ValueConstants.GetNextMultiplierIncreaseLevel(profLevel, stationType);
+            int nextThresholdLevel = ValueConstants.GetNextMultiplierIncreaseLevel(profLevel, stationType);
             int bitboost = 0;
             
-            while(profLevel + currLevelDiff >= diff && currLevelDiff > 0)
+            while(profLevel + currLevelDiff >= nextThresholdLevel && currLevelDiff > 0)
             {
                 bitboost += BitBoostController.NextBitBoostReward(ValueConstants.GetNextMultiplierLevel(profLevel, stationType), tier);
                 // Removes only the levels spent reaching this threshold, e.g. from level 2 with 5
                 // levels and a threshold at 5, 2 levels remain.
-                currLevelDiff -= diff - profLevel;
-                profLevel = diff;
-                diff = ValueConstants.GetNextMultiplierIncreaseLevel(profLevel, stationType);
-                if(diff == -1)
+                currLevelDiff -= nextThresholdLevel - profLevel;
+                profLevel = nextThresholdLevel;
+                nextThresholdLevel = ValueConstants.GetNextMultiplierIncreaseLevel(profLevel, stationType);
+                if(nextThresholdLevel == -1)
                 {
                     break;
                 }

@@ -81,7 +81,7 @@ public class ChestData
     /// kept ones. For example, with 5 names and a max of 2, the shuffled keys at indexes 2 and 4 go
     /// to index 0 and index 3 goes to index 1.
     /// </summary>
-    Dictionary<string, int> ClampRarSplits(Dictionary<string, int> dropDict, int uniqueCountMax, bool wearableVsCaptain) {
+    Dictionary<string, int> ClampRarSplits(Dictionary<string, int> dropDict, int uniqueCountMax, bool isWearable) {
         if (uniqueCountMax > 0) {
             int startSplitCount = dropDict.Count;
             int rarTotalCount = 0;
@@ -91,7 +91,7 @@ public class ChestData
             {
                 rarityToNameList[rar] = new Dictionary<string, int>();
                 foreach (var itemName in dropDict.Keys) {
-                    if (wearableVsCaptain) {
+                    if (isWearable) {
                         // Every key must resolve to wearable or card data, because its rarity is
                         // read without a null check.
                         var wearData = WearableManager.GetWearableData(itemName);
@@ -109,22 +109,22 @@ public class ChestData
             }
 
             Dictionary<string, int> rarDropDict = new Dictionary<string, int>();
-            foreach (var rarRollName in rarityToNameList.Keys) {
-                if (rarityToNameList[rarRollName].Count > uniqueCountMax) {
-                    string[] rarKeys = rarityToNameList[rarRollName].Keys.ToArray<string>();
+            foreach (var rarity in rarityToNameList.Keys) {
+                if (rarityToNameList[rarity].Count > uniqueCountMax) {
+                    string[] rarKeys = rarityToNameList[rarity].Keys.ToArray<string>();
                     FentetixCommon.Shuffle(rarKeys);
                     for (int i = 0; i < rarKeys.Length; i++) {
                         if (i < uniqueCountMax) {
-                            rarDropDict[rarKeys[i]] = rarityToNameList[rarRollName][rarKeys[i]];
+                            rarDropDict[rarKeys[i]] = rarityToNameList[rarity][rarKeys[i]];
                         } else {
                             int combineIndex = i % uniqueCountMax;
-                            rarDropDict[rarKeys[combineIndex]] += rarityToNameList[rarRollName][rarKeys[i]];
+                            rarDropDict[rarKeys[combineIndex]] += rarityToNameList[rarity][rarKeys[i]];
                         }
                     }
                 } else {
-                    foreach (var rarActualName in rarityToNameList[rarRollName].Keys)
+                    foreach (var rarActualName in rarityToNameList[rarity].Keys)
                     {
-                        rarDropDict[rarActualName] = rarityToNameList[rarRollName][rarActualName];
+                        rarDropDict[rarActualName] = rarityToNameList[rarity][rarActualName];
                     }
                 }
             }

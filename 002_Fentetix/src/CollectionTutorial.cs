@@ -45,7 +45,7 @@ public class CollectionTutorial : TutorialBehaviour
 		{
 			WearableData wToCraftData = WearableManager.GetWearableData(GameBalance.Instance.fte_first_crafts[i]);
 			// The +1 skips the first tab. For example, a slot value of 0 maps to tab 1.
-			int slotIndex = (int) wToCraftData.slot + 1;
+			int tabIndex = (int) wToCraftData.slot + 1;
 			
 			// Items already owned or already on order are skipped, which lets the tutorial resume
 			// partway through the list.
@@ -59,13 +59,13 @@ public class CollectionTutorial : TutorialBehaviour
 				}
 				
 				// 1. Show correct tab for the fte item
-				if (m_collectionPopup.tabToggles[slotIndex].selected == false)
+				if (m_collectionPopup.tabToggles[tabIndex].selected == false)
 				{
-					SetPointerTarget(m_collectionPopup.tabToggles[slotIndex].transform, new Vector2(0, 15));
+					SetPointerTarget(m_collectionPopup.tabToggles[tabIndex].transform, new Vector2(0, 15));
 					
 					// The loop also ends if a CraftPopup opens, because the player may have tapped
 					// an item instead of the tab.
-					while (m_collectionPopup.tabToggles[slotIndex].selected == false 
+					while (m_collectionPopup.tabToggles[tabIndex].selected == false 
 					       && UIScreenManager.Instance.GetActiveScreenName() != "CraftPopup")
 						yield return null;
 				

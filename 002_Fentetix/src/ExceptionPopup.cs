@@ -72,24 +72,24 @@ public class ExceptionPopup : UIScreenManager.UIScreen
 
     public void OnEmail()
     {
-        string str2 = "CoffeeCraze " + ScriptableSingleton<FentetixCoreData>.Instance.AppVersion + " : ExceptionReport";
-        string str = "Exception Report on CC " + ScriptableSingleton<FentetixCoreData>.Instance.AppVersion + "\n\n";
-        str = str + this.callstackText + "\n\n";
-        str = str + "ID: " + SaveData.Instance.CustomID;
-        str = str + "\nPFID: " + SaveData.Instance.playfabID;
-        str = str + "\nDevice: " + SystemInfo.deviceModel;
-        str = str + "\nOS: " + SystemInfo.operatingSystem;
-        str = str + "\nQualityLvl: " + QualitySettings.GetQualityLevel();
-        str = str + "\nBat: " + SystemInfo.batteryStatus + " : " + SystemInfo.batteryLevel;
-        str = str + "\nProc: " + SystemInfo.processorType + " : " + SystemInfo.processorCount + " : " + SystemInfo.processorFrequency;
-        str = str + "\nMem: " + SystemInfo.systemMemorySize;
-        str = str + "\nGFXMem: " + SystemInfo.graphicsMemorySize;
-        str = str + "\n";
+        string subject = "CoffeeCraze " + ScriptableSingleton<FentetixCoreData>.Instance.AppVersion + " : ExceptionReport";
+        string body = "Exception Report on CC " + ScriptableSingleton<FentetixCoreData>.Instance.AppVersion + "\n\n";
+        body = body + this.callstackText + "\n\n";
+        body = body + "ID: " + SaveData.Instance.CustomID;
+        body = body + "\nPFID: " + SaveData.Instance.playfabID;
+        body = body + "\nDevice: " + SystemInfo.deviceModel;
+        body = body + "\nOS: " + SystemInfo.operatingSystem;
+        body = body + "\nQualityLvl: " + QualitySettings.GetQualityLevel();
+        body = body + "\nBat: " + SystemInfo.batteryStatus + " : " + SystemInfo.batteryLevel;
+        body = body + "\nProc: " + SystemInfo.processorType + " : " + SystemInfo.processorCount + " : " + SystemInfo.processorFrequency;
+        body = body + "\nMem: " + SystemInfo.systemMemorySize;
+        body = body + "\nGFXMem: " + SystemInfo.graphicsMemorySize;
+        body = body + "\n";
         // EscapeURL encodes spaces as '+', which mail clients show literally in mailto links, so
         // they are swapped for %20.
-        str2 = WWW.EscapeURL(str2).Replace("+", "%20");
-        str = WWW.EscapeURL(str).Replace("+", "%20");
-        string url = "mailto:support@helpdesk.example?subject=" + str2 + "&body=" + str;
+        subject = WWW.EscapeURL(subject).Replace("+", "%20");
+        body = WWW.EscapeURL(body).Replace("+", "%20");
+        string url = "mailto:support@helpdesk.example?subject=" + subject + "&body=" + body;
         Application.OpenURL(url);
     }
 }

@@ -276,28 +276,28 @@ public class FentetixCoreGameBalance
                                 }
                             }
                             
-                            var key = new FentetixCoreGameBalance.GameBalanceEntry();
-                            key.shouldDecoupleLists = shouldDecoupleLists;
-                            key.typeOfEntry = fieldInfo.FieldType;
-                            key.valueOfEntry = fieldInfo.GetValue(classInstance);
-                            key.classObjectOfEntry = classInstance;
-                            key.baseFieldInfo = fieldInfo;
+                            var entry = new FentetixCoreGameBalance.GameBalanceEntry();
+                            entry.shouldDecoupleLists = shouldDecoupleLists;
+                            entry.typeOfEntry = fieldInfo.FieldType;
+                            entry.valueOfEntry = fieldInfo.GetValue(classInstance);
+                            entry.classObjectOfEntry = classInstance;
+                            entry.baseFieldInfo = fieldInfo;
 
                             // If two fields share a balance name, the one cached last replaces the
                             // earlier entry.
                             if (!GameBalanceFieldsCached.ContainsKey(gameBalanceAttribute.GetName()))
                             {
-                                GameBalanceFieldsCached.Add(gameBalanceAttribute.GetName(), key);
+                                GameBalanceFieldsCached.Add(gameBalanceAttribute.GetName(), entry);
                             }
                             else
                             {
-                                GameBalanceFieldsCached[gameBalanceAttribute.GetName()] = key;
+                                GameBalanceFieldsCached[gameBalanceAttribute.GetName()] = entry;
                             }
 
                             // Cache the values of decoupled fields, if any
                             if( shouldDecoupleLists)
                             {
-                                var lists = key.valueOfEntry as System.Collections.IEnumerable;
+                                var lists = entry.valueOfEntry as System.Collections.IEnumerable;
 
                                 List<object> castedList = System.Linq.Enumerable.ToList( System.Linq.Enumerable.Cast<object>(lists));
 
@@ -321,7 +321,7 @@ public class FentetixCoreGameBalance
                                         nameChildEntry.baseFieldInfo = fieldInfo;
                                         // Marks the entry as a child so the main RefreshData loop
                                         // skips it.
-                                        nameChildEntry.ListObjectThisBelongsTo = key.valueOfEntry;
+                                        nameChildEntry.ListObjectThisBelongsTo = entry.valueOfEntry;
 
                                         if (!GameBalanceFieldsCached.ContainsKey(newKey))
                                         {

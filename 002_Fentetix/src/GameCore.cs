@@ -103,8 +103,8 @@ public class GameCore : MonoBehaviour
             List<CounterData> tempCounters = new List<CounterData>();
             // A new shop gets the maximum counter count straight away, all automated except the
             // first, which the player runs by hand.
-            int data = ValueConstants.GetMaxCounters();
-            for (int i = 0; i < data; i++)
+            int maxCounters = ValueConstants.GetMaxCounters();
+            for (int i = 0; i < maxCounters; i++)
             {
                 tempCounters.Add(new CounterData{isAutomated = true});
             }

@@ -465,12 +465,12 @@ public class GameScreen : MonoBehaviour
 
 		if (!view.m_controller.data.isUnlocked)
 		{
-			var accessories = new Dictionary<UIMaterialSwitchHelper.MaterialLayer, Material>()
+			var layerMaterials = new Dictionary<UIMaterialSwitchHelper.MaterialLayer, Material>()
 			{
 				{ UIMaterialSwitchHelper.MaterialLayer.Middle, view.middleMaterial },
 				{ UIMaterialSwitchHelper.MaterialLayer.Under, view.underMaterial }
 			};
-			UIMaterialSwitchHelper.SetLayerMaterialForChildren(view.transform, accessories);
+			UIMaterialSwitchHelper.SetLayerMaterialForChildren(view.transform, layerMaterials);
 		}
 
 		return view;

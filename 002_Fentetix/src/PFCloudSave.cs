@@ -186,16 +186,16 @@ public static class PFCloudSave
 		FentetixCoreEncryptPrefs instance = FentetixCoreEncryptPrefs.Instance;
 
 		// check recognized IAP purchase
-		int s_iapCount = RecordsController.GetRecordInt(Record.IAPsPurchasedValid);
-		double c_iapCount = 0;
+		int localIapCount = RecordsController.GetRecordInt(Record.IAPsPurchasedValid);
+		double cloudIapCount = 0;
 		
 		// Cloud is not far ahead/up to date if the player hasn't made a purchase
 		//   OR if the player has purchased having never hit the completion criteria, and then gets a new phone
 		// PLUS, it should be low risk from a user perspective to lose one of these pieces of data
 		// Most important check is the IAP count, since that should be an offsetting credit card refund risk
-		if (encPrefs.recordList.TryGetValue(Record.IAPsPurchasedValid.ToString(), out c_iapCount))
+		if (encPrefs.recordList.TryGetValue(Record.IAPsPurchasedValid.ToString(), out cloudIapCount))
 		{
-			if ((int)c_iapCount > s_iapCount)
+			if ((int)cloudIapCount > localIapCount)
 			{
 				return true;
 			}

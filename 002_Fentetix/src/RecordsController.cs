@@ -95,12 +95,12 @@ public class Record
     {
         // Uses the _listProvider instance's virtual GetList, so only the records that provider
         // lists become reachable by name.
-        var seats = _listProvider.GetList();
-        foreach (var seat in seats)
+        var records = _listProvider.GetList();
+        foreach (var record in records)
         {
             // The indexer lets a later entry with the same name replace an earlier one instead of
             // throwing.
-            s_stringLookup[seat.ToString()] = seat;
+            s_stringLookup[record.ToString()] = record;
         }
     }
 

@@ -154,12 +154,12 @@ public class StoreScreen : UIScreenManager.UIScreen
         float targetYPos = rt.anchoredPosition.y;
         float yPos = targetYPos;
         float height = rt.rect.height;
-        float per100 = scrollRect.rect.height;
+        float viewHeight = scrollRect.rect.height;
         // A target whose bottom would pass the scroll height is clamped to that height. For
         // example, y 200, height 300 and view 400 moves to 400.
-        if(height + targetYPos > per100)
+        if(height + targetYPos > viewHeight)
         {
-            yPos = per100;
+            yPos = viewHeight;
         }
 
         targetYPos = Mathf.Abs(yPos);

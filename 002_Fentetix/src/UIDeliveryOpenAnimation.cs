@@ -66,17 +66,17 @@ public class UIDeliveryOpenAnimation : UIScreenManager.UIScreen
 		// 361 degrees with FastBeyond360 forces a full spin; a plain 360 could resolve to no
 		// rotation.
 		PkgToAnimate.DOLocalRotate(new Vector3(0f, 0f, 361f), 1f, RotateMode.FastBeyond360).SetEase(Ease.OutBack);
-		// Timeline: a 1 s intro (num2), then a 2 s stretch and shake (num). The pop fires at 2.5
-		// s, click-to-dismiss opens at 4 s, and the auto fade starts at 8 s.
-		float num = 2f;
-		float num2 = 1f;
-		PkgToAnimate.DOScale(new Vector3(5.5f, 7.5f, 3f), num).SetDelay(num2);
-		PkgToAnimate.DOShakePosition(num, 8f, 10, 90f, false, true).SetDelay(num2);
-		PkgToAnimate.DOShakeRotation(num, 15f, 10, 90f, true).SetDelay(num2);
-		AudioController.Play("craft_collect_stretch", 1f, num2, 0f);
+		// Timeline: a 1 s intro (introDuration), then a 2 s stretch and shake (stretchDuration). The
+		// pop fires at 2.5 s, click-to-dismiss opens at 4 s, and the auto fade starts at 8 s.
+		float stretchDuration = 2f;
+		float introDuration = 1f;
+		PkgToAnimate.DOScale(new Vector3(5.5f, 7.5f, 3f), stretchDuration).SetDelay(introDuration);
+		PkgToAnimate.DOShakePosition(stretchDuration, 8f, 10, 90f, false, true).SetDelay(introDuration);
+		PkgToAnimate.DOShakeRotation(stretchDuration, 15f, 10, 90f, true).SetDelay(introDuration);
+		AudioController.Play("craft_collect_stretch", 1f, introDuration, 0f);
 		// The sunburst grows over 1 s starting at (1+2)*0.85 = 2.55 s, just after the pop.
-		SunburstRect.DOScale(Vector3.one * 2.5f, num / 2f).SetDelay((num2 + num) * 0.85f);
-		float delay = num + num2 - 0.5f;
+		SunburstRect.DOScale(Vector3.one * 2.5f, stretchDuration / 2f).SetDelay((introDuration + stretchDuration) * 0.85f);
+		float delay = stretchDuration + introDuration - 0.5f;
 		PopRoot.localScale = Vector3.one * 0.9f;
 		PopCG.DOFade(0.8f, 0.1f).SetDelay(delay);
 		PopRoot.DOScale(Vector3.one, 0.1f).SetDelay(delay).OnComplete(delegate
@@ -88,8 +88,8 @@ public class UIDeliveryOpenAnimation : UIScreenManager.UIScreen
 			PopCG.alpha = 0f;
 		});
 		AudioController.Play("craft_collect_pop", 1f, delay, 0f);
-		Invoke("EnableClickDismiss", num + num2 + 1f);
-		RootCG.DOFade(0f, 0.5f).SetDelay(num + num2 + 5f).OnStart(delegate
+		Invoke("EnableClickDismiss", stretchDuration + introDuration + 1f);
+		RootCG.DOFade(0f, 0.5f).SetDelay(stretchDuration + introDuration + 5f).OnStart(delegate
 		{
 			ItemSparkles.gameObject.SetActive(false);
 		})

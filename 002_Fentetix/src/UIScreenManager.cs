@@ -445,10 +445,10 @@ public class UIScreenManager : MonoBehaviour
 
             // An active screen hides itself so its overrides run; otherwise the manager's Hide
             // clears the stale name.
-            UIScreen link = GetActiveScreen(screenStacks[0]);
-            if (null != link)
+            UIScreen activeScreen = GetActiveScreen(screenStacks[0]);
+            if (null != activeScreen)
             {
-                link.Hide();
+                activeScreen.Hide();
             }
             else
             {
