@@ -196,7 +196,7 @@ public class CounterController : BaseController
     {
         if (!m_data.isUnlocked && !m_data.isUnlocking)
         {
-            bool canAfford = (ObscuredInt)SaveData.Instance[ResourceType.moongem] >= m_data.UnlockGemCost;
+            bool canAfford = SaveData.Instance[ResourceType.moongem] >= m_data.UnlockGemCost;
             // Spend still has the final say, so the station unlocks only when both the check and
             // the spend succeed.
             if (canAfford && CurrencyManager.Spend(ResourceType.moongem, m_data.UnlockGemCost, "station_unlock"))
@@ -255,7 +255,7 @@ public class CounterController : BaseController
         // Gem unlocking only applies while the countdown is running and has time left.
         if (m_data.isUnlocking && m_data.unlockSecondsRemaining > 0)
         {
-            bool canAfford = (ObscuredInt)SaveData.Instance[ResourceType.moongem] >= m_data.GetInstantUnlockGemCost();
+            bool canAfford = SaveData.Instance[ResourceType.moongem] >= m_data.GetInstantUnlockGemCost();
             if (canAfford)
             {
                 // The cost is worked out again here from the same remaining seconds, and Spend's

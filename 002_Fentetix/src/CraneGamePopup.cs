@@ -102,7 +102,7 @@ public class CraneGamePopup : UIScreenManager.UIScreen
     void UpdateTokenDisplay()
     {
         int silverCount = (int)SaveData.Instance[ResourceType.silvermoontoken];
-        int maxSilverTokens = (int)GameBalance.Instance.max_silver_tokens;
+        int maxSilverTokens = GameBalance.Instance.max_silver_tokens;
         int goldenCount = (int)SaveData.Instance[ResourceType.goldenmoontoken];
 
         // Silver is shown against its cap, for example "2/5"; gold has no cap.

@@ -421,7 +421,7 @@ public class GameScreenTutorial : TutorialBehaviour
             Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_AutomateCashier, new Dictionary<string, object>
             {
                 {"ticks", FTESessionTicks},
-                {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+                {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
             });
 
             m_gameScreen.lobby.cashierManagerUnlockRoot.gameObject.SetActive(false);
@@ -433,7 +433,7 @@ public class GameScreenTutorial : TutorialBehaviour
             Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_AutomateBarista, new Dictionary<string, object>
             {
                 {"ticks", FTESessionTicks},
-                {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+                {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
             });
 
             m_counterView.managerOutlineRoot.gameObject.SetActive(false);
@@ -445,7 +445,7 @@ public class GameScreenTutorial : TutorialBehaviour
             Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_AutomateConveyor, new Dictionary<string, object>
             {
                 {"ticks", FTESessionTicks},
-                {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+                {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
             });
 
             m_gameScreen.lobby.captainUnlockRoot.gameObject.SetActive(false);
@@ -578,7 +578,7 @@ public class GameScreenTutorial : TutorialBehaviour
         {
             {"ticks", FTESessionTicks},
             {"level", SaveData.CurrentShop.stations[0].coffeeMachineData.level},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
     }
 
@@ -702,7 +702,7 @@ public class GameScreenTutorial : TutorialBehaviour
         {
             {"ticks", FTESessionTicks},
             {"level", SaveData.CurrentShop.stations[0].coffeeMachineData.level},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
         // The next steps depend on these lobby roots and the tier-2 barrier button being visible
         // again.
@@ -747,7 +747,7 @@ public class GameScreenTutorial : TutorialBehaviour
         {
             {"ticks", FTESessionTicks},
             {"level", SaveData.CurrentShop.cashierLevel},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_ConveyorLevelUp());
@@ -778,7 +778,7 @@ public class GameScreenTutorial : TutorialBehaviour
         {
             {"ticks", FTESessionTicks},
             {"level", SaveData.CurrentShop.conveyor.level},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_UnlockStation2());
@@ -823,7 +823,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_UnlockStationTwo, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_UnlockStation3());
@@ -864,7 +864,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_UnlockStationThree, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_Claw());
@@ -908,7 +908,7 @@ public class GameScreenTutorial : TutorialBehaviour
             Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_ActivateCraze, new Dictionary<string, object>
             {
                 {"ticks", FTESessionTicks},
-                {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+                {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
             });
         }
         HideFinger();
@@ -946,7 +946,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_OpenBoutique, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_OpenDresser());
@@ -984,7 +984,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_OpenDresser, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         while (!HaveEquippedAllFTESlots())
@@ -996,7 +996,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_EquipFTEItems, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         // A 30-second pause after equipping, before pointing at the captain corner.
@@ -1034,7 +1034,7 @@ public class GameScreenTutorial : TutorialBehaviour
             Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_OpenCaptainCorner, new Dictionary<string, object>
             {
                 {"ticks", FTESessionTicks},
-                {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+                {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
             });
 
             while (!HaveEquippedCaptain())
@@ -1047,7 +1047,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_EquipCaptain, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_Complete());
@@ -1068,7 +1068,7 @@ public class GameScreenTutorial : TutorialBehaviour
         Analytics.LogEvent(CoffeeAnalyticsEvent.FTE_CaptainAbility, new Dictionary<string, object>
         {
             {"ticks", FTESessionTicks},
-            {"total_currency", (double)RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
+            {"total_currency", RecordsController.GetRecord(CoffeeRecord.TotalMoneyEarned)}
         });
 
         StartStep(Step_Complete());

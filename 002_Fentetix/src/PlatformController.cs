@@ -32,7 +32,7 @@ public static class PlatformController
 			}catch( System.Exception){
 			}
 			// Removing colons turns "aa:bb:cc:dd:ee:ff" into "aabbccddeeff".
-			deviceUniqueIdentifier = backupID.Replace (":", (string)string.Empty);
+			deviceUniqueIdentifier = backupID.Replace (":", string.Empty);
 		}
 
 		return deviceUniqueIdentifier;

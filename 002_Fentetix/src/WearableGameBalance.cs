@@ -41,7 +41,7 @@ public class WearableGameBalance : ScriptableSingleton<WearableGameBalance>
 
             JObject jObject = JObject.Parse(jsontext);
 
-            ((JToken)jObject.Property("name")).Remove();
+            jObject.Property("name").Remove();
 
             jsontext = jObject.ToString();
 

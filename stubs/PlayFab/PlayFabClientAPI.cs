@@ -178,7 +178,7 @@ namespace PlayFab
                 DisplayName = item.DisplayName,
                 BundleParent = bundleParent,
                 RemainingUses = item.UsageCount,
-                Expiration = item.UsagePeriodSeconds == null ? (DateTime?)null : DateTime.UtcNow.AddSeconds(item.UsagePeriodSeconds.Value)
+                Expiration = item.UsagePeriodSeconds == null ? null : DateTime.UtcNow.AddSeconds(item.UsagePeriodSeconds.Value)
             };
             player.Inventory.Add(instance);
             return instance;
