@@ -34,9 +34,8 @@ public class IdleRewardPopup : UIScreenManager.UIScreen
 
     public void OnCollect()
     {
-        SaveData instance = SaveData.Instance;
         // Adds directly to save data rather than through CurrencyManager.
-        instance.currShopCurrency += m_moneyToAdd;
+        SaveData.Instance.currShopCurrency += m_moneyToAdd;
         RemoveSelf();
         AudioController.Play("idlecash_collect");
     }
@@ -78,10 +77,9 @@ public class IdleRewardPopup : UIScreenManager.UIScreen
         if (obj == CoffeeAdPlacement.DoubleIdleReward)
         {
             UnregisterAdEvents();
-            SaveData instance = SaveData.Instance;
             // A completed ad pays double the idle amount, instead of rather than on top of the
             // plain collect.
-            instance.currShopCurrency += m_moneyToAdd * 2.0;
+            SaveData.Instance.currShopCurrency += m_moneyToAdd * 2.0;
             FlowParticleManager.SpawnFlowParticleSequence(base.transform.parent as RectTransform, MainGUI.instance.moneyFlowTransform, ScriptableSingleton<UICommonSprites>.Instance.cashSprite);
             OnBack();
         }

@@ -400,8 +400,7 @@ public class SpineHelper : MonoBehaviour
         ApplySkinTone(cDetails);
         ApplyHair(cDetails, true);
 
-        SpineAssetCache.SpinePackage spinePackage = SetOutfitMulti(cDetails.WearablesEquipped, false, repackTextures);
-        return spinePackage;
+        return SetOutfitMulti(cDetails.WearablesEquipped, false, repackTextures);
     }
 
     /// <summary>

@@ -51,8 +51,6 @@ public class UIUpgradeAvailabilityPip : MonoBehaviour
 
 	private double CostForAmount(int amt)
 	{
-		double baseCost = 0;
-
 		int level = 0;
 		switch (stationType)
 		{
@@ -72,9 +70,7 @@ public class UIUpgradeAvailabilityPip : MonoBehaviour
 				break;
 		}
 
-		baseCost = ValueConstants.GetUpgradeCost(tier, level, amt, stationType);
-
-		return baseCost;
+		return ValueConstants.GetUpgradeCost(tier, level, amt, stationType);
 	}
 
 	private int NumUpgradeAvailable()
@@ -96,9 +92,7 @@ public class UIUpgradeAvailabilityPip : MonoBehaviour
 				break;
 		}
 
-		int amt = ValueConstants.GetMaxAffordable(SaveData.Instance.currShopCurrency, tier, level, stationType);
-
-		return amt;
+		return ValueConstants.GetMaxAffordable(SaveData.Instance.currShopCurrency, tier, level, stationType);
 	}
 
 	private void CheckToggleImage(Image img, bool enable)
