@@ -132,12 +132,12 @@ public class EquipCellView : EnhancedScrollerCellView
             Canvas.ForceUpdateCanvases();
             // 100 is the collapsed row height; expanded height adds the stats container measured
             // after the forced canvas update.
-            var statSize = 100f + statsContainer.rect.height;
+            var statSize = EquipScrollController.DefaultCellSize + statsContainer.rect.height;
             scrollController.UpdateCellSizeForIndex(_cellindex, statSize, CellExpanded);
         }
         else
         {
-            scrollController.UpdateCellSizeForIndex(_cellindex, 100f, CellExpanded);
+            scrollController.UpdateCellSizeForIndex(_cellindex, EquipScrollController.DefaultCellSize, CellExpanded);
         }
 
         RefreshCellView();
@@ -176,12 +176,12 @@ public class EquipCellView : EnhancedScrollerCellView
             if (CellExpanded)
             {
                 // Cell size is updated per added row so the scroller tracks the growing container.
-                var statSize = 100f + statsContainer.rect.height;
+                var statSize = EquipScrollController.DefaultCellSize + statsContainer.rect.height;
                 scrollController.UpdateCellSizeForIndex(_cellindex, statSize, CellExpanded);
             }
             else
             {
-                scrollController.UpdateCellSizeForIndex(_cellindex, 100f, CellExpanded);
+                scrollController.UpdateCellSizeForIndex(_cellindex, EquipScrollController.DefaultCellSize, CellExpanded);
             }
         }
 

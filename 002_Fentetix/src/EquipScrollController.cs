@@ -8,7 +8,7 @@ using EnhancedUI.EnhancedScroller;
 public class EquipScrollController : MonoBehaviour, IEnhancedScrollerDelegate
 {
     /// <summary>
-    /// Collapsed cell height; EquipCellView uses the same 100 literal.
+    /// Collapsed cell height; EquipCellView uses this constant.
     /// </summary>
     public const float DefaultCellSize = 100f;
 
