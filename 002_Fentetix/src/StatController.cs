@@ -119,10 +119,10 @@ public class Stat
 
 	protected static void InitDict()
     {
-        var seats = _listProvider.GetList();
-        foreach (var seat in seats)
+        var stats = _listProvider.GetList();
+        foreach (var stat in stats)
         {
-            s_stringLookup[seat.ToString()] = seat;
+            s_stringLookup[stat.ToString()] = stat;
         }
     }
 
@@ -175,8 +175,8 @@ public static class StatController
 
         // Only the stats listed at this point get entries. Any other Stat makes the StatModifiers
         // indexer throw in the update and remove methods.
-        var dict = Stat.ListStats();
-        foreach(var stat in dict)
+        var stats = Stat.ListStats();
+        foreach(var stat in stats)
         {
             StatModifiers.Add(stat, new Dictionary<System.Enum, float>());
             CalculatedStats.Add(stat, 0f);
@@ -188,7 +188,7 @@ public static class StatController
         float value = 0;
         // Unknown stats read as 0.
         CalculatedStats.TryGetValue(s, out value);
-        return (float)(value);
+        return value;
     }
 
     /// <summary>
@@ -281,7 +281,7 @@ public static class StatController
         {
             valueToCalculate += kvp.Value;
         }
-        CalculatedStats[statToCalculate] = (float)valueToCalculate;
+        CalculatedStats[statToCalculate] = valueToCalculate;
         if (statToCalculate.HasLimit())
         {
             // Only an upper cap is applied; there is no lower bound. For example, a sum of 12 with
@@ -306,9 +306,9 @@ public static class StatController
 
     private static void ForceUpdateAllStats()
     {
-        foreach (Stat kvp in StatModifiers.Keys)
+        foreach (Stat stat in StatModifiers.Keys)
         {
-            CalculateStat(kvp);
+            CalculateStat(stat);
         }
     }
     #endregion
