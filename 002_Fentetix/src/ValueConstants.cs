@@ -201,8 +201,7 @@ public static class ValueConstants
     public static int GetLevelCap(StationType p_type)
     {
         var list = GetMultiplierChangeLevelList(p_type);
-        var cap = list[list.Count - 1];
-        return cap;
+        return list[list.Count - 1];
     }
 
     public static int GetLastMultiplierIncreaseLevel(int p_level, StationType p_type)
@@ -362,9 +361,7 @@ public static class ValueConstants
             }
 
             // The result is rounded to a whole amount of currency.
-            var round = System.Math.Round(result);
-
-            return round;
+            return System.Math.Round(result);
         }
     }
 
@@ -534,7 +531,7 @@ public static class ValueConstants
 
         var levelsFromScaling = p_level - baseLevel + (p_level == baseLevel ? 1 : 0);
         
-        var value = (double)(baseValue * Mathf.Pow(scaleFactor, levelsFromScaling));
+        var value = baseValue * Mathf.Pow(scaleFactor, levelsFromScaling);
 
         // The 0.01 offset pushes halfway values up before rounding to a whole number.
         var finalValue = System.Math.Round(value + 0.01f);
@@ -556,9 +553,9 @@ public static class ValueConstants
             var tierDict = cachingTypeDict[p_tier];
             if (tierDict.ContainsKey(p_level))
             {
-                var flList = tierDict[p_level];
+                var values = tierDict[p_level];
 
-                return flList[p_statType];
+                return values[p_statType];
             }
             else
             {
@@ -588,10 +585,10 @@ public static class ValueConstants
             return false;
         }
 
-        var flList = tierDict[p_level];
+        var values = tierDict[p_level];
 
         // A stored 0 counts as absent, in line with GetCachedValue.
-        if (flList[p_statType] == 0)
+        if (values[p_statType] == 0)
             return false;
 
         return true;
