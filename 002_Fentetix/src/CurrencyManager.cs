@@ -205,10 +205,10 @@ public static class CurrencyManager
     public static int GetInstantUnlockGemCost(int unlockSeconds, int stationDepth)
     {
         // Rounds seconds up to whole minutes, then multiplies by 60 again, so the value is in
-        // seconds despite its name. Example: 61 seconds gives 120.
-        float unlockReminderInMinutes = UnityEngine.Mathf.Ceil((float)unlockSeconds / 60) * 60;
+        // seconds. Example: 61 seconds gives 120.
+        float roundedUnlockSeconds = UnityEngine.Mathf.Ceil((float)unlockSeconds / 60) * 60;
         float minutesPerGem = stationDepth * GameBalance.Instance.gem_time_cost_scalar + GameBalance.Instance.gem_time_cost_offset;
         // Floored and kept non negative, so short timers can cost zero gems.
-        return System.Math.Max(0, (int)UnityEngine.Mathf.FloorToInt(unlockReminderInMinutes / minutesPerGem));
+        return System.Math.Max(0, UnityEngine.Mathf.FloorToInt(roundedUnlockSeconds / minutesPerGem));
     }
 }
