@@ -346,8 +346,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
     }
 
     public AudioPoolChildScript PlaySound(AudioClip p_clip, SoundType soundType = SoundType.Default) {
-        AudioPoolChildScript AudioSource = PlaySoundAtPoint(p_clip, this.transform.position, soundType);
-        return AudioSource;
+        return PlaySoundAtPoint(p_clip, this.transform.position, soundType);
     }
 
     //not really used for 2D games: allows you to create bgm that is fixed to another gameObject (for panning so sound follows with the button/menu/guy/whatever)
@@ -448,8 +447,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
         }
     }
     public void muffleMusic(float p_ratio) {
-        var fadeTime = c_musicFadeTime;
-        DOVirtual.Float(musicSource.volume, GetMuffledMusicVolume() * p_ratio, fadeTime, (value) =>
+        DOVirtual.Float(musicSource.volume, GetMuffledMusicVolume() * p_ratio, c_musicFadeTime, (value) =>
         {
             musicSource.volume = value;
         });
@@ -476,7 +474,7 @@ public class SoundManager : SingletonBehaviour<SoundManager>
 
     void finishMusicFade() {
         if(null != musicSource) {
-            DOVirtual.Float(musicSource.volume, GetMuffledMusicVolume(), 1f, (value) =>
+            DOVirtual.Float(musicSource.volume, GetMuffledMusicVolume(), c_musicFadeTime, (value) =>
             {
                 musicSource.volume = value;
             });
