@@ -87,8 +87,7 @@ public class ConveyorController : BaseController
 		get {
 			if (currState == ConveyorState.Loading || currState == ConveyorState.Unloading)
             {
-				double processingAmount = currState == ConveyorState.Loading ? amountToStore : -amountMoneyStored;
-                return processingAmount;
+				return currState == ConveyorState.Loading ? amountToStore : -amountMoneyStored;
 			}
 
             return 0;
@@ -244,18 +243,18 @@ public class ConveyorController : BaseController
     private void MoveToNextTarget()
     {
         // Short-circuit keeps stations[currLevel + 1] in range when currLevel is the last index.
-        bool isLastShop = (currLevel == SaveData.CurrentShop.stations.Count - 1)
+        bool isLastStation = (currLevel == SaveData.CurrentShop.stations.Count - 1)
             || !SaveData.CurrentShop.stations[currLevel + 1].isUnlocked; // don't return if not unlocked
         bool satisfyMoneyAmount = amountMoneyStored >= data.finishTaskAmount; // basically return if full
-        if (isLastShop)
+        if (isLastStation)
         {
             m_moveDirection = -1;
         }
 
         // Only true on the way back, so station 0 on the way out keeps going.
-        bool isFirstShop = currLevel == 0 && m_moveDirection == -1;
+        bool isFirstStation = currLevel == 0 && m_moveDirection == -1;
 
-        if (satisfyMoneyAmount || isFirstShop)
+        if (satisfyMoneyAmount || isFirstStation)
         {
             ReturnToTop();
         } else

@@ -21,10 +21,9 @@ public class ConveyorData : BaseModel
         {
             // The move time is 1 divided by the speed, with the speed at least 0.25, so it is at
             // most 4s.
-            float moveSpeed = 1f;
+            float baseSeconds = 1f;
             float speedLevel = ValueConstants.GetMoveSpeed(SaveData.CurrentShop.cashierLevel, StationType.Collector); //hacky
-            float complexSpeed = (moveSpeed / Mathf.Max(0.25f, speedLevel));
-            return complexSpeed;
+            return baseSeconds / Mathf.Max(0.25f, speedLevel);
         }
     }
 }

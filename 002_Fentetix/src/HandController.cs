@@ -51,7 +51,6 @@ public class HandController : BaseController
                 // Keeps targetLevel where it is, so the first step back during Returning starts
                 // from the far station.
                 targetLevel = targetLevel;
-                float timePerStation = this.timePerStation;
                 m_task.totalTimeRequired = timePerStation;
 
                 ChangeState(HandState.Returning);
@@ -129,21 +128,20 @@ public class HandController : BaseController
     {
         get
         {
-            float moveSpeed = 0.3f;
+            float baseSeconds = 0.3f;
             float speedLevel = ValueConstants.GetMoveSpeed(SaveData.CurrentShop.cashierLevel, StationType.Cashier);
             // Higher speed levels give shorter times; the divisor is at least 0.25, so the time is
             // never more than 1.2s.
-            float complexSpeed = (moveSpeed / Mathf.Max(0.25f, speedLevel));
-            return complexSpeed;
+            return baseSeconds / Mathf.Max(0.25f, speedLevel);
         }
     }
 
     private void TryCollectCustomer(int p_level)
     {
         if (p_level < 0 || p_level >= SaveData.CurrentShop.stations.Count) return;
-        var targets = SaveData.CurrentShop.stations[p_level];
+        var station = SaveData.CurrentShop.stations[p_level];
         // Picks up a customer only once a full batch has been ordered at that station.
-        if(targets.amountOrderedThisCustomer >= targets.coffeeMachineData.finishTaskAmount)
+        if(station.amountOrderedThisCustomer >= station.coffeeMachineData.finishTaskAmount)
         {
             CollectCustomer(p_level);
         }
