@@ -121,15 +121,10 @@ public static class PFCloudSave
 			pfReq,
 			(GetUserDataResult result) =>
 			{
+				// If onClose, we don't check if cloud is further ahead
+				//  In the case that they are connected to the internet, but still signing out
 				if (!onClose && result.Data != null && result.Data.ContainsKey(SAVEKEY))
 				{
-          			// If onClose, we don't check if cloud is further ahead
-          			//  In the case that they are connected to the internet, but still signing out
-          			if (onClose)
-          			{
-						return;
-          			}
-
 					// Get Cloud Data
 					FentetixCoreEncryptPrefs cloudSaveData = FentetixCoreEncryptPrefs.CreateBaseClassFromJson(result.Data[SAVEKEY].Value);
 
