@@ -58,6 +58,14 @@ public class MoveMoonPopup : UIScreenManager.UIScreen
     private void PopulateShopPanels()
     {
         shopsToRefreshed.Clear();
+        // The owned shops whose moon tick comes next are the ones a move refreshes.
+        foreach (ShopGameBalanceData shopData in ShopConfigManager.AllShopData.Values)
+        {
+            if (SaveData.Instance.shops.ContainsKey(shopData.name) && shopData.moonTickLocation == MoonManager.NextMoonInterval())
+            {
+                shopsToRefreshed.Add(shopData.name);
+            }
+        }
 
         // Each listed shop fills one panel with the term "CITY/" plus its ID. Panels beyond the
         // listed count are hidden.

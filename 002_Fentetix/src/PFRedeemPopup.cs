@@ -73,8 +73,14 @@ public class PFRedeemPopup : UIScreenManager.UIScreen
 
     public void OnCollectButton()
     {
-        // The shown bundle is assumed to be at index 0; it is removed before granting, and
-        // granting uses m_currBundle, so the reference stays valid.
+        // Only the shown bundle, still first in the queue, is collected: a tap while the next one
+        // fades in, or after the last one, does nothing.
+        if (SaveData.Instance.RedemptionBundles.Count == 0 || SaveData.Instance.RedemptionBundles[0] != m_currBundle)
+        {
+            return;
+        }
+        // It is removed before granting, and granting uses m_currBundle, so the reference stays
+        // valid.
         if (SaveData.Instance.RedemptionBundles.Count > 0)
         {
             SaveData.Instance.RedemptionBundles.RemoveAt(0);

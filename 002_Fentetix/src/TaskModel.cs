@@ -2,8 +2,8 @@ using System;
 using Newtonsoft.Json;
 
 /// <summary>
-/// A progress timer: progressPercent rises by deltaTime/totalTimeRequired and reaches Complete at
-/// 1.
+/// A progress timer: progressPercent rises by deltaTime/effectiveTimeRequired and reaches Complete
+/// at 1.
 /// </summary>
 [Serializable]
 public class TaskModel
@@ -72,8 +72,8 @@ public class TaskModel
 
         if (this.taskState != TaskState.InProgress) return;
 
-        // A zero totalTimeRequired gives infinity and finishes on the first update.
-        float diff = deltaTime / this.totalTimeRequired;
+        // A zero effective time gives infinity and finishes on the first update.
+        float diff = deltaTime / this.effectiveTimeRequired;
         this.progressPercent += diff;
         if (this.progressPercent >= 1 || this.progressPercent >= float.PositiveInfinity)
         {

@@ -251,8 +251,10 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", titleFile);
             try
             {
+                // A second tap while the next gift fades in collects nothing.
                 output = PlayerRun.Run(data, "wait 15", "tap UICanvas/CallsToAction/Redemption", "wait 1", "look",
-                    "call PFRedeemPopup.OnCollectButton", "wait 2", "call PFRedeemPopup.OnCollectButton", "wait 2", "quit");
+                    "call PFRedeemPopup.OnCollectButton", "call PFRedeemPopup.OnCollectButton", "wait 2",
+                    "call PFRedeemPopup.OnCollectButton", "wait 2", "quit");
             }
             finally
             {

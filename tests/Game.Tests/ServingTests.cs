@@ -251,12 +251,19 @@ namespace Game.Tests
         {
             // Ten minutes before tick One, which grants a silver token: the price is 600 s at 97.28 s a gem.
             // The moved moon stands on the tick until the one-second timer, a frame or two over a second, has run.
-            string data = PlayerRun.NewDataFolderWithSave(save => { save[ResourceType.moongem] = gems; save.MapMoonSecondsIndex = 6600; });
+            // Paris, owned too, is the shop whose tick is next, so the popup lists it.
+            string data = PlayerRun.NewDataFolderWithSave(save =>
+            {
+                save[ResourceType.moongem] = gems;
+                save.MapMoonSecondsIndex = 6600;
+                save.shops.Add("paris", new ShopData("paris"));
+            });
             string output = PlayerRun.Run(data, "wait 15", "call MainGUI.ShowMap", "wait 1",
                 "tap UICanvas/ScreenRoot/MapScreen/MoonTracker/MoveMoonButton", "wait 1", "look",
                 "tap UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton", "wait 2", "look", "quit");
 
             Assert.Contains("MoveMoonPopup/MoveGemCostTxt: 6", output);
+            Assert.Contains("MoveMoonPopup/City0: CITY/paris", output);
             string after = output.Split("> tapped UICanvas/ScreenRoot/MoveMoonPopup/UpgradeButton")[1];
             Assert.Contains("UICanvas/MainGUI/dismissMoonGemText: " + (moved ? gems - 6 : gems), after);
             Assert.Contains("MoonTracker/NextBeaconTimerText: " + (moved ? "5h 59m" : "9m"), after);
