@@ -81,10 +81,7 @@ public class PFRedeemPopup : UIScreenManager.UIScreen
         }
         // It is removed before granting, and granting uses m_currBundle, so the reference stays
         // valid.
-        if (SaveData.Instance.RedemptionBundles.Count > 0)
-        {
-            SaveData.Instance.RedemptionBundles.RemoveAt(0);
-        }
+        SaveData.Instance.RedemptionBundles.RemoveAt(0);
 
         foreach (KeyValuePair<ResourceType, ObscuredTypes.ObscuredInt> resource in m_currBundle.resources)
         {
